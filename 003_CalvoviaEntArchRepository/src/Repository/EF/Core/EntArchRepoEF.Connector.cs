@@ -1,0 +1,102 @@
+using Calvovia.EntArch.Repository.Entity.Connector;
+using Calvovia.EntArch.Repository.Entity.Diagram;
+using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Repository.EF.DbSets;
+using Microsoft.EntityFrameworkCore;
+using Calvovia.EntArch.Repository.Repository.EF.PullPush;
+
+
+namespace Calvovia.EntArch.Repository.Repository.EF.Core {
+	public partial class EntArchRepoEF {
+
+
+
+		/// <summary>
+		/// SingleOrDefaultAsync throws if more than one row matches; null is returned only when no
+		/// connector has this id.
+		/// </summary>
+		public async Task<EntArchConnector?> GetConnectorAsync(int id) {
+			return await _dbContext.Connectors.SingleOrDefaultAsync(e => e.ConnectorId == id) is { } o
+				? EFPullPutPush.Pull(o, this)
+				: null;
+		}
+
+		public async Task<EntArchConnector?> GetConnectorAsync(string guid) {
+			return await _dbContext.Connectors.SingleOrDefaultAsync(e => e.Ea_Guid == guid) is { } o
+				? EFPullPutPush.Pull(o, this)
+				: null;
+		}
+		public async Task<IEnumerable<EntArchConnector>> GetConnectorsAsync(EntArchElement element) {
+			// Matches either end, so a connector from an element to itself is returned once, not
+			// twice.
+			return (await _dbContext.Connectors.Where(conn => conn.Start_ObjectID == element.Id || conn.End_ObjectID == element.Id).ToListAsync())
+				.Select(conn => EFPullPutPush.Pull(conn, this));
+		}
+
+		public async Task<IEnumerable<EntArchConnector>> GetConnectorsThatLeadFromAsync(EntArchElement element) {
+			return (await _dbContext.Connectors.Where(conn => conn.Start_ObjectID == element.Id).ToListAsync())
+				.Select(conn => EFPullPutPush.Pull(conn, this));
+		}
+
+		public async Task<IEnumerable<EntArchConnector>> GetConnectorsThatLeadToAsync(EntArchElement element) {
+			return (await _dbContext.Connectors.Where(conn => conn.End_ObjectID == element.Id).ToListAsync())
+				.Select(conn => EFPullPutPush.Pull(conn, this));
+		}
+
+		/// <summary>
+		/// Returns null on success, or a message when SaveChangesAsync reports zero affected rows.
+		/// </summary>
+		public async Task<string?> CreateAsync(EntArchConnector entity) {
+
+			var put = EFPullPutPush.Put(entity);
+			_dbContext.Connectors.Add(put);
+
+			var result = await _dbContext.SaveChangesAsync();
+
+			if (result == 0)
+				return "No changes were made to the database!";
+			return null;
+		}
+
+		public Task<string?> UpdateAsync(EntArchConnector entity) {
+
+			throw new NotImplementedException();
+		}
+
+		/// <summary>
+		/// Dependants are removed before the connector row; a failure in one is collected and the
+		/// rest still run, so the result lists every failure, or is null when all succeeded.
+		/// </summary>
+		public async Task<string?> DeleteAsync(EntArchConnector entity) {
+			var errors = new System.Text.StringBuilder();
+
+			// Diagram Links
+			foreach (var link in await entity.GetDiagramLinksAsync())
+				if (await DeleteAsync(link) is { } result)
+					errors.AppendLine(result);
+
+			// TaggedValues
+			foreach (var leaf in await entity.GetTaggedValuesAsync(false))
+				if (await DeleteAsync(leaf) is { } result)
+					errors.AppendLine(result);
+
+			// Constraints
+			foreach (var leaf in await entity.GetConstraintsAsync())
+				if (await DeleteAsync(leaf) is { } result)
+					errors.AppendLine(result);
+
+			// Delete
+			var res = await _dbContext.Connectors.Where(x => x.ConnectorId == entity.Id)
+							 .ExecuteDeleteAsync();
+			// ExecuteDeleteAsync runs at once without SaveChangesAsync, so zero rows means no
+			// connector with this id existed, not that nothing was saved.
+			if (res == 0) errors.AppendLine($"No entity found with the given ID. {entity}");
+
+			if (errors.Length > 0) return errors.ToString();
+			return null;
+		}
+
+
+
+	}
+}

@@ -1,0 +1,95 @@
+using Calvovia.EntArch.Repository.Entity.Connector;
+using Calvovia.EntArch.Repository.Entity.Diagram;
+using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Repository.EF.DbSets;
+using Microsoft.EntityFrameworkCore;
+using Calvovia.EntArch.Repository.Repository.EF.PullPush;
+
+
+namespace Calvovia.EntArch.Repository.Repository.EF.Core {
+	public partial class EntArchRepoEF {
+
+		/// <summary>
+		/// The result is projected lazily, so Pull runs each time the sequence is enumerated.
+		/// </summary>
+		public async Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchDiagram diagram) {
+			return (await _dbContext.DiagramObjects
+					.Where(diaObjects => diaObjects.DiagramId == diagram.Id)
+					.ToListAsync()).Select(x => EFPullPutPush.Pull(x, this));
+		}
+
+		/// <summary>
+		/// Throws if the element appears more than once on the diagram; null when it is not placed
+		/// there.
+		/// </summary>
+		public async Task<EntArchDiagramObject?> TryGetDiagramObjectOnDiagramAsync(EntArchElement element, EntArchDiagram diagram) {
+			return await _dbContext.DiagramObjects.SingleOrDefaultAsync(dO => dO.ObjectId == element.Id && dO.DiagramId == diagram.Id) is { } o
+				? EFPullPutPush.Pull(o, this, null, element)
+				: null;
+		}
+
+		public async Task<string?> CreateAsync(EntArchDiagramObject entity) {
+
+			var put = EFPullPutPush.Put(entity);
+			_dbContext.DiagramObjects.Add(put);
+
+			var result = await _dbContext.SaveChangesAsync();
+
+			if (result == 0)
+				return "No changes were made to the database!";
+			return null;
+		}
+
+		public Task<string?> UpdateAsync(EntArchDiagramObject entity) {
+
+			throw new NotImplementedException();
+		}
+		/// <summary>
+		/// Matches on InstanceId, so entity.Id must hold the diagram object's instance id, not the
+		/// id of the element it shows.
+		/// </summary>
+		public async Task<string?> DeleteAsync(EntArchDiagramObject entity) {
+
+			var res = await _dbContext.DiagramObjects.Where(x => x.InstanceId == entity.Id)
+							 .ExecuteDeleteAsync();
+
+			return res == 0
+				? $"No entity found with the given ID. {entity}"
+				: null;
+		}
+
+
+
+		public async Task<string?> CreateAsync(EntArchDiagramLink entity) {
+
+			var put = EFPullPutPush.Put(entity);
+			_dbContext.DiagramLinks.Add(put);
+
+			var result = await _dbContext.SaveChangesAsync();
+
+			if (result == 0)
+				return "No changes were made to the database!";
+			return null;
+		}
+
+		public Task<string?> UpdateAsync(EntArchDiagramLink entity) {
+
+			throw new NotImplementedException();
+		}
+
+		/// <summary>
+		/// Runs immediately against the database; rows already tracked by the context are not
+		/// updated.
+		/// </summary>
+		public async Task<string?> DeleteAsync(EntArchDiagramLink entity) {
+
+			var res = await _dbContext.DiagramLinks.Where(x => x.InstanceId == entity.Id)
+							 .ExecuteDeleteAsync();
+
+			return res == 0
+				? $"No entity found with the given ID. {entity}"
+				: null;
+		}
+
+	}
+}
