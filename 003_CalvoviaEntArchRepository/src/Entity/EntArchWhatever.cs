@@ -128,9 +128,7 @@ namespace Calvovia.EntArch.Repository.Entity
         protected async Task<string?> ProtectedRemoveAsync<TEntity>(TEntity entity)
             where TEntity : EntArchWhatever
         {
-            // Removal supports fewer types than insert; for example, issues, requirements and
-            // constraints reach NotImplementedException. With no repository, removal is skipped
-            // and null is returned.
+            // With no repository, removal is skipped and null is returned.
             string? error = Repository == null ? null
                 : entity switch
                 {
@@ -147,6 +145,21 @@ namespace Calvovia.EntArch.Repository.Entity
                     EntArchConnectorTaggedValue cTag => await Repository.DeleteAsync(cTag),
                     EntArchDiagramObject diaobj => await Repository.DeleteAsync(diaobj),
                     EntArchDiagramLink dialink => await Repository.DeleteAsync(dialink),
+                    EntArchConnector connector => await Repository.DeleteAsync(connector),
+                    EntArchOperationPost post => await Repository.DeleteAsync(post),
+                    EntArchOperationPre pre => await Repository.DeleteAsync(pre),
+                    EntArchAttributeConstraint aConstraint => await Repository.DeleteAsync(aConstraint),
+                    EntArchConnectorConstraint connectorConstraint => await Repository.DeleteAsync(connectorConstraint),
+                    EntArchIssue issue => await Repository.DeleteAsync(issue),
+                    EntArchRequirement requirement => await Repository.DeleteAsync(requirement),
+                    EntArchElementConstraint constraint => await Repository.DeleteAsync(constraint),
+                    EntArchScenario scenario => await Repository.DeleteAsync(scenario),
+                    EntArchFile file => await Repository.DeleteAsync(file),
+                    EntArchEffort effort => await Repository.DeleteAsync(effort),
+                    EntArchMetric metric => await Repository.DeleteAsync(metric),
+                    EntArchRisk risk => await Repository.DeleteAsync(risk),
+                    EntArchResource resource => await Repository.DeleteAsync(resource),
+                    EntArchTest test => await Repository.DeleteAsync(test),
                     _ => throw new NotImplementedException()
                 };
             

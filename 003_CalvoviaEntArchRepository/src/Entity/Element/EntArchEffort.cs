@@ -46,5 +46,9 @@ namespace Calvovia.EntArch.Repository.Entity.Element
             : base(repository, self, parent)
         {
         }
+
+        public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+        public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
     }
 }

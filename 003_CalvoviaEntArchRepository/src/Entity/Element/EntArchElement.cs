@@ -3,7 +3,6 @@ using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Attribute;
 using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
-using Calvovia.EntArch.Repository.Entity.Link;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces;

@@ -37,5 +37,9 @@ namespace Calvovia.EntArch.Repository.Entity.Element
             : base(repository, self, parent) { }
 
         #endregion
+
+        public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+        public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
     }
 }

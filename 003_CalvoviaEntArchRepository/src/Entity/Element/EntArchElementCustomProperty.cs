@@ -40,6 +40,8 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         /// </summary>
         public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
 
+        public override Task<string> DeleteAsync() => Repository.DeleteAsync(this);
+
         #endregion
     }
 }

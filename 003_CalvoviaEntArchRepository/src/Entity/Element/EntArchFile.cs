@@ -38,5 +38,8 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         /// </summary>
         public EntArchFile(IEntArchRepo repository, object self, EntArchElement parent) : base(repository, self, parent) { }
 
+        public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+        public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
     }
 }

@@ -40,4 +40,8 @@ public class EntArchIssue : EntArchLeafEntity, IHaveCompositeKey_ParentId_Type_N
         : base(repository, self, (EntArchBranchEntity?)parent)
     {
     }
+
+    public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+    public override Task<string> DeleteAsync() => Repository.DeleteAsync(this);
 }

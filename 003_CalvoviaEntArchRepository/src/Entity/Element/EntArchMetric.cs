@@ -28,4 +28,8 @@ public class EntArchMetric : EntArchLeafEntity, IHaveCompositeKey_ParentId_Name
         : base(repository, self, (EntArchBranchEntity?)parent)
     {
     }
+
+    public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+    public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
 }

@@ -37,4 +37,8 @@ public class EntArchRequirement : EntArchLeafEntity,IHaveId
         : base(repository, self, (EntArchBranchEntity?)parent)
     {
     }
+
+    public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+    public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
 }

@@ -50,4 +50,8 @@ public class EntArchResource : EntArchLeafEntity, IHaveCompositeKey_ParentId_Nam
         : base(repository, self, (EntArchBranchEntity?)parent)
     {
     }
+
+    public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+    public override Task<string> DeleteAsync() => ((EntArchElement)Parent).DeleteAsync(this);
 }

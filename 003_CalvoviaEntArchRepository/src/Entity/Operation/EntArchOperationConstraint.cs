@@ -42,6 +42,22 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
             : base(repository, self, parent)
         {
         }
+
+        /// <inheritdoc/>
+        public override Task<string> UpdateAsync() => this switch
+        {
+            EntArchOperationPost post => Repository.UpdateAsync(post),
+            EntArchOperationPre pre => Repository.UpdateAsync(pre),
+            _ => throw new NotSupportedException()
+        };
+
+        /// <inheritdoc/>
+        public override Task<string> DeleteAsync() => (this, Parent) switch
+        {
+            (EntArchOperationPost post, EntArchOperation operation) => operation.InternalRemoveAsync(post),
+            (EntArchOperationPre pre, EntArchOperation operation) => operation.InternalRemoveAsync(pre),
+            _ => throw new InvalidOperationException("Parent cannot be null!")
+        };
     }
 
     /// <summary>

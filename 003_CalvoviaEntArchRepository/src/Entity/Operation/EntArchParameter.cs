@@ -3,7 +3,6 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
     using Calvovia.EntArch.Repository.Interfaces;
     using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;
     using Calvovia.EntArch.Repository.Interfaces.Have;
-    using Calvovia.EntArch.Repository.Interfaces.Util;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq.Expressions;
     using System.Xml.Serialization;

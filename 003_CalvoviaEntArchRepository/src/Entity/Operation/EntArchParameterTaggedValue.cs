@@ -71,5 +71,11 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
             _z.Guid = null;
             return _z;
         }
+
+        /// <inheritdoc/>
+        public override Task<string> UpdateAsync() => Repository.UpdateAsync(this);
+
+        /// <inheritdoc/>
+        public override Task<string> DeleteAsync() => Repository.DeleteAsync(this);
     }
 }

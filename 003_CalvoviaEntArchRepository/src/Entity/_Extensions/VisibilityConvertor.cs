@@ -12,7 +12,7 @@ namespace Calvovia.EntArch.Repository.Entity._Extensions
         /// <summary>
         /// A null or empty name defaults to Public instead of failing.
         /// </summary>
-        public static Visibility FromName(string? name)
+        public static Visibility FromName(this string? name)
         {
             if (string.IsNullOrEmpty(name)) return Visibility.Public;
             // Enum.TryParse also accepts numeric text, so "1" parses to whatever value 1 has in

@@ -7,6 +7,7 @@ using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo.IRead;
 using Calvovia.EntArch.Repository.Interfaces.Skeleton;
+using Calvovia.EntArch.Repository.Repository.EF.Core;
 
 namespace Calvovia.EntArch.Repository.Repository.Empty;
 
@@ -547,6 +548,281 @@ public class EntArchRepoEmpty : IEntArchRepo
     public Task<string> UpdateAsync(EntArchIssue entity)
     {
         return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchAttributeConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchConnectorConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchEffort entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchElementConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchElementCustomProperty entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchFile entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchMetric entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchOperationPost entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchOperationPre entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchRequirement entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchResource entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchRisk entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchScenario entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> CreateAsync(EntArchTest entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchAttributeConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchConnectorConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchEffort entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchElementConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchElementCustomProperty entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchFile entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchMetric entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchOperationPost entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchOperationPre entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchRequirement entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchResource entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchRisk entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchScenario entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> UpdateAsync(EntArchTest entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchAttributeConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchConnectorConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchEffort entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchElementConstraint entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchElementCustomProperty entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchFile entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchMetric entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchOperationPost entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchOperationPre entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchRequirement entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchResource entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchRisk entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchScenario entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<string> DeleteAsync(EntArchTest entity)
+    {
+        return Task.FromResult<string>(null);
+    }
+
+    public Task<(string, EntArchPackage)> CopyIntoAsync(EntArchPackage package, EntArchPackage targetPackage)
+    {
+        return Task.FromResult<(string, EntArchPackage)>((null, null));
+    }
+
+    public Task<(string, EntArchElement)> CopyIntoAsync(EntArchElement element, EntArchPackage targetPackage)
+    {
+        return Task.FromResult<(string, EntArchElement)>((null, null));
+    }
+
+    public Task<string?> MoveIntoAsync(EntArchPackage package, EntArchPackage targetPackage)
+    {
+        return Task.FromResult<string?>(null);
+    }
+
+    public Task<List<Pck>> SkeletonPackagesAsync()
+    {
+        return Task.FromResult<List<Pck>>(null);
+    }
+
+    public Task<List<Elm>> SkeletonElementsAsync()
+    {
+        return Task.FromResult<List<Elm>>(null);
+    }
+
+    public Task<List<Dia>> SkeletonDiagramsAsync()
+    {
+        return Task.FromResult<List<Dia>>(null);
+    }
+
+    public Task<List<Att>> SkeletonAttributesAsync()
+    {
+        return Task.FromResult<List<Att>>(null);
+    }
+
+    public Task<List<Opr>> SkeletonOperationsAsync()
+    {
+        return Task.FromResult<List<Opr>>(null);
+    }
+
+    public Task<IEnumerable<EntArchElementCustomProperty>?> GetCustomPropertiesAsync(EntArchElement element)
+    {
+        return Task.FromResult<IEnumerable<EntArchElementCustomProperty>?>(null);
+    }
+
+    public Task<IEnumerable<EntArchDiagramLink>?> GetDiagramLinksAsync(EntArchConnector connector)
+    {
+        return Task.FromResult<IEnumerable<EntArchDiagramLink>?>(null);
+    }
+
+    public Task<IEnumerable<EntArchDiagramObject>?> GetDiagramObjectsAsync(EntArchElement element)
+    {
+        return Task.FromResult<IEnumerable<EntArchDiagramObject>?>(null);
+    }
+
+    public Task<EntArchElement?> TryGetElementAsync(string guid)
+    {
+        return Task.FromResult<EntArchElement?>(null);
+    }
+
+    public Task<EntArchElement?> TryGetAssociatedElementAsync(int packageId)
+    {
+        return Task.FromResult<EntArchElement?>(null);
     }
     #endregion
 }

@@ -45,14 +45,6 @@ public interface IReadAttributeLeafs
 	public Task<IEnumerable<EntArchAttributeConstraint>> GetConstraintsAsync(EntArchAttribute attribute);
 }
 
-public interface IReadOperationLeafs
-{
-}
-
-public interface IReadOperationParameterLeafs
-{
-}
-
 public interface IReadDiagramsLeafs
 {
 	public Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchDiagram diagram);
@@ -67,9 +59,6 @@ public interface IReadDiagramsLeafs
 }
 
 
-public interface IReadPackages
-{ }
-
 public interface IReadAttributes
 {
 	// based on element
@@ -81,14 +70,6 @@ public interface IReadAttributes
 	/// </summary>
 	public Task<EntArchAttribute> GetAttributeAsync(int id);
 	public Task<EntArchAttribute> GetAttributeAsync(string guid);
-}
-public interface IReadOperations
-{
-	// based on element
-	public Task<IEnumerable<EntArchOperation>> GetOperationsAsync(EntArchElement element);
-
-	public Task<EntArchOperation> GetOperationAsync(int id);
-	public Task<EntArchOperation> GetOperationAsync(string guid);
 }
 public interface IReadConnectors
 {

@@ -1,12 +1,9 @@
 using System;
 
-using Microsoft.Data.Sqlite;
 
 using Calvovia.EntArch.Repository.Interfaces.Skeleton;
 
 using EntArchElement = Calvovia.EntArch.Repository.Entity.Element.EntArchElement;
-using MetaElement = Calvovia.EntArch.Repository.Entity.Element.MetaElement;
-using EntArch = Calvovia.EntArch.Repository.Entity.EntArch;
 
 namespace Calvovia.EntArch.Repository.Repository.EF.Core
 {

@@ -2,7 +2,6 @@ using Calvovia.EntArch.Repository.Entity.Attribute;
 using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
-using Calvovia.EntArch.Repository.Entity.Enum;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;

@@ -8,7 +8,6 @@ using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo.IRead;
 using Calvovia.EntArch.Repository.Interfaces.Skeleton;
-using Calvovia.EntArch.Shared;
 using Calvovia.EntArch.Repository.Repository.EF.DbSets;
 using Calvovia.EntArch.Repository.Repository.EF.PullPush;
 using Microsoft.EntityFrameworkCore;

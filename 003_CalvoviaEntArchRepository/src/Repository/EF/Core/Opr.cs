@@ -1,6 +1,5 @@
 using System;
 
-using Microsoft.Data.Sqlite;
 
 using Calvovia.EntArch.Repository.Interfaces.Skeleton;
 
