@@ -14,8 +14,6 @@ public static class XRefDescription
         var elems = description.Split(';', System.StringSplitOptions.RemoveEmptyEntries);
 
         XRefElementCustomProperty? current = null;
-        // values is not reset per property, so a property without its own @VALU reuses the
-        // previous property's values.
         List<string> values = null;
         // parameters is never created, so @PRMT entries are read and discarded.
         List<string> parameters = null;
@@ -25,6 +23,7 @@ public static class XRefDescription
             if(t.StartsWith("@PROP="))
             {
                 current = new XRefElementCustomProperty(string.Empty, t.Replace("@PROP=@NAME=", string.Empty).Replace("@ENDNAME", string.Empty), Array.Empty<string>());
+                values = null;
                 parameters?.Clear();
                 continue;
             }
