@@ -15,10 +15,9 @@ namespace Calvovia.EntArch.Repository.Repository.Cache;
 /// <summary>
 /// Caching decorator over another IEntArchRepo. Writes go to the wrapped repository first, and the
 /// cache changes only when that call returns null. Reads fill the cache with whatever the
-/// repository returns. Operations that throw NotImplementedException have no cache or repository
-/// path at all.
+/// repository returns. Operations without a cache of their own pass straight to the wrapped
+/// repository.
 /// </summary>
-[Obsolete("Stále nefunguje. Nepoužívat!")]
 public class EntArchRepoCache(IEntArchRepo entArchRepo)
     : IEntArchRepo
 {
@@ -120,12 +119,8 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     private static async Task<IEnumerable<T>> GetOrAddWithCompositeKeyAsync<T>(ConcurrentDictionary<string, T> cache, Func<Task<IEnumerable<T>>> getCollection)
         where T : IHaveCompositeKey_ParentId_Name
     {
-        // Once this dictionary holds any entry, every call returns all cached values, whatever the
-        // argument, and the repository delegate is not invoked. Only the first call on an empty
-        // dictionary queries the repository.
-        if (!cache.IsEmpty) return cache.Values;
-        // The delegate runs only on the empty-cache path, so the repository call is deferred until
-        // it is needed.
+        // The cache holds the items of every parent read so far, so the repository is asked each
+        // time for the items of this call's parent.
         var collection = await getCollection();
         foreach (var item in collection)
         {
@@ -145,9 +140,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
             cache.TryAdd(compositeKey, item);
         }
 
-        // On the loading path the caller gets the repository's own collection, duplicates
-        // included, not the cache's Values. Later calls get the cache's Values, which hold one
-        // item per key.
+        // The caller gets the repository's own collection, duplicates included.
         return collection;
     }
 
@@ -157,15 +150,13 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     private static async Task<IEnumerable<T>> GetOrAddAsync<T>(ConcurrentDictionary<string, T> cache, Func<Task<IEnumerable<T>>> getCollection)
         where T : IHaveGuid
     {
-        // Same rule as the composite variant. A non-empty dictionary short-circuits the
-        // repository, and the full Values collection is returned.
-        if (!cache.IsEmpty) return cache.Values;
+        // Same rule as the composite variant.
         var collection = await getCollection();
         // Items with a Guid already present are skipped silently. The first one wins.
         foreach (var item in collection)
             cache.TryAdd(item.Guid, item);
-        // The first load returns the repository collection unchanged, so its order and any
-        // duplicates are kept. Later calls return dictionary Values in no guaranteed order.
+        // The repository collection is returned unchanged, so its order and any duplicates are
+        // kept.
         return collection;
     }
 
@@ -175,9 +166,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     private static async Task<IEnumerable<T>> GetOrAddAsync<T>(ConcurrentDictionary<int, T> cache, Func<Task<IEnumerable<T>>> getCollection)
         where T : IHaveId
     {
-        // Id-keyed twin of the Guid version. A non-empty dictionary returns all cached values
-        // without calling the repository.
-        if (!cache.IsEmpty) return cache.Values;
+        // Id-keyed twin of the Guid version.
         var collection = await getCollection();
         foreach (var item in collection)
             cache.TryAdd(item.Id, item);
@@ -222,56 +211,56 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
 
     public string SQLQuery(string sql)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SQLQuery(sql);
     }
     
     public Task<List<Pck>?> SkeletonPackagesAsync()
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SkeletonPackagesAsync();
     }
 
     public Task<List<Elm>?> SkeletonElementsAsync()
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SkeletonElementsAsync();
     }
 
     public Task<List<Dia>> SkeletonDiagramsAsync()
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SkeletonDiagramsAsync();
     }
 
     public Task<List<Att>> SkeletonAttributesAsync()
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SkeletonAttributesAsync();
     }
 
     public Task<List<Opr>> SkeletonOperationsAsync()
     {
-        throw new NotImplementedException();
+        return _entArchRepo.SkeletonOperationsAsync();
     }
 
     public Task<string> CreateAsync(EntArchElementCustomProperty entity)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.CreateAsync(entity);
     }
 
     public Task<string> UpdateAsync(EntArchElementCustomProperty entity)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.UpdateAsync(entity);
     }
 
     public Task<string> DeleteAsync(EntArchElementCustomProperty entity)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.DeleteAsync(entity);
     }
 
     public Task<(string, EntArchPackage)> CopyIntoAsync(EntArchPackage package, EntArchPackage targetPackage)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.CopyIntoAsync(package, targetPackage);
     }
     public Task<(string, EntArchElement)> CopyIntoAsync(EntArchElement element, EntArchPackage targetPackage)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.CopyIntoAsync(element, targetPackage);
     }
 
     public async Task<string> MoveIntoAsync(EntArchElement element, EntArchPackage targetPackage)
@@ -287,7 +276,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
 
     public Task<string> MoveIntoAsync(EntArchPackage package, EntArchPackage targetPackage)
     {
-        throw new NotImplementedException();
+        return _entArchRepo.MoveIntoAsync(package, targetPackage);
     }
 
     public async Task<IEnumerable<EntArchAttributeConstraint>> GetConstraintsAsync(EntArchAttribute attribute)
@@ -308,13 +297,13 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await TryUpdateAsync(_cacheAttributeTaggedValues, entity);
 
     public Task<string> CreateAsync(EntArchAttributeConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchAttributeConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchAttributeConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public async Task<EntArchAttribute> GetAttributeAsync(int id)
         => GetOrAdd(_cacheAttributes, await _entArchRepo.GetAttributeAsync(id));
@@ -352,16 +341,16 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await TryUpdateAsync(_cacheConnectorTaggedValues, entity);
 
     public Task<IEnumerable<EntArchDiagramLink>> GetDiagramLinksAsync(EntArchConnector connector) =>
-        throw new NotImplementedException();
+        _entArchRepo.GetDiagramLinksAsync(connector);
 
     public Task<string> CreateAsync(EntArchConnectorConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchConnectorConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchConnectorConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public async Task<EntArchConnector> GetConnectorAsync(int id)
         => GetOrAdd(_cacheConnectors, await _entArchRepo.GetConnectorAsync(id));
@@ -373,10 +362,10 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         => GetOrAdd(_cacheConnectors, await _entArchRepo.GetConnectorsAsync(element));
 
     public Task<IEnumerable<EntArchConnector>> GetConnectorsThatLeadFromAsync(EntArchElement element) =>
-        throw new NotImplementedException();
+        _entArchRepo.GetConnectorsThatLeadFromAsync(element);
 
     public Task<IEnumerable<EntArchConnector>> GetConnectorsThatLeadToAsync(EntArchElement element) =>
-        throw new NotImplementedException();
+        _entArchRepo.GetConnectorsThatLeadToAsync(element);
 
     public async Task<string> CreateAsync(EntArchConnector entity)
         => await TryAddAsync(_cacheConnectors, entity);
@@ -387,18 +376,18 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     public async Task<string> UpdateAsync(EntArchConnector entity)
         => await TryUpdateAsync(_cacheConnectors, entity);
 
-    public async Task<IEnumerable<(EntArchConnector, EntArchDiagramLink?)>> GetDiagramLinksAsync(EntArchDiagram diagram)
+    public async Task<IEnumerable<(EntArchConnector Connector, EntArchDiagramLink DiagramLink)>> GetDiagramLinksAsync(EntArchDiagram diagram)
     {
         var tupleList = await _entArchRepo.GetDiagramLinksAsync(diagram);
         // Select is deferred. Connectors and links are looked up in the cache only when the result
         // is enumerated, and again on every enumeration.
         return tupleList.Select(tuple =>
         {
-            var c = GetOrAdd(_cacheConnectors, tuple.connector);
+            var c = GetOrAdd(_cacheConnectors, tuple.Connector);
             // A connector without a diagram link yields a null second element, and nothing is
             // stored in _cacheDiagramConnectors for it.
-            var l = tuple.link is not null
-                ? GetOrAdd(_cacheDiagramConnectors, tuple.link) : null;
+            var l = tuple.DiagramLink is not null
+                ? GetOrAdd(_cacheDiagramConnectors, tuple.DiagramLink) : null;
             return (c, l);
         });
     }
@@ -424,7 +413,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     public async Task<string> DeleteAsync(EntArchDiagramObject entity)
     => await TryRemoveAsync(_cacheDiagramElements, entity);
 
-    public Task<EntArchDiagramObject?> TryGetDiagramObjectOnDiagramAsync(EntArchElement element, EntArchDiagram diagram) => throw new NotImplementedException();
+    public Task<EntArchDiagramObject?> TryGetDiagramObjectOnDiagramAsync(EntArchElement element, EntArchDiagram diagram) => _entArchRepo.TryGetDiagramObjectOnDiagramAsync(element, diagram);
 
     public async Task<EntArchDiagram> GetDiagramAsync(string guid)
         => GetOrAdd(_cacheDiagrams, await _entArchRepo.GetDiagramAsync(guid));
@@ -448,13 +437,13 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         => await TryUpdateAsync(_cacheDiagrams, entity);
 
     public Task<string> CreateAsync(EntArchIssue entity) =>
-            throw new NotImplementedException();
+            _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchIssue entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchIssue entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public async Task<string> CreateAsync(EntArchElementTaggedValue entity)
     => await TryAddAsync(_cacheElementTaggedValues, entity);
@@ -466,85 +455,85 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await TryRemoveAsync(_cacheElementTaggedValues, entity);
 
     public Task<string> CreateAsync(EntArchRequirement entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchRequirement entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchRequirement entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchElementConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchElementConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchElementConstraint entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchScenario entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchScenario entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchScenario entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchFile entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchFile entity) =>
-            throw new NotImplementedException();
+            _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchFile entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchEffort entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchEffort entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchEffort entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchMetric entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchMetric entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchMetric entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchRisk entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchRisk entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchRisk entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchResource entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchResource entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchResource entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchTest entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchTest entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchTest entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     #region Generování klíčů
 
@@ -582,7 +571,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
 
     public async Task<IEnumerable<EntArchElementCustomProperty>> GetCustomPropertiesAsync(EntArchElement element)
     {
-        throw new NotImplementedException();
+        return await _entArchRepo.GetCustomPropertiesAsync(element);
     }
 
     public async Task<IEnumerable<EntArchEffort>> GetEffortsAsync(EntArchElement element)
@@ -621,7 +610,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await GetOrAddWithCompositeKeyAsync(_cacheTests,
         () => _entArchRepo.GetTestsAsync(element));
 
-    public Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchElement element) => throw new NotImplementedException();
+    public Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchElement element) => _entArchRepo.GetDiagramObjectsAsync(element);
 
     public async Task<EntArchElement> GetElementAsync(string guid)
     => await GetOrAddAsync(_cacheElements, guid,
@@ -652,10 +641,10 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await TryUpdateAsync(_cacheElements, entity);
 
     public Task<EntArchElement> TryGetElementAsync(string guid) =>
-        throw new NotImplementedException();
+        _entArchRepo.TryGetElementAsync(guid);
 
     public Task<EntArchElement?> TryGetAssociatedElementAsync(int packageId) =>
-        throw new NotImplementedException();
+        _entArchRepo.TryGetAssociatedElementAsync(packageId);
 
     public async Task<IEnumerable<EntArchParameter>> GetParametersAsync(EntArchOperation operation)
     => await GetOrAddAsync(_cacheParameters, () => _entArchRepo.GetParametersAsync(operation));
@@ -700,22 +689,22 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     => await TryRemoveAsync(_cacheParameterTaggedValues, entity);
 
     public Task<string> CreateAsync(EntArchOperationPre entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchOperationPre entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchOperationPre entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public Task<string> CreateAsync(EntArchOperationPost entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.CreateAsync(entity);
 
     public Task<string> UpdateAsync(EntArchOperationPost entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.UpdateAsync(entity);
 
     public Task<string> DeleteAsync(EntArchOperationPost entity) =>
-        throw new NotImplementedException();
+        _entArchRepo.DeleteAsync(entity);
 
     public async Task<EntArchOperation> GetOperationAsync(int id)
         => GetOrAdd(_cacheOperations, await _entArchRepo.GetOperationAsync(id));
