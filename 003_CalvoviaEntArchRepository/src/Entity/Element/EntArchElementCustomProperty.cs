@@ -15,6 +15,11 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         /// </summary>
         public string Value { get; set; } = null;
 
+        /// <summary>
+        /// The id of the stored row that holds the element's custom properties.
+        /// </summary>
+        public string Id { get; set; }
+
         #region Constructors
 
         /// <summary>

@@ -70,28 +70,28 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
             StringBuilder errors = new StringBuilder();
 
             // remove dependencies without creating rubbish data
-            List<EntArchOperationTaggedValue> taggedValueDependencies = await entity.GetTaggedValuesAsync(false);
+            IEnumerable<EntArchOperationTaggedValue> taggedValueDependencies = await entity.GetTaggedValuesAsync(false);
             foreach (var taggedValue in taggedValueDependencies)
             {
                 string? result = await DeleteAsync(taggedValue);
                 if (result != null) errors.AppendLine(result);
             }
 
-            List<EntArchParameter> parameterDependencies = await entity.GetParametersAsync(false);
+            IEnumerable<EntArchParameter> parameterDependencies = await entity.GetParametersAsync(false);
             foreach (var parameter in parameterDependencies)
             {
                 string? result = await DeleteAsync(parameter);
                 if (result != null) errors.AppendLine(result);
             }
 
-            List<EntArchOperationPost> postConditionDependencie = await entity.GetPostConditionsAsync(false);
+            IEnumerable<EntArchOperationPost> postConditionDependencie = await entity.GetPostConditionsAsync(false);
             foreach (var postCondition in postConditionDependencie)
             {
                 string? result = await DeleteAsync(postCondition);
                 if (result != null) errors.AppendLine(result);
             }
 
-            List<EntArchOperationPre> preConditionDependencies = await entity.GetPreConditionsAsync(false);
+            IEnumerable<EntArchOperationPre> preConditionDependencies = await entity.GetPreConditionsAsync(false);
             foreach (var preCondition in preConditionDependencies)
             {
                 string? result = await DeleteAsync(preCondition);
@@ -122,17 +122,31 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
             return results.Select(p => EFPullPutPush.Pull(p, this, package)).ToList();
         }
 
+        // The package is joined with the element row of the same GUID, which fills its Type,
+        // Stereotype and Alias; the left join still returns a package that has no such element.
         public async Task<EntArchPackage?> GetPackageAsync(string guid)
         {
-            TPackage? package = await _dbContext.Packages.FirstOrDefaultAsync(r => r.PackageGUID == guid);
+            var pair = await (
+                from pck in _dbContext.Packages
+                join elem in _dbContext.Elements on pck.PackageGUID equals elem.ObjectGUID into elems
+                from elem in elems.DefaultIfEmpty()
+                where pck.PackageGUID == guid
+                select new EFPullPutPush.TPackageElementPair(pck, elem)
+            ).FirstOrDefaultAsync();
             // Null when no package has this GUID. The comparison is an exact string match.
-            return package is null ? null : EFPullPutPush.Pull(package, this);
+            return pair?.Pull(this);
         }
 
         public async Task<EntArchPackage?> GetPackageAsync(int id)
         {
-            TPackage? package = await _dbContext.Packages.FirstOrDefaultAsync(r => r.PackageID == id);
-            return package is null ? null : EFPullPutPush.Pull(package, this);
+            var pair = await (
+                from pck in _dbContext.Packages
+                join elem in _dbContext.Elements on pck.PackageGUID equals elem.ObjectGUID into elems
+                from elem in elems.DefaultIfEmpty()
+                where pck.PackageID == id
+                select new EFPullPutPush.TPackageElementPair(pck, elem)
+            ).FirstOrDefaultAsync();
+            return pair?.Pull(this);
         }
 
         // Top-level models are the packages whose ParentId is 0.
@@ -261,21 +275,21 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
 
             // Sub-packages are removed first by recursion, so their own contents are cleared
             // before this package's rows are touched.
-            List<EntArchPackage> packages = await entity.GetPackagesAsync(false);
+            IEnumerable<EntArchPackage> packages = await entity.GetPackagesAsync(false);
             foreach (var package in packages)
             {
                 string? result = await DeleteAsync(package);
                 if (result != null) errors.AppendLine(result);
             }
 
-            List<EntArchElement> elements = await entity.GetElementsAsync(false);
+            IEnumerable<EntArchElement> elements = await entity.GetElementsAsync(false);
             foreach (var element in elements)
             {
                 string? result = await DeleteAsync(element);
                 if (result != null) errors.AppendLine(result);
             }
 
-            List<EntArchDiagram> diagrams = await entity.GetDiagramsAsync(false);
+            IEnumerable<EntArchDiagram> diagrams = await entity.GetDiagramsAsync(false);
             foreach (var diagram in diagrams)
             {
                 string? result = await DeleteAsync(diagram);
@@ -464,7 +478,7 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
         public async Task<List<(EntArchConnector connector, EntArchDiagramLink? diagramLink)>> JoinDiagramLinkToConnectorAsync(EntArchDiagram diagram)
         {
             var q = from link in _dbContext.DiagramLinks where link.DiagramId == diagram.Id
-                join connector in _dbContext.Connectors on link.ConnectorId equals connector.ConnectorID
+                join connector in _dbContext.Connectors on link.ConnectorId equals connector.ConnectorId
                 select new { Connector = connector, DiagramLink = link };
 
             // Materialised before the mapping, because Pull cannot be translated into SQL.

@@ -60,6 +60,14 @@ public partial class EntArchRepoEF :
     IEntArchRepoSkeleton
 
 {
+    private readonly RepositoryDbContext _dbContext;
+
+    // The caller builds the context from DbContextOptions, e.g. with UseNpgsql(connectionString).
+    public EntArchRepoEF(RepositoryDbContext dbContext)
+    {
+        _dbContext = dbContext;
+    }
+
     // Put converts the model entity into a new database row; the insert is only sent when
     // SaveChangesAsync runs.
     public async Task<string?> CreateAsync(EntArchRisk entity)

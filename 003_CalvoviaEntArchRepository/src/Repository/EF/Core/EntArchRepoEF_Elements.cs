@@ -510,7 +510,7 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> CreateAsync(EntArchElementCustomProperty entity)
     {
-        // Custom properties are stored as XRefs rows and later deleted by XrefId. That id must be
+        // Custom properties are stored as XRefs rows and later deleted by their Id. That id must be
         // present on the row for the delete to work.
         var put = entity.Put();
         // The row is queued as Added and written on the save below.
@@ -535,7 +535,7 @@ public partial class EntArchRepoEF
     {
         // Prepare the entity for update by marking it as modified
         TXRef forUpdate = entity.Push();
-        // Attach throws if an XRef with this XrefId is already tracked in the context.
+        // Attach throws if an XRef with this Id is already tracked in the context.
         _dbContext.XRefs.Attach(forUpdate);
         // Every column of the XRefs row is rewritten from the pushed values.
         _dbContext.Entry(forUpdate).State = EntityState.Modified;
@@ -560,7 +560,7 @@ public partial class EntArchRepoEF
     {
         // Execute the delete operation based on the entity's ID
         int res = await _dbContext.XRefs
-            .Where(x => x.XrefId == entity.Id)
+            .Where(x => x.Id == entity.Id)
             .ExecuteDeleteAsync();
 
         // Return error message if no entities are found to delete, indicating the intended entity does not exist

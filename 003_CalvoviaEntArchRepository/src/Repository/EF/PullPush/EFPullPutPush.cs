@@ -627,11 +627,24 @@ internal static class EFPullPutPush
         return custProp.Description?.ToElementCustomProperies().Select(x => new EntArchElementCustomProperty(entArchRepo,
             custProp, parent)
         {
+            Id              = custProp.Id,
             Name            = x.Name,
             Type            = x.Type,
             Value           = string.Join(';', x.Values)
         }) ?? [];
     }
+
+    /// <summary>
+    /// Converts an entity to an Put entity: a new row of the parent element holding this one property.
+    /// </summary>
+    internal static TXRef Put(this EntArchElementCustomProperty entity) => new()
+    {
+        Id          = Guid.NewGuid().ToString("B").ToUpperInvariant(),
+        Client      = ((EntArchElement)entity.Parent).Guid,
+        Type        = "element property",
+        Name        = "CustomProperties",
+        Description = new List<XRefDescription.XRefElementCustomProperty> { new(entity.Type, entity.Name, [entity.Value]) }.ToXRefDescription()
+    };
 
     /// <summary>
     /// Converts an entity to an Put entity.
@@ -1605,8 +1618,9 @@ internal static class EFPullPutPush
     /// </summary>
     internal static EntArchPackage Pull(this TPackageElementPair pair, EntArchRepoEF entArchRepo,
         EntArchPackage? parent = null) =>
-        new(entArchRepo, pair, parent)
+        new(entArchRepo, pair.Package, parent)
         {
+            AssociatedElement = pair.Element?.Pull(entArchRepo),
             ParentId        = pair.Package.ParentId,
             Name            = pair.Package.Name            ?? string.Empty,
             Type            = pair.Element?.Type           ?? string.Empty,
