@@ -16,7 +16,7 @@ public partial class EntArchRepoEF
         // The query is loaded into a list first so that Pull, which takes this repository, runs in
         // memory. The Select is lazy, so Pull runs again each time the result is enumerated.
         return (await _dbContext.OperationTaggedValues
-            .Where(op => op.PropertyID == operation.Id)
+            .Where(op => op.ElementID == operation.Id)
             .ToListAsync())
             .Select(op => op.Pull(this, operation));
     }
@@ -35,6 +35,9 @@ public partial class EntArchRepoEF
         _dbContext.OperationTaggedValues.Add(toCreate);
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
+        entity.Id = toCreate.PropertyID;
+        entity.Guid = toCreate.EaGuid;
+        entity.Self = toCreate;
         return null;
     }
     public async Task<string?> UpdateAsync(EntArchOperationTaggedValue entity)
@@ -67,6 +70,7 @@ public partial class EntArchRepoEF
     {
         var toCreate = entity.Put();
         _dbContext.OperationPostConditions.Add(toCreate);
+        entity.Self = toCreate;
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
         return null;
@@ -94,6 +98,7 @@ public partial class EntArchRepoEF
     {
         var toCreate = entity.Put();
         _dbContext.OperationPreConditions.Add(toCreate);
+        entity.Self = toCreate;
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
         return null;
@@ -123,6 +128,8 @@ public partial class EntArchRepoEF
         _dbContext.OperationParameters.Add(toCreate);
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
+        entity.Guid = toCreate.ParamGuid;
+        entity.Self = toCreate;
         return null;
     }
     public async Task<string?> UpdateAsync(EntArchParameter entity)
@@ -170,6 +177,8 @@ public partial class EntArchRepoEF
         _dbContext.TaggedValues.Add(toCreate);
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
+        entity.Guid = toCreate.PropertyID;
+        entity.Self = toCreate;
         return null;
     }
     public async Task<string?> UpdateAsync(EntArchParameterTaggedValue entity)
@@ -183,9 +192,9 @@ public partial class EntArchRepoEF
     }
     public async Task<string?> DeleteAsync(EntArchParameterTaggedValue entity)
     {
-        // All tagged value rows whose PropertyID equals ParGuid are removed in one statement.
+        // The row is found by its own key, PropertyID, which Pull puts into Guid.
         int res = await _dbContext.TaggedValues
-            .Where(x => x.PropertyID == entity.ParGuid)
+            .Where(x => x.PropertyID == entity.Guid)
             .ExecuteDeleteAsync();
         return res == 0 ? $"No entity found with the given ID. {entity}" : null;
     }

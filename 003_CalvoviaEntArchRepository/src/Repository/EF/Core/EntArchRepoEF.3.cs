@@ -236,6 +236,8 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
         // not as an exception.
         public async Task<string?> UpdateAsync(EntArchPackage entity)
         {
+            // the element row is loaded first, so its Type, Stereotype and Alias are written too
+            await entity.GetAssociatedElementAsync();
             // push the data back
             var forUpdate = EFPullPutPush.Push(entity);
 
@@ -250,9 +252,12 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
             _dbContext.Entry(forUpdatePackage).State = EntityState.Modified;
 
             // attach the data into the database
-            _dbContext.Elements.Attach(forUpdateElement);
-            // If an instance with the same key is already tracked by this context, Attach throws.
-            _dbContext.Entry(forUpdateElement).State = EntityState.Modified;
+            if (forUpdateElement != null)
+            {
+                _dbContext.Elements.Attach(forUpdateElement);
+                // If an instance with the same key is already tracked by this context, Attach throws.
+                _dbContext.Entry(forUpdateElement).State = EntityState.Modified;
+            }
 
             // update the entity
             int result = await _dbContext.SaveChangesAsync();

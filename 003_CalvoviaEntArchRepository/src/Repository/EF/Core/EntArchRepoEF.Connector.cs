@@ -55,12 +55,20 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 
 			if (result == 0)
 				return "No changes were made to the database!";
+			entity.Id = put.ConnectorId;
+			entity.Guid = put.Ea_Guid;
+			entity.Self = put;
 			return null;
 		}
 
-		public Task<string?> UpdateAsync(EntArchConnector entity) {
+		public async Task<string?> UpdateAsync(EntArchConnector entity) {
 
-			throw new NotImplementedException();
+			var forUpdate = EFPullPutPush.Push(entity);
+			_dbContext.Connectors.Attach(forUpdate);
+			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+
+			var result = await _dbContext.SaveChangesAsync();
+			return result == 0 ? "No changes were made to the database!" : null;
 		}
 
 		/// <summary>

@@ -37,12 +37,21 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 
 			if (result == 0)
 				return "No changes were made to the database!";
+			// The instance id stands for the instance GUID the table lacks (see Pull).
+			entity.Id = put.InstanceId;
+			entity.InstanceGuid = put.InstanceId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			entity.Self = put;
 			return null;
 		}
 
-		public Task<string?> UpdateAsync(EntArchDiagramObject entity) {
+		public async Task<string?> UpdateAsync(EntArchDiagramObject entity) {
 
-			throw new NotImplementedException();
+			var forUpdate = EFPullPutPush.Push(entity);
+			_dbContext.DiagramObjects.Attach(forUpdate);
+			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+
+			var result = await _dbContext.SaveChangesAsync();
+			return result == 0 ? "No changes were made to the database!" : null;
 		}
 		/// <summary>
 		/// Matches on InstanceId, so entity.Id must hold the diagram object's instance id, not the
@@ -69,12 +78,19 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 
 			if (result == 0)
 				return "No changes were made to the database!";
+			entity.Id = put.InstanceId;
+			entity.Self = put;
 			return null;
 		}
 
-		public Task<string?> UpdateAsync(EntArchDiagramLink entity) {
+		public async Task<string?> UpdateAsync(EntArchDiagramLink entity) {
 
-			throw new NotImplementedException();
+			var forUpdate = EFPullPutPush.Push(entity);
+			_dbContext.DiagramLinks.Attach(forUpdate);
+			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+
+			var result = await _dbContext.SaveChangesAsync();
+			return result == 0 ? "No changes were made to the database!" : null;
 		}
 
 		/// <summary>

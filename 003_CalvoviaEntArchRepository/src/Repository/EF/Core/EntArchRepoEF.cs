@@ -75,6 +75,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementRisks.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         // SaveChangesAsync returns the number of rows written; zero is reported as an error
@@ -116,6 +117,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementResources.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;
@@ -150,6 +152,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementTests.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;

@@ -102,7 +102,27 @@ internal static class EFPullPutPush
             ConnectorID = diagramLink.ConnectorId,
             Id          = diagramLink.InstanceId,
             DiagramID   = diagramLink.DiagramId,
+            Geometry    = diagramLink.Geometry,
+            Path        = diagramLink.Path,
+            Style       = diagramLink.Style,
+            IsHidden    = diagramLink.Hidden.ValueToBool(),
         };
+    }
+
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TDiagramLinks Push(this EntArchDiagramLink entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var diagramLink = (TDiagramLinks)entity.Self;
+        diagramLink.ConnectorId = entity.ConnectorID;
+        diagramLink.DiagramId   = entity.DiagramID;
+        diagramLink.Geometry    = entity.Geometry;
+        diagramLink.Path        = entity.Path;
+        diagramLink.Style       = entity.Style;
+        diagramLink.Hidden      = entity.IsHidden ? 1 : 0;
+        return diagramLink;
     }
 
     /// <summary>
@@ -117,6 +137,7 @@ internal static class EFPullPutPush
             Geometry    = diagramLink.Geometry,
             Path        = diagramLink.Path,
             Style       = diagramLink.Style,
+            Hidden      = diagramLink.IsHidden ? 1 : 0,
         };
     }
 
@@ -130,10 +151,11 @@ internal static class EFPullPutPush
         EntArchDiagram? diagram = null, EntArchElement? element = null)
     {
         // Missing rectangle coordinates and sequence become 0 and a missing style becomes empty.
-        // Put writes only the element, diagram and style, so the geometry is not inserted.
+        // The table has no instance GUID, so the instance id, unique in the model, stands for it.
         return new EntArchDiagramObject(entArchRepo, diagramObject, diagram, element)
         {
             Id        = diagramObject.InstanceId,
+            InstanceGuid = diagramObject.InstanceId.ToString(CultureInfo.InvariantCulture),
             Bottom    = diagramObject.RectBottom  ?? 0,
             DiagramID = diagramObject.DiagramId,
             ElementID = diagramObject.ObjectId,
@@ -155,7 +177,30 @@ internal static class EFPullPutPush
             ObjectId    = diagramObject.ElementID,
             DiagramId   = diagramObject.DiagramID,
             ObjectStyle = diagramObject.Style,
+            RectLeft    = diagramObject.Left,
+            RectTop     = diagramObject.Top,
+            RectRight   = diagramObject.Right,
+            RectBottom  = diagramObject.Bottom,
+            Sequence    = diagramObject.Sequence,
         };
+    }
+
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TDiagramObjects Push(this EntArchDiagramObject entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var diagramObject = (TDiagramObjects)entity.Self;
+        diagramObject.ObjectId    = entity.ElementID;
+        diagramObject.DiagramId   = entity.DiagramID;
+        diagramObject.ObjectStyle = entity.Style;
+        diagramObject.RectLeft    = entity.Left;
+        diagramObject.RectTop     = entity.Top;
+        diagramObject.RectRight   = entity.Right;
+        diagramObject.RectBottom  = entity.Bottom;
+        diagramObject.Sequence    = entity.Sequence;
+        return diagramObject;
     }
 
 
@@ -175,6 +220,33 @@ internal static class EFPullPutPush
             Notes       = taggedValue.Notes    ?? string.Empty,
             Value       = taggedValue.TagValue ?? string.Empty,
             ParentId    = taggedValue.ElementId,
+        };
+    }
+
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TAttributeTag Push(this EntArchAttributeTaggedValue entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var taggedValue = (TAttributeTag)entity.Self;
+        taggedValue.Property    = entity.Name;
+        taggedValue.Notes       = entity.Notes;
+        taggedValue.TagValue    = entity.Value;
+        return taggedValue;
+    }
+
+    /// <summary>
+    /// Converts an entity to an Put entity.
+    /// </summary>
+    internal static TAttributeTag Put(this EntArchAttributeTaggedValue entity)
+    {
+        return new TAttributeTag
+        {
+            ElementId   = entity.ParentId,
+            Property    = entity.Name,
+            Notes       = entity.Notes,
+            TagValue    = entity.Value
         };
     }
 
@@ -200,6 +272,7 @@ internal static class EFPullPutPush
             Container         = attribute.Container    ?? string.Empty,
             Containment       = attribute.Containment  ?? string.Empty,
             Default           = attribute.Default      ?? string.Empty,
+            TreePos           = attribute.Pos          ?? 0,
         };
     }
 
@@ -222,6 +295,7 @@ internal static class EFPullPutPush
         attribute.Container       = entity.Container;
         attribute.Containment     = entity.Containment;
         attribute.Default         = entity.Default;
+        attribute.Pos             = entity.TreePos;
         return attribute;
     }
 
@@ -242,6 +316,7 @@ internal static class EFPullPutPush
             Container       = attribute.Container   ?? string.Empty,
             Containment     = attribute.Containment ?? string.Empty,
             Default         = attribute.Default     ?? string.Empty,
+            Pos             = attribute.TreePos,
         };
     }
 
@@ -282,6 +357,18 @@ internal static class EFPullPutPush
         };
     }
 
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TAttributeConstraint Push(this EntArchAttributeConstraint entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var constraint = (TAttributeConstraint)entity.Self;
+        constraint.Notes    = entity.Notes;
+        constraint.Type     = entity.Type;
+        return constraint;
+    }
+
 
     // CONNECTOR
     
@@ -301,7 +388,27 @@ internal static class EFPullPutPush
             Direction   = connector.Direction ?? "",
             Guid        = connector.Ea_Guid,
             Stereotype  = connector.Stereotype ?? "",
+            Name        = connector.Name ?? "",
+            Notes       = connector.Notes ?? "",
         };
+    }
+
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TConnector Push(this EntArchConnector entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var connector = (TConnector)entity.Self;
+        connector.Connector_Type   = entity.Type;
+        connector.Start_ObjectID   = entity.StartId;
+        connector.End_ObjectID     = entity.EndId;
+        connector.DiagramId        = entity.DiagramId;
+        connector.Direction        = entity.Direction;
+        connector.Stereotype       = entity.Stereotype;
+        connector.Name             = entity.Name;
+        connector.Notes            = entity.Notes;
+        return connector;
     }
 
     /// <summary>
@@ -317,6 +424,8 @@ internal static class EFPullPutPush
             DiagramId        = connector.DiagramId,
             Direction        = connector.Direction,
             Stereotype       = connector.Stereotype,
+            Name             = connector.Name,
+            Notes            = connector.Notes,
         };
     }
 
@@ -353,6 +462,18 @@ internal static class EFPullPutPush
         };
     }
 
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TConnectorConstraint Push(this EntArchConnectorConstraint entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var constraint = (TConnectorConstraint)entity.Self;
+        constraint.ConstraintType   = entity.Type;
+        constraint.Notes            = entity.Notes;
+        return constraint;
+    }
+
 
     // CONNECTOR TAGGED VALUE
     
@@ -385,6 +506,19 @@ internal static class EFPullPutPush
             Notes       = taggedValue.Notes,
             Value       = taggedValue.Value
         };
+    }
+
+    /// <summary>
+    /// Converts an entity to an Push entity.
+    /// </summary>
+    internal static TConnectorTag Push(this EntArchConnectorTaggedValue entity)
+    {
+        if (entity.Self == null) throw new InvalidOperationException();
+        var taggedValue = (TConnectorTag)entity.Self;
+        taggedValue.Property    = entity.Name;
+        taggedValue.Notes       = entity.Notes;
+        taggedValue.Value       = entity.Value;
+        return taggedValue;
     }
 
     
@@ -550,12 +684,17 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObject Put(this EntArchElement entity)
     {
-        // An insert sets only name, type, parent and package. The identity and the rest of the
-        // columns are left at the row type's defaults.
+        // An insert sets name, type, notes, stereotype, alias, position, classifier, parent and
+        // package. The identity and the rest of the columns are left at the row type's defaults.
         return new TObject
         {
             Name                    = entity.Name,
             Type                    = entity.Type,
+            Note                    = entity.Notes,
+            Stereotype              = entity.Stereotype,
+            Alias                   = entity.Alias,
+            Tpos                    = entity.TreePos,
+            Classifier              = entity.ClassifierID,
             ParentId                = entity.ParentId,
             PackageID               = entity.PackageId
         };
@@ -907,6 +1046,7 @@ internal static class EFPullPutPush
     {
         return new EntArchRequirement(entArchRepo, entity, parent)
         {
+            Id              = entity.RequireID,
             Name            = entity.Requirement      ?? string.Empty,
             Notes           = entity.Notes            ?? string.Empty,
             Type            = entity.ReqType          ?? string.Empty,
@@ -1718,13 +1858,16 @@ internal static class EFPullPutPush
         package.Version        = entity.Version;
         package.Xmlpath        = entity.XMLPath;
 
-        // The package's element row is read from AssociatedElement.Self and cast without a null
-        // check. The package and its element row are updated together and returned as a pair, so
-        // both edits reach the same save.
-        var objPackage = (TObject)entity.AssociatedElement.Self;
-        objPackage.Type        = entity.Type;
-        objPackage.Stereotype  = entity.Stereotype;
-        objPackage.Alias       = entity.Alias;
+        // The package's element row is read from AssociatedElement.Self; a package without one
+        // gives a null Element. The package and its element row are updated together and returned
+        // as a pair, so both edits reach the same save.
+        var objPackage = entity.AssociatedElement?.Self as TObject;
+        if (objPackage != null)
+        {
+            objPackage.Type        = entity.Type;
+            objPackage.Stereotype  = entity.Stereotype;
+            objPackage.Alias       = entity.Alias;
+        }
 
         return new TPackageElementPair(package, objPackage);
     }
