@@ -141,4 +141,67 @@ public class EFRepositoryTests
         Assert.Empty(await c1.GetOperationsAsync());
         Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_attributetag").Split("<n>")[1][..1]);
     }
+
+    [Fact]
+    public async Task R4_element_and_package_leaves()
+    {
+        using var m = await ModelAsync();
+        var c = m.C1;
+        await c.InsertTagAsync("owner", "ann");
+        await c.InsertTagAsync("tier", "2");
+        await c.InsertConstraintAsync("unique");
+        await c.InsertIssueAsync("slow", "bob");
+        await c.InsertFeature("faster");
+        await c.InsertRequirementAsync("R-1", "must");
+        await c.InsertScenarioAsync("happy");
+        await c.InsertFileAsync("http://x", FileType.WebAddress);
+        await c.InsertEffortAsync("design", time: 3);
+        await c.InsertMetricAsync("loc", weight: 2);
+        await c.InsertRiskAsync("late", weight: 1);
+        await c.InsertResourceAsync("eve", "dev");
+        await c.InsertTestAsync("t1");
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = c, Name = "color", Type = "String", Value = "red" }));
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = c, Name = "size", Type = "Integer", Value = "3" }));
+        await m.A.InsertTagAsync("ptag", "p");
+        await m.A.InsertRiskAsync("prisk");
+
+        var r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Equal(["ann", "2"], (await r.GetTaggedValuesAsync()).Select(t => t.Value));
+        Assert.Equal("unique", Assert.Single(await r.GetConstraintsAsync()).Name);
+        Assert.Equal(["faster", "slow"], (await r.GetIssuesAsync()).Select(i => i.Name).Order());
+        Assert.Equal("R-1", Assert.Single(await r.GetRequirementsAsync()).Name);
+        Assert.Equal("happy", Assert.Single(await r.GetScenariosAsync()).Name);
+        Assert.Equal("http://x", Assert.Single(await r.GetFilesAsync()).Name);
+        Assert.Equal(3, Assert.Single(await r.GetEffortsAsync()).Time);
+        Assert.Equal(2, Assert.Single(await r.GetMetricsAsync()).Weight);
+        Assert.Equal("late", Assert.Single(await r.GetRisksAsync()).Name);
+        Assert.Equal("dev", Assert.Single(await r.GetResourcesAsync()).Role);
+        Assert.Equal("t1", Assert.Single(await r.GetTestsAsync()).Name);
+        Assert.Equal(["color=red", "size=3"], (await r.GetCustomPropertiesAsync()).Select(p => $"{p.Name}={p.Value}"));
+        var a = (await m.Fresh().GetPackageAsync(m.A.Id))!;
+        Assert.Equal("p", (await a.GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("prisk", (await a.GetRisksAsync()).Single().Name);
+
+        await r.UpdateTagAsync("tier", "3");
+        var risk = (await r.GetRisksAsync()).Single();
+        risk.Notes = "soon";
+        Assert.Null(await risk.UpdateAsync());
+        var color = (await r.GetCustomPropertiesAsync()).First();
+        color.Value = "blue";
+        Assert.Null(await color.UpdateAsync());
+        r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Equal("3", (await r.GetTagByName("tier")).Value);
+        Assert.Equal("soon", (await r.GetRisksAsync()).Single().Notes);
+        Assert.Equal("blue", (await r.GetCustomPropertiesAsync()).First().Value);
+
+        foreach (var leaf in new EntArchWhatever[] { (await r.GetTaggedValuesAsync()).First(), (await r.GetIssuesAsync()).First(),
+                     (await r.GetRequirementsAsync()).Single(), (await r.GetTestsAsync()).Single(), (await r.GetResourcesAsync()).Single() })
+            Assert.Null(await leaf.DeleteAsync());
+        r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Single(await r.GetTaggedValuesAsync());
+        Assert.Single(await r.GetIssuesAsync());
+        Assert.Empty(await r.GetRequirementsAsync());
+        Assert.Empty(await r.GetTestsAsync());
+        Assert.Empty(await r.GetResourcesAsync());
+    }
 }

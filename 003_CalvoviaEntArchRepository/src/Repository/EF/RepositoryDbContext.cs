@@ -141,6 +141,11 @@ public class RepositoryDbContext : DbContext
                         // Columns named "Constraint" and "Default" keep their mixed case. The
                         // match is case-sensitive, so a column already mapped as "constraint"
                         // would still be lowercased.
+                        // The model's dates are local or unspecified, which Npgsql writes only to
+                        // columns without time zone.
+                        if (property.ClrType == typeof(DateTime) || property.ClrType == typeof(DateTime?))
+                            property.SetColumnType("timestamp without time zone");
+
                         if(propertyName == null || propertyName == "Constraint" || propertyName == "Default") continue;
                         
                         property.SetColumnName(propertyName.ToLower());

@@ -246,6 +246,13 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
                 if (result is not null)
                     errors.AppendLine(result);
             }
+            var customProperties = await entity.GetCustomPropertiesAsync(false);
+            foreach (var customProperty in customProperties)
+            {
+                var result = await DeleteAsync(customProperty);
+                if (result is not null)
+                    errors.AppendLine(result);
+            }
 
             // ExecuteDeleteAsync issues the delete directly in the database, bypassing the change
             // tracker, so an instance of this row already tracked by the context stays tracked.

@@ -5,6 +5,7 @@ using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
+using Calvovia.EntArch.Repository.Extensions.XRef;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo.IRead;
 using Calvovia.EntArch.Repository.Interfaces.Skeleton;
@@ -519,8 +520,12 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> CreateAsync(EntArchElementCustomProperty entity)
     {
-        // Custom properties are stored as XRefs rows and later deleted by their Id. That id must be
-        // present on the row for the delete to work.
+        // All custom properties of an element share one XRefs row, so a property of an element
+        // that has the row already is added to it.
+        entity.Self = await _dbContext.XRefs.SingleOrDefaultAsync(xref => xref.Client == ((EntArchElement)entity.Parent).Guid && xref.Type == "element property" && xref.Name == "CustomProperties");
+        if (entity.Self != null)
+            return await UpdateAsync(entity);
+
         var put = entity.Put();
         // The row is queued as Added and written on the save below.
         _dbContext.XRefs.Add(put);
@@ -533,6 +538,7 @@ public partial class EntArchRepoEF
         if (result == 0)
             return "No changes were made to the database!";
 
+        entity.Id = put.Id;
         return null; // Success indication
     }
     /// <summary>
@@ -568,6 +574,15 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation, returning an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> DeleteAsync(EntArchElementCustomProperty entity)
     {
+        // The shared row keeps the element's other properties; only the last one takes the row.
+        var properties = ((TXRef)entity.Self!).Description.ToElementCustomProperies();
+        properties.RemoveAll(x => x.Name == entity.Name);
+        if (properties.Count > 0)
+        {
+            ((TXRef)entity.Self!).Description = properties.ToXRefDescription();
+            return await _dbContext.SaveChangesAsync() == 0 ? "No changes were made to the database!" : null;
+        }
+
         // Execute the delete operation based on the entity's ID
         int res = await _dbContext.XRefs
             .Where(x => x.Id == entity.Id)
