@@ -204,4 +204,46 @@ public class EFRepositoryTests
         Assert.Empty(await r.GetTestsAsync());
         Assert.Empty(await r.GetResourcesAsync());
     }
+
+    [Fact]
+    public async Task R5_connectors_with_leaves_and_queries()
+    {
+        using var m = await ModelAsync();
+        var c3 = await m.A.InsertElementAsync("C3", "Class");
+        var obj = new EntArchElement { Name = "o", Type = "Object", ClassifierGuid = m.C2.Guid };
+        Assert.Null(await m.A.InsertAsync(obj));
+        var serving = await m.C1.ConnectElementAsync(m.C2, "Association", "ArchiMate_Serving", "serves");
+        await m.C2.ConnectElementAsync(m.C1, "Dependency", "ArchiMate_Access");
+        await c3.ConnectElementAsync(m.C1, "Generalization");
+        await serving.InsertTagAsync("rate", "1");
+        await serving.InsertConstraintAsync("always");
+
+        var repo = m.Fresh();
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        var c2 = (await repo.GetElementAsync(m.C2.Id))!;
+        Assert.Equal(3, (await c1.GetConnectorsAsync()).Count());
+        var conn = (await repo.GetConnectorAsync(serving.Guid))!;
+        Assert.Equal(("serves", "C1", "C2"), (conn.Name, conn.StartElement.Name, conn.EndElement.Name));
+        Assert.Equal("1", (await conn.GetTagByName("rate")).Value);
+        Assert.Equal("always", Assert.Single(await conn.GetConstraintsAsync()).Name);
+        Assert.Equal(["C1"], (await c2.GetStartElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C2"], (await c1.GetEndElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C1"], (await (await repo.GetElementAsync(c3.Id))!.GetBaseClassesAsync()).Select(e => e.Name));
+        Assert.Equal(["C3"], (await c1.GetLeafClassesAsync()).Select(e => e.Name));
+        var decorated = await c2.GetDecoratedElementsAsync();
+        Assert.Equal(["C1"], decorated.Supported.Select(e => e.Name));
+        Assert.Equal(["C1"], decorated.Output.Select(e => e.Name));
+        Assert.Equal("o :C2", await (await repo.GetElementAsync(obj.Id))!.GetNameWithClassifier());
+
+        conn.Name = "serves2";
+        Assert.Null(await conn.UpdateAsync());
+        await conn.UpdateTagAsync("rate", "2");
+        repo = m.Fresh();
+        var fresh = (await repo.GetConnectorAsync(serving.Id))!;
+        Assert.Equal(("serves2", "2"), (fresh.Name, (await fresh.GetTagByName("rate")).Value));
+        Assert.Null(await repo.DeleteAsync((await fresh.GetConstraintsAsync()).Single()));
+        Assert.Null(await fresh.DeleteAsync());
+        Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));
+        Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_connectortag").Split("<n>")[1][..1]);
+    }
 }

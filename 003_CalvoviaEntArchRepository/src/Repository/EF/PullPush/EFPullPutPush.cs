@@ -695,6 +695,7 @@ internal static class EFPullPutPush
             Alias                   = entity.Alias,
             Tpos                    = entity.TreePos,
             Classifier              = entity.ClassifierID,
+            Classifier_guid         = entity.ClassifierGuid,
             ParentId                = entity.ParentId,
             PackageID               = entity.PackageId
         };
