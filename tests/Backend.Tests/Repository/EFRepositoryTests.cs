@@ -246,4 +246,41 @@ public class EFRepositoryTests
         Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));
         Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_connectortag").Split("<n>")[1][..1]);
     }
+
+    [Fact]
+    public async Task R6_diagram_objects_and_links()
+    {
+        using var m = await ModelAsync();
+        await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(10, 20, 100, 50), "BCol=1;");
+        var o2 = await m.Diagram.AddObjectAsync(m.C2, 2, new Rectangle(200, 20, 100, 50), "");
+        var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
+        await m.Diagram.AddLinkAsync(conn, false, "EDGE=2;", "Mode=3;", "150:-40;");
+        Assert.Equal(2, (await m.Diagram.GetDiagramObjectsAsync()).Count());
+
+        var repo = m.Fresh();
+        var diagram = (await repo.GetDiagramAsync(m.Diagram.Id))!;
+        var objects = (await diagram.GetDiagramObjectsAsync()).OrderBy(o => o.Sequence).ToList();
+        Assert.Equal([(10, -20, 110, -70, "BCol=1;"), (200, -20, 300, -70, "")], objects.Select(o => (o.Left, o.Top, o.Right, o.Bottom, o.Style)));
+        Assert.Equal(2, objects.Select(o => o.InstanceGuid).Distinct().Count());
+        Assert.Equal(o2.InstanceGuid, objects[1].InstanceGuid);
+        var (connector, link) = Assert.Single(await diagram.GetDiagramLinksAsync());
+        Assert.Equal((conn.Id, "EDGE=2;", "150:-40;"), (connector.Id, link.Geometry, link.Path));
+        Assert.Equal(10, (await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, diagram))!.Left);
+        Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, await m.B.InsertDiagramAsync("E", "Logical")));
+        Assert.Equal(diagram.Id, Assert.Single(await (await repo.GetElementAsync(m.C2.Id))!.GetDiagramObjects()).DiagramID);
+        Assert.Equal("Mode=3;", Assert.Single(await repo.GetWrappedEntArchDiagramLinks(diagram)).Style);
+        Assert.Equal(diagram.Id, Assert.Single(await connector.GetDiagramLinksAsync()).DiagramID);
+
+        objects[0].Left = 30;
+        link.Geometry = "EDGE=4;";
+        Assert.Null(await objects[0].UpdateAsync());
+        Assert.Null(await link.UpdateAsync());
+        Assert.Null(await objects[1].DeleteAsync());
+        diagram = (await m.Fresh().GetDiagramAsync(m.Diagram.Id))!;
+        Assert.Equal(30, Assert.Single(await diagram.GetDiagramObjectsAsync()).Left);
+        Assert.Equal("EDGE=4;", Assert.Single(await diagram.GetDiagramLinksAsync()).DiagramLink.Geometry);
+
+        Assert.Null(await diagram.DeleteAsync());
+        Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));
+    }
 }
