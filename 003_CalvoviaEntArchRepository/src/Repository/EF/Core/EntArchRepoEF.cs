@@ -60,6 +60,14 @@ public partial class EntArchRepoEF :
     IEntArchRepoSkeleton
 
 {
+    private readonly RepositoryDbContext _dbContext;
+
+    // The caller builds the context from DbContextOptions, e.g. with UseNpgsql(connectionString).
+    public EntArchRepoEF(RepositoryDbContext dbContext)
+    {
+        _dbContext = dbContext;
+    }
+
     // Put converts the model entity into a new database row; the insert is only sent when
     // SaveChangesAsync runs.
     public async Task<string?> CreateAsync(EntArchRisk entity)
@@ -67,6 +75,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementRisks.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         // SaveChangesAsync returns the number of rows written; zero is reported as an error
@@ -108,6 +117,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementResources.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;
@@ -142,6 +152,7 @@ public partial class EntArchRepoEF :
         var element = EFPullPutPush.Put(entity);
 
         _dbContext.ElementTests.Add(element);
+        entity.Self = element;
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;
