@@ -395,7 +395,7 @@ namespace Calvovia.EntArch.Repository.Repository
                 HiddenLabels = dcom.HiddenLabels,
                 IsHidden = dcom.IsHidden,
                 LineColor = dcom.LineColor,
-                LineStyle = dcom.LineStyle,
+                LineStyle = (LineStyle)dcom.LineStyle,
                 LineWidth = dcom.LineWidth,
                 Path = dcom.Path,
                 SourceInstanceUID = dcom.SourceInstanceUID,
@@ -419,7 +419,7 @@ namespace Calvovia.EntArch.Repository.Repository
             dcom.HiddenLabels = diagramLink.HiddenLabels;
             dcom.IsHidden = diagramLink.IsHidden;
             dcom.LineColor = diagramLink.LineColor;
-            dcom.LineStyle = diagramLink.LineStyle;
+            dcom.LineStyle = (LinkLineStyle)diagramLink.LineStyle;
             dcom.LineWidth = diagramLink.LineWidth;
             dcom.Path = diagramLink.Path;
             dcom.SuppressSegment = diagramLink.SuppressSegment;
@@ -552,6 +552,7 @@ namespace Calvovia.EntArch.Repository.Repository
         internal static EntArchIssue Pull(this EA.Issue dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
             new (entArchRepo, dcomObject, parent)
             {
+                Name = dcomObject.Name,
                 Type = dcomObject.Type,
                 DateReported = DateOnly.FromDateTime(dcomObject.DateReported),
                 DateResolved = DateOnly.FromDateTime(dcomObject.DateResolved),
@@ -570,6 +571,7 @@ namespace Calvovia.EntArch.Repository.Repository
         /// </summary>
         internal static void Push(this EntArchIssue element, EA.Issue dcomObject)
         {
+            dcomObject.Name = element.Name;
             // Pull converts both dcom dates with DateOnly.FromDateTime, which drops the time of
             // day. A pull followed by a push therefore always writes midnight times.
             dcomObject.Type = element.Type;
@@ -885,6 +887,274 @@ namespace Calvovia.EntArch.Repository.Repository
         internal static void Push(this ITaggedValue element, ParamTag dcomObject)
         {
             dcomObject.Value = element.Value;
+        }
+
+        /// <summary>
+        /// Writes the name, type and notes of an attribute constraint.
+        /// </summary>
+        internal static void Push(this EntArchAttributeConstraint constraint, EA.AttributeConstraint dcomObject)
+        {
+            dcomObject.Name = constraint.Name;
+            dcomObject.Type = constraint.Type;
+            dcomObject.Notes = constraint.Notes;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchConnectorConstraint"/> from the <see cref="EA.ConnectorConstraint"/> dcom item.
+        /// </summary>
+        internal static EntArchConnectorConstraint Pull(this EA.ConnectorConstraint dcomObject, IEntArchRepo entArchRepo, EntArchConnector parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+            };
+
+        internal static void Push(this EntArchConnectorConstraint constraint, EA.ConnectorConstraint dcomObject)
+        {
+            dcomObject.Name = constraint.Name;
+            dcomObject.Type = constraint.Type;
+            dcomObject.Notes = constraint.Notes;
+        }
+
+        /// <summary>
+        /// Gets a pre- or post-condition from the <see cref="EA.MethodConstraint"/> dcom item.
+        /// </summary>
+        internal static T Pull<T>(this EA.MethodConstraint dcomObject, T constraint) where T : EntArchOperationConstraint
+        {
+            constraint.Name = dcomObject.Name;
+            constraint.Type = dcomObject.Type;
+            constraint.Notes = dcomObject.Notes;
+            return constraint;
+        }
+
+        internal static void Push(this EntArchOperationConstraint constraint, EA.MethodConstraint dcomObject)
+        {
+            dcomObject.Name = constraint.Name;
+            dcomObject.Type = constraint.Type;
+            dcomObject.Notes = constraint.Notes;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchElementConstraint"/> from the <see cref="EA.Constraint"/> dcom item.
+        /// </summary>
+        internal static EntArchElementConstraint Pull(this EA.Constraint dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Status = dcomObject.Status,
+                Weight = dcomObject.Weight,
+            };
+
+        internal static void Push(this EntArchElementConstraint constraint, EA.Constraint dcomObject)
+        {
+            dcomObject.Name = constraint.Name;
+            dcomObject.Type = constraint.Type;
+            dcomObject.Notes = constraint.Notes;
+            dcomObject.Status = constraint.Status;
+            dcomObject.Weight = constraint.Weight;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchEffort"/> from the <see cref="EA.Effort"/> dcom item.
+        /// </summary>
+        internal static EntArchEffort Pull(this EA.Effort dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Time = dcomObject.Time,
+            };
+
+        internal static void Push(this EntArchEffort effort, EA.Effort dcomObject)
+        {
+            dcomObject.Name = effort.Name;
+            dcomObject.Type = effort.Type;
+            dcomObject.Notes = effort.Notes;
+            dcomObject.Time = effort.Time;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchFile"/> from the <see cref="EA.File"/> dcom item.
+        /// </summary>
+        internal static EntArchFile Pull(this EA.File dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                FileDate = dcomObject.FileDate,
+                Size = dcomObject.Size,
+            };
+
+        internal static void Push(this EntArchFile file, EA.File dcomObject)
+        {
+            dcomObject.Name = file.Name;
+            dcomObject.Type = file.Type;
+            dcomObject.Notes = file.Notes;
+            dcomObject.FileDate = file.FileDate;
+            dcomObject.Size = file.Size;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchMetric"/> from the <see cref="EA.Metric"/> dcom item.
+        /// </summary>
+        internal static EntArchMetric Pull(this EA.Metric dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Weight = dcomObject.Weight,
+            };
+
+        internal static void Push(this EntArchMetric metric, EA.Metric dcomObject)
+        {
+            dcomObject.Name = metric.Name;
+            dcomObject.Type = metric.Type;
+            dcomObject.Notes = metric.Notes;
+            dcomObject.Weight = metric.Weight;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchRequirement"/> from the <see cref="EA.Requirement"/> dcom item.
+        /// </summary>
+        internal static EntArchRequirement Pull(this EA.Requirement dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Difficulty = dcomObject.Difficulty,
+                Priority = dcomObject.Priority,
+                Stability = dcomObject.Stability,
+                Status = dcomObject.Status,
+                LastUpdate = dcomObject.LastUpdate,
+            };
+
+        internal static void Push(this EntArchRequirement requirement, EA.Requirement dcomObject)
+        {
+            dcomObject.Name = requirement.Name;
+            dcomObject.Type = requirement.Type;
+            dcomObject.Notes = requirement.Notes;
+            dcomObject.Difficulty = requirement.Difficulty;
+            dcomObject.Priority = requirement.Priority;
+            dcomObject.Stability = requirement.Stability;
+            dcomObject.Status = requirement.Status;
+            dcomObject.LastUpdate = requirement.LastUpdate;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchResource"/> from the <see cref="EA.Resource"/> dcom item. The
+        /// dates drop their time of day, as the issue dates do.
+        /// </summary>
+        internal static EntArchResource Pull(this EA.Resource dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Role = dcomObject.Role,
+                Notes = dcomObject.Notes,
+                History = dcomObject.History,
+                Time = dcomObject.Time,
+                ActualHours = dcomObject.ActualHours,
+                ExpectedHours = dcomObject.ExpectedHours,
+                PercentComplete = (short)dcomObject.PercentComplete,
+                DateStart = DateOnly.FromDateTime(dcomObject.DateStart),
+                DateEnd = DateOnly.FromDateTime(dcomObject.DateEnd),
+            };
+
+        internal static void Push(this EntArchResource resource, EA.Resource dcomObject)
+        {
+            dcomObject.Name = resource.Name;
+            dcomObject.Role = resource.Role;
+            dcomObject.Notes = resource.Notes;
+            dcomObject.History = resource.History;
+            dcomObject.Time = resource.Time;
+            dcomObject.ActualHours = resource.ActualHours;
+            dcomObject.ExpectedHours = resource.ExpectedHours;
+            dcomObject.PercentComplete = resource.PercentComplete ?? 0;
+            dcomObject.DateStart = resource.DateStart.ToDateTime(TimeOnly.MinValue);
+            dcomObject.DateEnd = resource.DateEnd.ToDateTime(TimeOnly.MinValue);
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchRisk"/> from the <see cref="EA.Risk"/> dcom item.
+        /// </summary>
+        internal static EntArchRisk Pull(this EA.Risk dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Weight = dcomObject.Weight,
+            };
+
+        internal static void Push(this EntArchRisk risk, EA.Risk dcomObject)
+        {
+            dcomObject.Name = risk.Name;
+            dcomObject.Type = risk.Type;
+            dcomObject.Notes = risk.Notes;
+            dcomObject.Weight = risk.Weight;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchScenario"/> from the <see cref="EA.Scenario"/> dcom item.
+        /// </summary>
+        internal static EntArchScenario Pull(this EA.Scenario dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Guid = dcomObject.ScenarioGUID,
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                XMLContent = dcomObject.XMLContent,
+                Weight = dcomObject.Weight,
+            };
+
+        internal static void Push(this EntArchScenario scenario, EA.Scenario dcomObject)
+        {
+            dcomObject.Name = scenario.Name;
+            dcomObject.Type = scenario.Type;
+            dcomObject.Notes = scenario.Notes;
+            dcomObject.XMLContent = scenario.XMLContent;
+            dcomObject.Weight = scenario.Weight;
+        }
+
+        /// <summary>
+        /// Gets a <see cref="EntArchTest"/> from the <see cref="EA.Test"/> dcom item.
+        /// </summary>
+        internal static EntArchTest Pull(this EA.Test dcomObject, IEntArchRepo entArchRepo, EntArchElement parent) =>
+            new (entArchRepo, dcomObject, parent)
+            {
+                Name = dcomObject.Name,
+                Type = dcomObject.Type,
+                Notes = dcomObject.Notes,
+                Status = dcomObject.Status,
+                AcceptanceCriteria = dcomObject.AcceptanceCriteria,
+                CheckedBy = dcomObject.CheckedBy,
+                RunBy = dcomObject.RunBy,
+                Input = dcomObject.Input,
+                TestResults = dcomObject.TestResults,
+                Class = dcomObject.Class,
+                DateRun = dcomObject.DateRun,
+            };
+
+        internal static void Push(this EntArchTest test, EA.Test dcomObject)
+        {
+            dcomObject.Name = test.Name;
+            dcomObject.Type = test.Type;
+            dcomObject.Notes = test.Notes;
+            dcomObject.Status = test.Status;
+            dcomObject.AcceptanceCriteria = test.AcceptanceCriteria;
+            dcomObject.CheckedBy = test.CheckedBy;
+            dcomObject.RunBy = test.RunBy;
+            dcomObject.Input = test.Input;
+            dcomObject.TestResults = test.TestResults;
+            dcomObject.Class = test.Class;
+            dcomObject.DateRun = test.DateRun ?? default;
         }
     }
 }

@@ -93,6 +93,87 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
             return null;
         }
 
+        public Task<string> MoveIntoAsync(EntArchPackage package, EntArchPackage targetPackage) => Task.FromResult(MoveInto(package, targetPackage));
+
+        /// <summary>
+        /// Moves a package under another package by setting its parent id on the tool object, in
+        /// the same way as the element move.
+        /// </summary>
+        private string MoveInto(EntArchPackage package, EntArchPackage targetPackage)
+        {
+            var collection = ParentDcom(package)?.Packages;
+            if (collection == null) return "???";
+            for (short i = 0; i < collection.Count; i++)
+            {
+                if (collection.GetAt(i) is Package child && child.PackageID == package.Id)
+                {
+                    child.ParentID = targetPackage.Id;
+                    if (child.Update()) break;
+                    return child.GetLastError();
+                }
+            }
+            collection.Refresh();
+            package.Parent = targetPackage;
+            return null;
+        }
+
+        public Task<(string, EntArchPackage)> CopyIntoAsync(EntArchPackage package, EntArchPackage targetPackage) => Task.FromResult(CopyInto(package, targetPackage));
+
+        /// <summary>
+        /// Copies the package with its packages and elements into the target, through the same
+        /// creates as new entities. The children are read before the copy is made, so a package
+        /// copied into itself is not copied again. The first error stops the copy.
+        /// </summary>
+        private (string, EntArchPackage) CopyInto(EntArchPackage package, EntArchPackage targetPackage)
+        {
+            var packages = GetPackages(package).ToList();
+            var elements = GetElements(package).ToList();
+            var copy = (EntArchPackage)package.Clone();
+            copy.Repository = this;
+            copy.Parent = targetPackage;
+            var message = Create(copy);
+            foreach (var child in packages) message ??= CopyInto(child, copy).Item1;
+            foreach (var element in elements) message ??= CopyInto(element, copy).Item1;
+            return (message, copy);
+        }
+
+        public Task<(string, EntArchElement)> CopyIntoAsync(EntArchElement element, EntArchPackage targetPackage) => Task.FromResult(CopyInto(element, targetPackage));
+
+        /// <summary>
+        /// Copies the element with its attributes, operations (with their parameters) and child
+        /// elements into the target package or element.
+        /// </summary>
+        private (string, EntArchElement) CopyInto(EntArchElement element, EntArchBranchEntity target)
+        {
+            var attributes = GetAttributes(element).ToList();
+            var operations = GetOperationsAsync(element).Result.ToList();
+            var elements = GetElements(element).ToList();
+            var copy = (EntArchElement)element.Clone();
+            copy.Repository = this;
+            copy.Parent = target;
+            var message = Create(copy);
+            foreach (var attribute in attributes)
+            {
+                var attributeCopy = (EntArchAttribute)attribute.Clone();
+                attributeCopy.Parent = copy;
+                message ??= Create(attributeCopy);
+            }
+            foreach (var operation in operations)
+            {
+                var operationCopy = (EntArchOperation)operation.Clone();
+                ((EntArchTreeEntity)operationCopy).Parent = copy;
+                message ??= Create(operationCopy);
+                foreach (var parameter in GetParameters(operation).ToList())
+                {
+                    var parameterCopy = (EntArchParameter)parameter.Clone();
+                    parameterCopy.Parent = operationCopy;
+                    message ??= Create(parameterCopy);
+                }
+            }
+            foreach (var child in elements) message ??= CopyInto(child, copy).Item1;
+            return (message, copy);
+        }
+
         // interface EntArchAttributeConstraint
         public Task<IEnumerable<EntArchAttributeConstraint>> GetConstraintsAsync(EntArchAttribute attribute) => Task.FromResult(GetConstraints(attribute));
 
@@ -339,6 +420,9 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 : throw new ArgumentException("{0}.Self is not EA.Element dcomElement", nameof(element));
         }
         
+        public Task<EntArchConnector> GetConnectorAsync(int id) => Task.FromResult(GetConnector(id));
+        public Task<EntArchConnector> GetConnectorAsync(string guid) => Task.FromResult(GetConnector(guid));
+
         public EntArchConnector GetConnector(int id)
         {
             return Repository.GetConnectorByID(id) is Connector dcomConnector
@@ -434,6 +518,31 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
 
         public Task<string> DeleteAsync(EntArchConnector entity) => Task.FromResult(Delete(entity));
 
+        /// <summary>
+        /// The connector is removed from its start element's Connectors, found by ConnectorID.
+        /// </summary>
+        private string Delete(EntArchConnector connector)
+        {
+            var collection = ((Element)StartElementDcom(connector)).Connectors;
+            for (short i = 0; i < collection.Count; i++)
+            {
+                if (collection.GetAt(i) is Connector c && c.ConnectorID == connector.Id)
+                {
+                    collection.Delete(i);
+                    break;
+                }
+            }
+            collection.Refresh();
+            return null;
+        }
+
+        // interface EntArchConnector: diagram links
+        /// <summary>
+        /// The tool has no lookup of links by connector, so every diagram of the model is visited.
+        /// </summary>
+        public Task<IEnumerable<EntArchDiagramLink>> GetDiagramLinksAsync(EntArchConnector connector) => Task.FromResult(AllDiagrams()
+            .SelectMany(d => d.DiagramLinks.Cast<DiagramLink>().Where(x => x.ConnectorID == connector.Id).Select(x => DcomPushPull.Pull(x, this, DcomPushPull.Pull(d, this), connector))));
+
         // interface EntArchDiagramLink
         public Task<IEnumerable<ValueTuple<EntArchConnector, EntArchDiagramLink>>> GetDiagramLinksAsync(EntArchDiagram diagram) => Task.FromResult(GetDiagramLinks(diagram));
         /// <summary>
@@ -477,6 +586,17 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         public Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchDiagram diagram) => Task.FromResult(diagram.Self is Diagram d
             ? d.DiagramObjects.Cast<DiagramObject>().Select(x => DcomPushPull.Pull(x, this, diagram))
             : throw new ArgumentException("{0} is not EA.Diagram", nameof(diagram)));
+
+        public Task<EntArchDiagramObject?> TryGetDiagramObjectOnDiagramAsync(EntArchElement element, EntArchDiagram diagram) => Task.FromResult(diagram.Self is Diagram d
+            ? d.DiagramObjects.Cast<DiagramObject>().Where(x => x.ElementID == element.Id).Select(x => DcomPushPull.Pull(x, this, diagram, element)).FirstOrDefault()
+            : throw new ArgumentException("{0} is not EA.Diagram", nameof(diagram)));
+
+        /// <summary>
+        /// The tool has no lookup of diagram objects by element, so every diagram of the model is
+        /// visited.
+        /// </summary>
+        public Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchElement element) => Task.FromResult(AllDiagrams()
+            .SelectMany(d => d.DiagramObjects.Cast<DiagramObject>().Where(x => x.ElementID == element.Id).Select(x => DcomPushPull.Pull(x, this, DcomPushPull.Pull(d, this), element))));
 
         public Task<string> CreateAsync(EntArchDiagramObject entity) => Task.FromResult(Create(entity));
         /// <summary>
@@ -742,6 +862,26 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         
         public Task<string> DeleteAsync(EntArchDiagram entity) => Task.FromResult(Delete(entity));
 
+        private string Delete(EntArchDiagram diagram)
+        {
+            Collection? collection = ParentDcom(diagram) switch
+            {
+                Element e    => e.Diagrams,
+                Package p    => p.Diagrams,
+                _           => throw new ArgumentException($"{diagram} is invalid!")
+            };
+            for (short i = 0; i < collection.Count; i++)
+            {
+                if (collection.GetAt(i) is Diagram d && d.DiagramID == diagram.Id)
+                {
+                    collection.Delete(i);
+                    break;
+                }
+            }
+            collection.Refresh();
+            return null;
+        }
+
         /// <summary>
         /// An owning element takes priority over a package. With no parent object, ParentId 0 means
         /// the diagram sits directly in the package given by PackageId. A non-DCOM parent is
@@ -961,6 +1101,13 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         }
 
         public EntArchElement GetElement(Element dcom) => DcomPushPull.Pull(dcom, this);
+
+        public Task<EntArchElement?> TryGetElementAsync(string guid) => Task.FromResult(Repository.GetElementByGuid(guid) is Element dcomElement ? DcomPushPull.Pull(dcomElement, this) : null);
+
+        /// <summary>
+        /// The element that stands for the package in the tool, or null when there is none.
+        /// </summary>
+        public Task<EntArchElement?> TryGetAssociatedElementAsync(int packageId) => Task.FromResult(Repository.GetPackageByID(packageId)?.Element is Element dcomElement ? DcomPushPull.Pull(dcomElement, this) : null);
 
         public Task<string> CreateAsync(EntArchElement element) => Task.FromResult(Create(element));
         /// <summary>
@@ -1485,6 +1632,23 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         public Task<string> UpdateAsync(EntArchParameterTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
         public Task<string> DeleteAsync(EntArchParameterTaggedValue entity) => Task.FromResult(Delete(entity));
+
+        /// <summary>
+        /// Parameter tags have no id in the tool, so they are matched by GUID.
+        /// </summary>
+        private string Delete(EntArchParameterTaggedValue entity)
+        {
+            var collection = ((Parameter)ParentDcom((EntArchWhatever)entity.Parent)).TaggedValues;
+            for (short i = 0; i < collection.Count; i++)
+            {
+                if (collection.GetAt(i) is ParamTag taggedValue && taggedValue.PropertyGUID == entity.Guid)
+                {
+                    collection.Delete(i);
+                    break;
+                }
+            }
+            return null;
+        }
         
         
         /// <summary>
@@ -1660,6 +1824,31 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                     throw new ArgumentException($"{taggedValue.Self} is invalid for Tag name {taggedValue.Name}!");
             }
         }
+
+        // interface IEntArchRepoSkeleton
+        public Task<List<Pck>> SkeletonPackagesAsync() => Task.FromResult(AllPackages().Select(x => new Pck { Id = x.PackageID, Par = x.ParentID, Guid = Guid.Parse(x.PackageGUID) }).ToList());
+        public Task<List<Elm>> SkeletonElementsAsync() => Task.FromResult(AllElements().Select(x => new Elm { Id = x.ElementID, Par = x.ParentID, Pck = x.PackageID, Guid = Guid.Parse(x.ElementGUID) }).ToList());
+        public Task<List<Dia>> SkeletonDiagramsAsync() => Task.FromResult(AllDiagrams().Select(x => new Dia { Id = x.DiagramID, Par = x.ParentID, Pck = x.PackageID, Guid = Guid.Parse(x.DiagramGUID) }).ToList());
+        public Task<List<Att>> SkeletonAttributesAsync() => Task.FromResult(AllElements().SelectMany(x => x.Attributes.Cast<Attribute>()).Select(x => new Att { Id = x.AttributeID, Elm = x.ParentID, Guid = Guid.Parse(x.AttributeGUID) }).ToList());
+        public Task<List<Opr>> SkeletonOperationsAsync() => Task.FromResult(AllElements().SelectMany(x => x.Methods.Cast<Method>()).Select(x => new Opr { Id = x.MethodID, Elm = x.ParentID, Guid = Guid.Parse(x.MethodGUID) }).ToList());
+
+        /// <summary>
+        /// Every package of the model, each before its children, walked down from the models.
+        /// </summary>
+        private IEnumerable<Package> AllPackages()
+        {
+            IEnumerable<Package> Walk(Package package) => package.Packages.Cast<Package>().SelectMany(Walk).Prepend(package);
+            return Repository.Models.Cast<Package>().SelectMany(Walk);
+        }
+
+        private IEnumerable<Element> AllElements()
+        {
+            IEnumerable<Element> Walk(Element element) => element.Elements.Cast<Element>().SelectMany(Walk).Prepend(element);
+            return AllPackages().SelectMany(x => x.Elements.Cast<Element>()).SelectMany(Walk);
+        }
+
+        private IEnumerable<Diagram> AllDiagrams() =>
+            AllPackages().SelectMany(x => x.Diagrams.Cast<Diagram>()).Concat(AllElements().SelectMany(x => x.Diagrams.Cast<Diagram>()));
 
         private object StartElementDcom(EntArchConnector connector)
         {
