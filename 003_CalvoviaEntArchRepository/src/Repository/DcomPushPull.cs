@@ -836,6 +836,7 @@ namespace Calvovia.EntArch.Repository.Repository
                 Guid = dcomObject.PropertyGUID,
                 Name = dcomObject.Tag,
                 Value = dcomObject.Value,
+                ParGuid = parent.Guid,
             };
 
         /// <summary>

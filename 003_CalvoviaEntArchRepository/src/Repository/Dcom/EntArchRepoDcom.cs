@@ -1627,7 +1627,10 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         }
         
         // interface EntArchParameterTaggedValue
-        public Task<string> CreateAsync([ParentNotNull]EntArchParameterTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom((EntArchWhatever)entity.Parent), entity));
+        /// <summary>
+        /// The tag's Parent is the operation; the parameter is named by ParGuid.
+        /// </summary>
+        public Task<string> CreateAsync([ParentNotNull]EntArchParameterTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParameterDcom(entity.ParGuid), entity));
 
         public Task<string> UpdateAsync(EntArchParameterTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
@@ -1638,7 +1641,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         /// </summary>
         private string Delete(EntArchParameterTaggedValue entity)
         {
-            var collection = ((Parameter)ParentDcom((EntArchWhatever)entity.Parent)).TaggedValues;
+            var collection = ParameterDcom(entity.ParGuid).TaggedValues;
             for (short i = 0; i < collection.Count; i++)
             {
                 if (collection.GetAt(i) is ParamTag taggedValue && taggedValue.PropertyGUID == entity.Guid)
@@ -1846,6 +1849,13 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
             IEnumerable<Element> Walk(Element element) => element.Elements.Cast<Element>().SelectMany(Walk).Prepend(element);
             return AllPackages().SelectMany(x => x.Elements.Cast<Element>()).SelectMany(Walk);
         }
+
+        /// <summary>
+        /// The tool has no lookup of parameters, so the operations of every element are searched.
+        /// </summary>
+        private Parameter ParameterDcom(string guid) =>
+            AllElements().SelectMany(x => x.Methods.Cast<Method>()).SelectMany(x => x.Parameters.Cast<Parameter>()).FirstOrDefault(x => x.ParameterGUID == guid)
+            ?? throw new ArgumentException($"No EA.Parameter {guid}");
 
         private IEnumerable<Diagram> AllDiagrams() =>
             AllPackages().SelectMany(x => x.Diagrams.Cast<Diagram>()).Concat(AllElements().SelectMany(x => x.Diagrams.Cast<Diagram>()));

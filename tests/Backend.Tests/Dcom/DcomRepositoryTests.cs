@@ -1,0 +1,99 @@
+using System.Drawing;
+using Calvovia.EntArch.Repository.Entity._Extensions;
+using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Factories;
+using Calvovia.EntArch.Repository.Repository.Dcom;
+
+namespace Backend.Tests.Dcom;
+
+/// <summary>
+/// EntArchRepoDcom keeps the host in a static field, so every test that constructs it lives in this
+/// one class (xunit runs its methods one after another).
+/// </summary>
+public class DcomRepositoryTests
+{
+    [Fact]
+    public async Task Host_repository_creates_reads_updates_moves_and_deletes_a_model()
+    {
+        var repo = new EntArchRepoDcom("", "", "");
+        var model = (await repo.GetModelsAsync()).Single();
+        var sales = await model.InsertPackageAsync("Sales");
+        var archive = await model.InsertPackageAsync("Archive");
+        var customer = await sales.InsertElementAsync("Customer", "Class");
+        var order = await sales.InsertElementAsync("Order", "Class");
+        var name = await customer.InsertAttributeAsync("name", "string");
+        await name.InsertTagAsync("length", "40");
+        await name.InsertAttributeConstraintAsync("notEmpty", ConstraintType.Invariant);
+        var rename = await customer.InsertOperationAsync("rename");
+        var newName = await rename.InsertParameterAsync("newName", "string");
+        await newName.InsertTagAsync("trim", "yes");
+        await rename.InsertPreAsync("isOpen", ConstraintType.PreCondition);
+        await rename.InsertPostAsync("isRenamed", ConstraintType.PostCondition);
+        await customer.InsertTagAsync("owner", "crm");
+        await customer.InsertRiskAsync("churn", weight: 2);
+        await customer.InsertTestAsync("creates");
+        await customer.InsertEffortAsync("model", time: 3);
+        var places = await customer.ConnectElementAsync(order, "Association", name: "places");
+        await places.InsertConstraintAsync("atLeastOne");
+        var diagram = await sales.InsertDiagramAsync("Overview", "Logical");
+        await diagram.AddObjectAsync(customer, 1, new Rectangle(10, 10, 100, 60), "");
+        await diagram.AddObjectAsync(order, 2, new Rectangle(200, 10, 100, 60), "");
+        await diagram.AddLinkAsync(places, false, "", "", "");
+
+        // Read back from a fresh walk down the tree.
+        var readSales = (await (await repo.GetModelsAsync()).Single().GetPackagesAsync()).Single(x => x.Name == "Sales");
+        var readCustomer = (await readSales.GetElementsAsync()).Single(x => x.Name == "Customer");
+        var readName = (await readCustomer.GetAttributesAsync()).Single();
+        Assert.Equal("40", (await readName.GetTaggedValuesAsync()).Single(x => x.Name == "length").Value);
+        Assert.Equal("notEmpty", (await repo.GetConstraintsAsync(readName)).Single().Name);
+        var readRename = (await readCustomer.GetOperationsAsync()).Single();
+        var readNewName = (await readRename.GetParametersAsync()).Single();
+        Assert.Equal(("newName", "trim"), (readNewName.Name, (await readNewName.GetTaggedValuesAsync()).Single().Name));
+        Assert.Equal("isOpen", (await repo.GetPreConditionsAsync(readRename)).Single().Name);
+        Assert.Equal("isRenamed", (await repo.GetPostConditionsAsync(readRename)).Single().Name);
+        Assert.Equal("crm", (await readCustomer.GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal(2, (await readCustomer.GetRisksAsync()).Single().Weight);
+        Assert.Equal("creates", (await readCustomer.GetTestsAsync()).Single().Name);
+        var readPlaces = (await readCustomer.GetConnectorsAsync()).Single();
+        Assert.Equal((customer.Id, order.Id), (readPlaces.StartId, readPlaces.EndId));
+        Assert.Equal("atLeastOne", (await readPlaces.GetConstraintsAsync()).Single().Name);
+        var readDiagram = (await readSales.GetDiagramsAsync()).Single();
+        Assert.Equal([customer.Id, order.Id], (await readDiagram.GetDiagramObjectsAsync()).Select(x => x.ElementID));
+        Assert.Equal(places.Id, (await readDiagram.GetDiagramLinksAsync()).Single(x => x.DiagramLink != null).Connector.Id);
+        Assert.Equal(readDiagram.Id, (await repo.GetDiagramObjectsAsync(readCustomer)).Single().DiagramID);
+        Assert.Equal(readDiagram.Id, (await repo.GetDiagramLinksAsync(readPlaces)).Single().DiagramID);
+        Assert.Equal(customer.Guid, (await repo.GetElementAsync(customer.Id)).Guid);
+        Assert.Equal(places.Guid, (await repo.GetConnectorAsync(places.Id)).Guid);
+        Assert.Equal(4, (await repo.SkeletonPackagesAsync()).Count + (await repo.SkeletonAttributesAsync()).Count);
+
+        // Update, then read again by guid.
+        readCustomer.Notes = "buys things";
+        Assert.Null(await readCustomer.UpdateAsync());
+        var risk = (await readCustomer.GetRisksAsync()).Single();
+        risk.Weight = 5;
+        Assert.Null(await risk.UpdateAsync());
+        Assert.Equal("buys things", (await repo.GetElementAsync(customer.Guid)).Notes);
+        Assert.Equal(5, (await readCustomer.GetRisksAsync()).Single().Weight);
+
+        // Move and copy.
+        Assert.Null(await readCustomer.MoveIntoAsync(archive));
+        Assert.Equal(["Customer"], (await archive.GetElementsAsync()).Select(x => x.Name));
+        Assert.Null(await repo.MoveIntoAsync(archive, readSales));
+        Assert.Equal(readSales.Id, (await repo.GetPackageAsync(archive.Id)).ParentId);
+        var (message, copy) = await repo.CopyIntoAsync(readCustomer, readSales);
+        Assert.Null(message);
+        Assert.Equal(["name"], (await copy.GetAttributesAsync()).Select(x => x.Name));
+        Assert.Equal(["newName"], (await (await copy.GetOperationsAsync()).Single().GetParametersAsync()).Select(x => x.Name));
+
+        // Delete leaves and a connector.
+        Assert.Null(await risk.DeleteAsync());
+        Assert.Null(await (await readCustomer.GetTestsAsync()).Single().DeleteAsync());
+        Assert.Null(await (await readName.GetTaggedValuesAsync()).Single().DeleteAsync());
+        Assert.Null(await readPlaces.DeleteAsync());
+        Assert.Empty(await readCustomer.GetRisksAsync());
+        Assert.Empty(await readCustomer.GetTestsAsync());
+        Assert.Empty(await readName.GetTaggedValuesAsync());
+        Assert.Empty(await repo.GetDiagramLinksAsync(readPlaces));
+        Assert.Single(await readCustomer.GetEffortsAsync());
+    }
+}
