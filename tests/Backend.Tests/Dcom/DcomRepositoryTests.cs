@@ -96,4 +96,41 @@ public class DcomRepositoryTests
         Assert.Empty(await repo.GetDiagramLinksAsync(readPlaces));
         Assert.Single(await readCustomer.GetEffortsAsync());
     }
+
+    [Fact]
+    public async Task Missing_ids_give_errors_or_null_and_deleting_a_parent_removes_what_it_owns()
+    {
+        var repo = new EntArchRepoDcom("", "", "");
+        var model = (await repo.GetModelsAsync()).Single();
+        var sales = await model.InsertPackageAsync("Sales");
+        var customer = await sales.InsertElementAsync("Customer", "Class");
+        var order = await sales.InsertElementAsync("Order", "Class");
+        var name = await order.InsertAttributeAsync("name");
+        var places = await customer.ConnectElementAsync(order, "Association");
+        var diagram = await sales.InsertDiagramAsync("Overview", "Logical");
+        await diagram.AddObjectAsync(customer, 1, new Rectangle(0, 0, 10, 10), "");
+
+        const string missing = "{00000000-0000-0000-0000-000000000000}";
+        Assert.Null(await repo.TryGetElementAsync(missing));
+        Assert.Null(await repo.TryGetAssociatedElementAsync(999));
+        Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(order, diagram));
+        Assert.NotNull(await repo.TryGetDiagramObjectOnDiagramAsync(customer, diagram));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetElementAsync(999));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetPackageAsync(missing));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetConnectorAsync(999));
+
+        // An element takes its connectors (at either end) and its diagram objects with it.
+        Assert.Null(await customer.DeleteAsync());
+        Assert.Empty(await order.GetConnectorsAsync());
+        Assert.Empty(await repo.GetDiagramObjectsAsync(diagram));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetConnectorAsync(places.Guid));
+
+        // A package takes its elements, their attributes and its diagrams.
+        Assert.Null(await sales.DeleteAsync());
+        Assert.Null(await repo.TryGetElementAsync(order.Guid));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetAttributeAsync(name.Id));
+        await Assert.ThrowsAsync<ArgumentException>(() => repo.GetDiagramAsync(diagram.Guid));
+        Assert.Equal([model.Id], (await repo.SkeletonPackagesAsync()).Select(x => x.Id));
+        Assert.Empty(await repo.SkeletonElementsAsync());
+    }
 }
