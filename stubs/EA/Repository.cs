@@ -45,7 +45,7 @@ public class Repository
                     DateTime d => d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
                     var v => Convert.ToString(v, CultureInfo.InvariantCulture)
                 }))));
-        return new XElement("EADATA", new XElement("Dataset_0", data)).ToString();
+        return new XElement("EADATA", new XElement("Dataset_0", data)).ToString(SaveOptions.DisableFormatting);
     }
 
     public Element GetElementByID(int id) => Find<Element>(x => x.ElementID == id);

@@ -1,8 +1,10 @@
 using System.Drawing;
+using System.Xml.Linq;
 using Calvovia.EntArch.Repository.Entity._Extensions;
-using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Factories;
 using Calvovia.EntArch.Repository.Repository.Dcom;
+using Calvovia.EntArch.Repository.Repository.EF.Core;
 
 namespace Backend.Tests.Dcom;
 
@@ -132,5 +134,22 @@ public class DcomRepositoryTests
         await Assert.ThrowsAsync<ArgumentException>(() => repo.GetDiagramAsync(diagram.Guid));
         Assert.Equal([model.Id], (await repo.SkeletonPackagesAsync()).Select(x => x.Id));
         Assert.Empty(await repo.SkeletonElementsAsync());
+    }
+
+    [Fact]
+    public async Task SQLQuery_gives_the_rows_of_the_database_the_EF_repository_wrote()
+    {
+        using var db = new PgDatabase(nameof(DcomRepositoryTests));
+        var ef = new EntArchRepoEF(db.NewContext());
+        var root = new EntArchPackage(ef, null) { Name = "Model", Type = "Package" };
+        Assert.Null(await ef.CreateAsync(root));
+        var sales = await root.InsertPackageAsync("Sales");
+        await sales.InsertElementAsync("Order", "Class");
+        await sales.InsertElementAsync("Customer", "Class");
+
+        var repo = new EntArchRepoDcom(db.ConnectionString, "", "");
+        var rows = XDocument.Parse(repo.SQLQuery("select name, object_type, package_id from t_object where object_type = 'Class' order by name"))
+            .Root!.Element("Dataset_0")!.Element("Data")!.Elements("Row");
+        Assert.Equal([$"Customer|Class|{sales.Id}", $"Order|Class|{sales.Id}"], rows.Select(x => string.Join("|", x.Elements().Select(e => e.Value))));
     }
 }
