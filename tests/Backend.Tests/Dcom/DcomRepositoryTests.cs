@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Xml.Linq;
 using Calvovia.EntArch.Repository.Entity._Extensions;
+using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Factories;
 using Calvovia.EntArch.Repository.Repository.Dcom;
@@ -35,6 +36,14 @@ public class DcomRepositoryTests
         await customer.InsertRiskAsync("churn", weight: 2);
         await customer.InsertTestAsync("creates");
         await customer.InsertEffortAsync("model", time: 3);
+        await customer.InsertIssueAsync("slow", "ann");
+        await customer.InsertRequirementAsync("unique");
+        await customer.InsertConstraintAsync("hasName");
+        await customer.InsertScenarioAsync("signs up");
+        await customer.InsertFileAsync("spec.pdf", FileType.LocalFile);
+        await customer.InsertMetricAsync("size");
+        await customer.InsertResourceAsync("bob", "analyst");
+        Assert.Null(await repo.CreateAsync(new EntArchElementCustomProperty { Name = "tier", Value = "gold", Parent = customer }));
         var places = await customer.ConnectElementAsync(order, "Association", name: "places");
         await places.InsertConstraintAsync("atLeastOne");
         var diagram = await sales.InsertDiagramAsync("Overview", "Logical");
@@ -56,10 +65,21 @@ public class DcomRepositoryTests
         Assert.Equal("crm", (await readCustomer.GetTaggedValuesAsync()).Single().Value);
         Assert.Equal(2, (await readCustomer.GetRisksAsync()).Single().Weight);
         Assert.Equal("creates", (await readCustomer.GetTestsAsync()).Single().Name);
+        Assert.Equal(["model", "slow", "unique", "hasName", "signs up", "spec.pdf", "size", "bob", "tier"], new[]
+        {
+            (await readCustomer.GetEffortsAsync()).Select(x => x.Name), (await readCustomer.GetIssuesAsync()).Select(x => x.Name),
+            (await readCustomer.GetRequirementsAsync()).Select(x => x.Name), (await readCustomer.GetConstraintsAsync()).Select(x => x.Name),
+            (await readCustomer.GetScenariosAsync()).Select(x => x.Name), (await readCustomer.GetFilesAsync()).Select(x => x.Name),
+            (await readCustomer.GetMetricsAsync()).Select(x => x.Name), (await readCustomer.GetResourcesAsync()).Select(x => x.Name),
+            (await readCustomer.GetCustomPropertiesAsync()).Select(x => x.Name)
+        }.SelectMany(x => x));
         var readPlaces = (await readCustomer.GetConnectorsAsync()).Single();
         Assert.Equal((customer.Id, order.Id), (readPlaces.StartId, readPlaces.EndId));
         Assert.Equal("atLeastOne", (await readPlaces.GetConstraintsAsync()).Single().Name);
+        Assert.Equal(["Customer", "Order", "Overview"], readSales.Select(x => x.Name));
         var readDiagram = (await readSales.GetDiagramsAsync()).Single();
+        Assert.Null(repo.LayoutDiagram(readDiagram));
+        repo.RefreshOpenDiagrams();
         Assert.Equal([customer.Id, order.Id], (await readDiagram.GetDiagramObjectsAsync()).Select(x => x.ElementID));
         Assert.Equal(places.Id, (await readDiagram.GetDiagramLinksAsync()).Single(x => x.DiagramLink != null).Connector.Id);
         Assert.Equal(readDiagram.Id, (await repo.GetDiagramObjectsAsync(readCustomer)).Single().DiagramID);
@@ -86,6 +106,9 @@ public class DcomRepositoryTests
         Assert.Null(message);
         Assert.Equal(["name"], (await copy.GetAttributesAsync()).Select(x => x.Name));
         Assert.Equal(["newName"], (await (await copy.GetOperationsAsync()).Single().GetParametersAsync()).Select(x => x.Name));
+        var (packageMessage, archiveCopy) = await repo.CopyIntoAsync(archive, model);
+        Assert.Null(packageMessage);
+        Assert.Equal(["Customer"], (await archiveCopy.GetElementsAsync()).Select(x => x.Name));
 
         // Delete leaves and a connector.
         Assert.Null(await risk.DeleteAsync());
