@@ -870,6 +870,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 Package p    => p.Diagrams,
                 _           => throw new ArgumentException($"{diagram} is invalid!")
             };
+            if (collection == null) return "???";
             for (short i = 0; i < collection.Count; i++)
             {
                 if (collection.GetAt(i) is Diagram d && d.DiagramID == diagram.Id)
