@@ -141,4 +141,146 @@ public class EFRepositoryTests
         Assert.Empty(await c1.GetOperationsAsync());
         Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_attributetag").Split("<n>")[1][..1]);
     }
+
+    [Fact]
+    public async Task R4_element_and_package_leaves()
+    {
+        using var m = await ModelAsync();
+        var c = m.C1;
+        await c.InsertTagAsync("owner", "ann");
+        await c.InsertTagAsync("tier", "2");
+        await c.InsertConstraintAsync("unique");
+        await c.InsertIssueAsync("slow", "bob");
+        await c.InsertFeature("faster");
+        await c.InsertRequirementAsync("R-1", "must");
+        await c.InsertScenarioAsync("happy");
+        await c.InsertFileAsync("http://x", FileType.WebAddress);
+        await c.InsertEffortAsync("design", time: 3);
+        await c.InsertMetricAsync("loc", weight: 2);
+        await c.InsertRiskAsync("late", weight: 1);
+        await c.InsertResourceAsync("eve", "dev");
+        await c.InsertTestAsync("t1");
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = c, Name = "color", Type = "String", Value = "red" }));
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = c, Name = "size", Type = "Integer", Value = "3" }));
+        await m.A.InsertTagAsync("ptag", "p");
+        await m.A.InsertRiskAsync("prisk");
+
+        var r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Equal(["ann", "2"], (await r.GetTaggedValuesAsync()).Select(t => t.Value));
+        Assert.Equal("unique", Assert.Single(await r.GetConstraintsAsync()).Name);
+        Assert.Equal(["faster", "slow"], (await r.GetIssuesAsync()).Select(i => i.Name).Order());
+        Assert.Equal("R-1", Assert.Single(await r.GetRequirementsAsync()).Name);
+        Assert.Equal("happy", Assert.Single(await r.GetScenariosAsync()).Name);
+        Assert.Equal("http://x", Assert.Single(await r.GetFilesAsync()).Name);
+        Assert.Equal(3, Assert.Single(await r.GetEffortsAsync()).Time);
+        Assert.Equal(2, Assert.Single(await r.GetMetricsAsync()).Weight);
+        Assert.Equal("late", Assert.Single(await r.GetRisksAsync()).Name);
+        Assert.Equal("dev", Assert.Single(await r.GetResourcesAsync()).Role);
+        Assert.Equal("t1", Assert.Single(await r.GetTestsAsync()).Name);
+        Assert.Equal(["color=red", "size=3"], (await r.GetCustomPropertiesAsync()).Select(p => $"{p.Name}={p.Value}"));
+        var a = (await m.Fresh().GetPackageAsync(m.A.Id))!;
+        Assert.Equal("p", (await a.GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("prisk", (await a.GetRisksAsync()).Single().Name);
+
+        await r.UpdateTagAsync("tier", "3");
+        var risk = (await r.GetRisksAsync()).Single();
+        risk.Notes = "soon";
+        Assert.Null(await risk.UpdateAsync());
+        var color = (await r.GetCustomPropertiesAsync()).First();
+        color.Value = "blue";
+        Assert.Null(await color.UpdateAsync());
+        r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Equal("3", (await r.GetTagByName("tier")).Value);
+        Assert.Equal("soon", (await r.GetRisksAsync()).Single().Notes);
+        Assert.Equal("blue", (await r.GetCustomPropertiesAsync()).First().Value);
+
+        foreach (var leaf in new EntArchWhatever[] { (await r.GetTaggedValuesAsync()).First(), (await r.GetIssuesAsync()).First(),
+                     (await r.GetRequirementsAsync()).Single(), (await r.GetTestsAsync()).Single(), (await r.GetResourcesAsync()).Single() })
+            Assert.Null(await leaf.DeleteAsync());
+        r = (await m.Fresh().GetElementAsync(c.Id))!;
+        Assert.Single(await r.GetTaggedValuesAsync());
+        Assert.Single(await r.GetIssuesAsync());
+        Assert.Empty(await r.GetRequirementsAsync());
+        Assert.Empty(await r.GetTestsAsync());
+        Assert.Empty(await r.GetResourcesAsync());
+    }
+
+    [Fact]
+    public async Task R5_connectors_with_leaves_and_queries()
+    {
+        using var m = await ModelAsync();
+        var c3 = await m.A.InsertElementAsync("C3", "Class");
+        var obj = new EntArchElement { Name = "o", Type = "Object", ClassifierGuid = m.C2.Guid };
+        Assert.Null(await m.A.InsertAsync(obj));
+        var serving = await m.C1.ConnectElementAsync(m.C2, "Association", "ArchiMate_Serving", "serves");
+        await m.C2.ConnectElementAsync(m.C1, "Dependency", "ArchiMate_Access");
+        await c3.ConnectElementAsync(m.C1, "Generalization");
+        await serving.InsertTagAsync("rate", "1");
+        await serving.InsertConstraintAsync("always");
+
+        var repo = m.Fresh();
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        var c2 = (await repo.GetElementAsync(m.C2.Id))!;
+        Assert.Equal(3, (await c1.GetConnectorsAsync()).Count());
+        var conn = (await repo.GetConnectorAsync(serving.Guid))!;
+        Assert.Equal(("serves", "C1", "C2"), (conn.Name, conn.StartElement.Name, conn.EndElement.Name));
+        Assert.Equal("1", (await conn.GetTagByName("rate")).Value);
+        Assert.Equal("always", Assert.Single(await conn.GetConstraintsAsync()).Name);
+        Assert.Equal(["C1"], (await c2.GetStartElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C2"], (await c1.GetEndElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C1"], (await (await repo.GetElementAsync(c3.Id))!.GetBaseClassesAsync()).Select(e => e.Name));
+        Assert.Equal(["C3"], (await c1.GetLeafClassesAsync()).Select(e => e.Name));
+        var decorated = await c2.GetDecoratedElementsAsync();
+        Assert.Equal(["C1"], decorated.Supported.Select(e => e.Name));
+        Assert.Equal(["C1"], decorated.Output.Select(e => e.Name));
+        Assert.Equal("o :C2", await (await repo.GetElementAsync(obj.Id))!.GetNameWithClassifier());
+
+        conn.Name = "serves2";
+        Assert.Null(await conn.UpdateAsync());
+        await conn.UpdateTagAsync("rate", "2");
+        repo = m.Fresh();
+        var fresh = (await repo.GetConnectorAsync(serving.Id))!;
+        Assert.Equal(("serves2", "2"), (fresh.Name, (await fresh.GetTagByName("rate")).Value));
+        Assert.Null(await repo.DeleteAsync((await fresh.GetConstraintsAsync()).Single()));
+        Assert.Null(await fresh.DeleteAsync());
+        Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));
+        Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_connectortag").Split("<n>")[1][..1]);
+    }
+
+    [Fact]
+    public async Task R6_diagram_objects_and_links()
+    {
+        using var m = await ModelAsync();
+        await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(10, 20, 100, 50), "BCol=1;");
+        var o2 = await m.Diagram.AddObjectAsync(m.C2, 2, new Rectangle(200, 20, 100, 50), "");
+        var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
+        await m.Diagram.AddLinkAsync(conn, false, "EDGE=2;", "Mode=3;", "150:-40;");
+        Assert.Equal(2, (await m.Diagram.GetDiagramObjectsAsync()).Count());
+
+        var repo = m.Fresh();
+        var diagram = (await repo.GetDiagramAsync(m.Diagram.Id))!;
+        var objects = (await diagram.GetDiagramObjectsAsync()).OrderBy(o => o.Sequence).ToList();
+        Assert.Equal([(10, -20, 110, -70, "BCol=1;"), (200, -20, 300, -70, "")], objects.Select(o => (o.Left, o.Top, o.Right, o.Bottom, o.Style)));
+        Assert.Equal(2, objects.Select(o => o.InstanceGuid).Distinct().Count());
+        Assert.Equal(o2.InstanceGuid, objects[1].InstanceGuid);
+        var (connector, link) = Assert.Single(await diagram.GetDiagramLinksAsync());
+        Assert.Equal((conn.Id, "EDGE=2;", "150:-40;"), (connector.Id, link.Geometry, link.Path));
+        Assert.Equal(10, (await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, diagram))!.Left);
+        Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, await m.B.InsertDiagramAsync("E", "Logical")));
+        Assert.Equal(diagram.Id, Assert.Single(await (await repo.GetElementAsync(m.C2.Id))!.GetDiagramObjects()).DiagramID);
+        Assert.Equal("Mode=3;", Assert.Single(await repo.GetWrappedEntArchDiagramLinks(diagram)).Style);
+        Assert.Equal(diagram.Id, Assert.Single(await connector.GetDiagramLinksAsync()).DiagramID);
+
+        objects[0].Left = 30;
+        link.Geometry = "EDGE=4;";
+        Assert.Null(await objects[0].UpdateAsync());
+        Assert.Null(await link.UpdateAsync());
+        Assert.Null(await objects[1].DeleteAsync());
+        diagram = (await m.Fresh().GetDiagramAsync(m.Diagram.Id))!;
+        Assert.Equal(30, Assert.Single(await diagram.GetDiagramObjectsAsync()).Left);
+        Assert.Equal("EDGE=4;", Assert.Single(await diagram.GetDiagramLinksAsync()).DiagramLink.Geometry);
+
+        Assert.Null(await diagram.DeleteAsync());
+        Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));
+    }
 }
