@@ -283,4 +283,72 @@ public class EFRepositoryTests
         Assert.Null(await diagram.DeleteAsync());
         Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));
     }
+
+    [Fact]
+    public async Task R7_moves_and_copies_packages_and_elements()
+    {
+        using var m = await ModelAsync();
+        await m.C2.InsertAttributeAsync("x");
+        await (await m.C2.InsertOperationAsync("Run")).InsertParameterAsync("arg", "int");
+        await m.C2.InsertTagAsync("owner", "ann");
+        await m.C2.InsertElementAsync("Inner", "Class");
+        var clone = (EntArchElement)m.C2.Clone();
+        Assert.Equal((0, null, null), (clone.Id, clone.Guid, clone.Repository));
+
+        Assert.Null(await m.C1.MoveIntoAsync(m.B));
+        var (text, copy) = await m.Repo.CopyIntoAsync(m.C2, m.B);
+        Assert.Null(text);
+        var c = await m.B.InsertPackageAsync("C");
+        Assert.Null(await m.Repo.MoveIntoAsync(c, m.A));
+        var (packageText, packageCopy) = await m.Repo.CopyIntoAsync(m.A, m.B);
+        Assert.Null(packageText);
+
+        var repo = m.Fresh();
+        var b = (await repo.GetPackageAsync(m.B.Id))!;
+        Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["A"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        var c2 = (await repo.GetElementAsync(copy.Guid))!;
+        Assert.NotEqual(m.C2.Guid, c2.Guid);
+        Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);
+        Assert.Equal("arg", Assert.Single(await Assert.Single(await c2.GetOperationsAsync()).GetParametersAsync()).Name);
+        Assert.Equal("ann", (await c2.GetTagByName("owner")).Value);
+        Assert.Equal("Inner", Assert.Single(await c2.GetElementsAsync()).Name);
+        var a2 = (await repo.GetPackageAsync(packageCopy.Guid))!;
+        Assert.Equal(["C"], (await a2.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["C2"], (await a2.GetElementsAsync()).Select(e => e.Name));
+    }
+
+    [Fact]
+    public async Task R8_tree_tools_skeleton_and_sql()
+    {
+        using var m = await ModelAsync();
+        await m.C1.InsertAttributeAsync("x");
+        await m.C1.InsertOperationAsync("Run");
+        var repo = m.Fresh();
+
+        var a = repo.PathToBranchEntity("Model.A");
+        Assert.Equal(m.A.Guid, a.Guid);
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        Assert.Equal("Model.A.", c1.Path());
+        var model = Assert.Single(await repo.GetModelsAsync());
+        await model.FetchTreeChildrenAsync();
+        await model.FetchAllChildrenAsync();
+        var sb = new StringBuilder();
+        model.ToStructureStringAsync(sb);
+        Assert.Equal(["- Package: Model", "  - Package: A", "    - Element: C1", "      - Attribute: x", "      - Operation: Run", "    - Element: C2", "    - Diagram: D", "  - Package: B"],
+            sb.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(" (")[0]));
+        Assert.Contains(m.C2.Guid, model.ToStructureYaml());
+        Assert.Contains("name: C1", c1.ToYaml());
+        var code = a.ToStructureCSharp();
+        Assert.Contains("Name = @\"C1\"", code);
+        Assert.Contains("InsertAsync(", c1.ToCSharp() + code);
+
+        Assert.Equal(3, (await repo.SkeletonPackagesAsync()).Count);
+        Assert.Equal(5, (await repo.SkeletonElementsAsync()).Count);
+        Assert.Single(await repo.SkeletonDiagramsAsync());
+        Assert.Single(await repo.SkeletonAttributesAsync());
+        Assert.Single(await repo.SkeletonOperationsAsync());
+        Assert.Equal("<EADATA><Dataset_0><Data><Row><name>C1</name><id>" + m.C1.Id + "</id></Row><Row><name>C2</name><id>" + m.C2.Id + "</id></Row></Data></Dataset_0></EADATA>",
+            repo.SQLQuery("select name, object_id as id from t_object where object_type = 'Class' order by name"));
+    }
 }

@@ -1775,10 +1775,10 @@ internal static class EFPullPutPush
             CodePath        = pair.Package.CodePath        ?? string.Empty,
             Created         = pair.Package.CreatedDate     ?? default,
             Flags           = pair.Package.PackageFlags    ?? string.Empty,
-            IsControlled    = pair.Package.IsControlled    is not null,
+            IsControlled    = pair.Package.IsControlled    .ValueToBool(),
             IsModel         = pair.Package.PackageFlags?.Contains("isModel=1")      ?? default(bool),
             IsNamespace     = pair.Package.Namespace       == "1",
-            IsProtected     = pair.Package.Protected       is not null,
+            IsProtected     = pair.Package.Protected       .ValueToBool(),
             LastLoadDate    = pair.Package.LastLoadDate    ?? default,
             LastSaveDate    = pair.Package.LastSaveDate    ?? default,
             LogXML          = pair.Package.LogXml          is not 0,
@@ -1786,7 +1786,7 @@ internal static class EFPullPutPush
             Owner           = pair.Package.PkgOwner        ?? string.Empty,
             TreePos         = pair.Package.Tpos            ?? default,
             UMLVersion      = pair.Package.Umlversion      ?? string.Empty,
-            UseDTD          = pair.Package.UseDtd          is not 1,
+            UseDTD          = pair.Package.UseDtd          is 1,
             Version         = pair.Package.Version         ?? string.Empty,
             XMLPath         = pair.Package.Xmlpath         ?? string.Empty
         };
@@ -1812,10 +1812,10 @@ internal static class EFPullPutPush
             CodePath        = model.CodePath        ?? string.Empty,
             Created         = model.CreatedDate     ?? default,
             Flags           = model.PackageFlags    ?? string.Empty,
-            IsControlled    = model.IsControlled    is not null,
+            IsControlled    = model.IsControlled    .ValueToBool(),
             IsModel         = model.PackageFlags?.Contains("isModel=1")      ?? default(bool),
             IsNamespace     = model.Namespace       == "1",
-            IsProtected     = model.Protected       is not null,
+            IsProtected     = model.Protected       .ValueToBool(),
             LastLoadDate    = model.LastLoadDate    ?? default,
             LastSaveDate    = model.LastSaveDate    ?? default,
             LogXML          = model.LogXml          is not 0,
@@ -1823,7 +1823,7 @@ internal static class EFPullPutPush
             Owner           = model.PkgOwner        ?? string.Empty,
             TreePos         = model.Tpos            ?? default,
             UMLVersion      = model.Umlversion      ?? string.Empty,
-            UseDTD          = model.UseDtd          is not 1,
+            UseDTD          = model.UseDtd          is 1,
             Version         = model.Version         ?? string.Empty,
             XMLPath         = model.Xmlpath         ?? string.Empty
         };
