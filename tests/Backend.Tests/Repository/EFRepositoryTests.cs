@@ -351,4 +351,85 @@ public class EFRepositoryTests
         Assert.Equal("<EADATA><Dataset_0><Data><Row><name>C1</name><id>" + m.C1.Id + "</id></Row><Row><name>C2</name><id>" + m.C2.Id + "</id></Row></Data></Dataset_0></EADATA>",
             repo.SQLQuery("select name, object_id as id from t_object where object_type = 'Class' order by name"));
     }
+
+    [Fact]
+    public async Task Missing_ids_and_guids_give_null_and_a_package_needs_no_element_row()
+    {
+        using var m = await ModelAsync();
+        var repo = m.Fresh();
+        const string missing = "{00000000-0000-0000-0000-000000000000}";
+        Assert.Null(await repo.TryGetElementAsync(missing));
+        Assert.Null(await repo.TryGetAssociatedElementAsync(999));
+        Assert.Null(await repo.GetPackageAsync(missing));
+        Assert.Null(await repo.GetDiagramAsync(999));
+        Assert.Null(await repo.GetConnectorAsync(missing));
+        Assert.Null(await repo.GetAttributeAsync(missing));
+        Assert.Null(await repo.GetOperationAsync(999));
+
+        repo.SQLQuery("delete from t_object where object_type = 'Package'");
+        var b = (await repo.GetPackageAsync(m.B.Guid))!;
+        Assert.Equal(("B", ""), (b.Name, b.Type));
+        b.Name = "B2";
+        Assert.Null(await b.UpdateAsync());
+        Assert.Equal("B2", (await m.Fresh().GetPackageAsync(m.B.Id))!.Name);
+    }
+
+    [Fact]
+    public async Task Deleting_the_model_removes_every_row_it_owns()
+    {
+        using var m = await ModelAsync();
+        var att = await m.C1.InsertAttributeAsync("x");
+        await att.InsertTagAsync("t", "1");
+        await att.InsertAttributeConstraintAsync("c", ConstraintType.Invariant);
+        var op = await m.C1.InsertOperationAsync("Run");
+        await (await op.InsertParameterAsync("p", "int")).InsertTagAsync("t", "1");
+        await op.InsertTagAsync("t", "1");
+        await op.InsertPreAsync("pre", ConstraintType.PreCondition);
+        await op.InsertPostAsync("post", ConstraintType.PostCondition);
+        await m.C1.InsertTagAsync("t", "1");
+        await m.C1.InsertIssueAsync("i", "me");
+        await m.C1.InsertRequirementAsync("r");
+        await m.C1.InsertConstraintAsync("c");
+        await m.C1.InsertScenarioAsync("s");
+        await m.C1.InsertFileAsync("f", FileType.LocalFile);
+        await m.C1.InsertEffortAsync("e");
+        await m.C1.InsertMetricAsync("m");
+        await m.C1.InsertRiskAsync("r");
+        await m.C1.InsertResourceAsync("r", "dev");
+        await m.C1.InsertTestAsync("t");
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = m.C1, Name = "p", Type = "String", Value = "v" }));
+        await m.A.InsertTagAsync("t", "1");
+        var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
+        await conn.InsertTagAsync("t", "1");
+        await conn.InsertConstraintAsync("c");
+        await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(0, 0, 10, 10), "");
+        await m.Diagram.AddLinkAsync(conn, false, "", "", "");
+        await m.C2.InsertDiagramAsync("ED", "Logical");
+        await m.B.InsertElementAsync("E", "Class");
+
+        string[] tables = ["t_package", "t_object", "t_diagram", "t_diagramobjects", "t_diagramlinks", "t_connector", "t_connectortag",
+            "t_connectorconstraint", "t_attribute", "t_attributetag", "t_attributeconstraints", "t_operation", "t_operationparams",
+            "t_operationtag", "t_operationpres", "t_operationposts", "t_taggedvalue", "t_objectproperties", "t_objectproblems",
+            "t_objectrequires", "t_objectconstraint", "t_objectscenarios", "t_objectfiles", "t_objecteffort", "t_objectmetrics",
+            "t_objectrisks", "t_objectresource", "t_objecttests", "t_xref"];
+        var count = "select " + string.Join(" + ", tables.Select(t => $"(select count(*) from {t})")) + " as n";
+        Assert.DoesNotContain("<n>0</n>", m.Repo.SQLQuery(count));
+        Assert.Null(await (await m.Fresh().GetPackageAsync(m.Root.Id))!.DeleteAsync());
+        Assert.Contains("<n>0</n>", m.Repo.SQLQuery(count));
+    }
+
+    [Fact]
+    public async Task Positions_keep_the_insert_order()
+    {
+        using var m = await ModelAsync();
+        // Without stored positions the names' numbers would decide: x1, x2, x3.
+        foreach (var name in new[] { "x3", "x1", "x2" })
+        {
+            await m.C1.InsertAttributeAsync(name);
+            await m.C1.InsertOperationAsync(name + "()");
+        }
+        var c1 = (await m.Fresh().GetElementAsync(m.C1.Id))!;
+        Assert.Equal(["x3", "x1", "x2"], (await c1.GetAttributesAsync()).Select(a => a.Name));
+        Assert.Equal(["x3()", "x1()", "x2()"], (await c1.GetOperationsAsync()).Select(o => o.Name));
+    }
 }

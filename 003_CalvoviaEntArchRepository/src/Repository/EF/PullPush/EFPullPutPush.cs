@@ -1411,6 +1411,7 @@ internal static class EFPullPutPush
             StyleEx             = operation.StyleEx,
             Throws              = operation.Throws,
             Scope               = operation.Scope.FromName(),
+            TreePos             = operation.Pos ?? 0,
         };
     }
 
@@ -1448,6 +1449,7 @@ internal static class EFPullPutPush
         operation.Throws            = entity.Throws;
         // Scope is written as text produced by ToName.
         operation.Scope             = entity.Scope.ToName();
+        operation.Pos               = entity.TreePos;
         return operation;
     }
 
@@ -1480,7 +1482,8 @@ internal static class EFPullPutPush
             Style           = entity.Style,
             StyleEx         = entity.StyleEx,
             Throws          = entity.Throws,
-            Scope           = entity.Scope.ToName()
+            Scope           = entity.Scope.ToName(),
+            Pos             = entity.TreePos
         };
     }
 
