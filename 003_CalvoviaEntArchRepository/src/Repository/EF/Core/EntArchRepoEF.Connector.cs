@@ -104,7 +104,78 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 			return null;
 		}
 
+		#region Connector leaves
 
+		public async Task<IEnumerable<EntArchConnectorTaggedValue>> GetTaggedValuesAsync(EntArchConnector connector) {
+			return (await _dbContext.ConnectorTaggedValues.Where(tag => tag.ConnectorID == connector.Id).ToListAsync())
+				.Select(tag => EFPullPutPush.Pull(tag, this, connector));
+		}
 
+		public async Task<string?> CreateAsync(EntArchConnectorTaggedValue entity) {
+			var put = EFPullPutPush.Put(entity);
+			_dbContext.ConnectorTaggedValues.Add(put);
+
+			var result = await _dbContext.SaveChangesAsync();
+			if (result == 0)
+				return "No changes were made to the database!";
+
+			entity.Id = put.PropertyID;
+			entity.Guid = put.Guid;
+			entity.Self = put;
+			return null;
+		}
+
+		public async Task<string?> UpdateAsync(EntArchConnectorTaggedValue entity) {
+			var forUpdate = EFPullPutPush.Push(entity);
+			_dbContext.ConnectorTaggedValues.Attach(forUpdate);
+			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+
+			var result = await _dbContext.SaveChangesAsync();
+			return result == 0 ? "No changes were made to the database!" : null;
+		}
+
+		public async Task<string?> DeleteAsync(EntArchConnectorTaggedValue entity) {
+			var res = await _dbContext.ConnectorTaggedValues.Where(x => x.PropertyID == entity.Id).ExecuteDeleteAsync();
+			return res == 0 ? $"No entity found with the given ID. {entity}" : null;
+		}
+
+		public async Task<IEnumerable<EntArchConnectorConstraint>> GetConstraintsAsync(EntArchConnector connector) {
+			return (await _dbContext.ConnectorConstraints.Where(cons => cons.ConnectorId == connector.Id).ToListAsync())
+				.Select(cons => EFPullPutPush.Pull(cons, this, connector));
+		}
+
+		/// <summary>
+		/// Put leaves the owner out: the row takes the connector's id here.
+		/// </summary>
+		public async Task<string?> CreateAsync(EntArchConnectorConstraint entity) {
+			var put = EFPullPutPush.Put(entity);
+			put.ConnectorId = entity.ParentId;
+			_dbContext.ConnectorConstraints.Add(put);
+
+			var result = await _dbContext.SaveChangesAsync();
+			if (result == 0)
+				return "No changes were made to the database!";
+
+			entity.Self = put;
+			return null;
+		}
+
+		public async Task<string?> UpdateAsync(EntArchConnectorConstraint entity) {
+			var forUpdate = EFPullPutPush.Push(entity);
+			_dbContext.ConnectorConstraints.Attach(forUpdate);
+			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+
+			var result = await _dbContext.SaveChangesAsync();
+			return result == 0 ? "No changes were made to the database!" : null;
+		}
+
+		public async Task<string?> DeleteAsync(EntArchConnectorConstraint entity) {
+			var res = await _dbContext.ConnectorConstraints
+				.Where(x => x.ConnectorId == entity.ParentId && x.Constraint == entity.Name)
+				.ExecuteDeleteAsync();
+			return res == 0 ? $"No entity found with the given ID. {entity}" : null;
+		}
+
+		#endregion
 	}
 }

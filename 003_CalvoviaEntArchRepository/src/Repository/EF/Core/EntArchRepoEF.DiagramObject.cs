@@ -107,5 +107,17 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 				: null;
 		}
 
+		#region Diagram links
+
+		public async Task<IEnumerable<EntArchDiagramLink>> GetDiagramLinksAsync(EntArchConnector connector) {
+			return (await _dbContext.DiagramLinks.Where(link => link.ConnectorId == connector.Id).ToListAsync())
+				.Select(link => EFPullPutPush.Pull(link, this, null, connector));
+		}
+
+		public async Task<IEnumerable<(EntArchConnector Connector, EntArchDiagramLink DiagramLink)>> GetDiagramLinksAsync(EntArchDiagram diagram) {
+			return await JoinDiagramLinkToConnectorAsync(diagram);
+		}
+
+		#endregion
 	}
 }
