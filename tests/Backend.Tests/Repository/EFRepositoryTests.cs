@@ -73,6 +73,7 @@ public class EFRepositoryTests
         m.A.Name = "A2";
         m.A.Stereotype = "folder";
         m.C1.Name = "C1x";
+        m.C1.Stereotype = "st2";
         m.Diagram.Name = "D2";
         Assert.Null(await m.A.UpdateAsync());
         Assert.Null(await m.C1.UpdateAsync());
@@ -84,7 +85,7 @@ public class EFRepositoryTests
         var a = await repo.GetPackageAsync(m.A.Guid);
         Assert.Equal(("A2", "folder"), (a!.Name, a.Stereotype));
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
-        Assert.Equal("C1x", c1.Name);
+        Assert.Equal(("C1x", "st2"), (c1.Name, c1.Stereotype));
         Assert.Equal("Inner", Assert.Single(await c1.GetElementsAsync()).Name);
         Assert.Equal("ED", Assert.Single(await c1.GetDiagramsAsync()).Name);
         Assert.Equal("D2", (await repo.GetDiagramAsync(m.Diagram.Id))!.Name);

@@ -669,13 +669,18 @@ internal static class EFPullPutPush
     /// <param name="entity">The element entity.</param>
     internal static TObject Push(this EntArchElement entity)
     {
-        // Only Name, Notes and Type are written back. Edits to every other pulled field stay in
-        // memory and are not stored.
+        // The fields Put writes are written back, except parent and package, which MoveIntoAsync
+        // changes. Edits to every other pulled field stay in memory and are not stored.
         if (entity.Self == null) throw new InvalidOperationException();
         var element = (TObject)entity.Self;
         element.Name                = entity.Name;
         element.Note                = entity.Notes;
         element.Type                = entity.Type;
+        element.Stereotype          = entity.Stereotype;
+        element.Alias               = entity.Alias;
+        element.Tpos                = entity.TreePos;
+        element.Classifier          = entity.ClassifierID;
+        element.Classifier_guid     = entity.ClassifierGuid;
         return element;
     }
 
