@@ -125,7 +125,8 @@ public class EFRepositoryTests
         var arg = Assert.Single(await run.GetParametersAsync());
         Assert.Equal(("arg", "int"), (arg.Name, arg.Type));
         Assert.Equal("ms", (await arg.GetTagByName("unit")).Value);
-        Assert.Equal("cmd", (await run.GetTagByName("kind")).Value);
+        Assert.Equal("cmd", (await run.InsertTagIfNotExistsAsync("kind", "other")).Value);
+        Assert.Equal("new", (await run.InsertTagIfNotExistsAsync("added", "new")).Value);
         Assert.Equal("ready", Assert.Single(await run.GetPreConditionsAsync()).Name);
         Assert.Equal("done", Assert.Single(await run.GetPostConditionsAsync()).Name);
 
