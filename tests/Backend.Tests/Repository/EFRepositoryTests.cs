@@ -304,11 +304,13 @@ public class EFRepositoryTests
         Assert.Null(await m.Repo.MoveIntoAsync(c, m.A));
         var (packageText, packageCopy) = await m.Repo.CopyIntoAsync(m.A, m.B);
         Assert.Null(packageText);
+        Assert.Null((await m.Repo.CopyIntoAsync(m.B, m.B)).Item1);
 
         var repo = m.Fresh();
         var b = (await repo.GetPackageAsync(m.B.Id))!;
         Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
-        Assert.Equal(["A"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["A", "B"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["A"], (await (await b.GetPackagesAsync()).Last().GetPackagesAsync()).Select(p => p.Name));
         var c2 = (await repo.GetElementAsync(copy.Guid))!;
         Assert.NotEqual(m.C2.Guid, c2.Guid);
         Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);

@@ -38,18 +38,22 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 
 		/// <summary>
 		/// Copies the package with its sub-packages and elements into the target; null text on success.
+		/// The children are read before the copy is made, so a package copied into itself is not
+		/// copied again.
 		/// </summary>
 		public async Task<(string, EntArchPackage)> CopyIntoAsync(EntArchPackage package, EntArchPackage targetPackage) {
 			var errors = new StringBuilder();
+			var packages = (await package.GetPackagesAsync(false)).ToList();
+			var elements = (await package.GetElementsAsync(false)).ToList();
 			await package.GetAssociatedElementAsync();
 			var copy = (EntArchPackage)package.Clone();
 			if (await targetPackage.InsertAsync(copy) is { } result)
 				return (result, copy);
 
-			foreach (var child in await package.GetPackagesAsync(false))
+			foreach (var child in packages)
 				if ((await CopyIntoAsync(child, copy)).Item1 is { } childResult)
 					errors.AppendLine(childResult);
-			foreach (var element in await package.GetElementsAsync(false))
+			foreach (var element in elements)
 				if ((await CopyIntoAsync(element, copy)).Item1 is { } elementResult)
 					errors.AppendLine(elementResult);
 
