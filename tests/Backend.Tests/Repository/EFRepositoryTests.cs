@@ -73,6 +73,7 @@ public class EFRepositoryTests
         m.A.Name = "A2";
         m.A.Stereotype = "folder";
         m.C1.Name = "C1x";
+        m.C1.Stereotype = "st2";
         m.Diagram.Name = "D2";
         Assert.Null(await m.A.UpdateAsync());
         Assert.Null(await m.C1.UpdateAsync());
@@ -84,7 +85,7 @@ public class EFRepositoryTests
         var a = await repo.GetPackageAsync(m.A.Guid);
         Assert.Equal(("A2", "folder"), (a!.Name, a.Stereotype));
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
-        Assert.Equal("C1x", c1.Name);
+        Assert.Equal(("C1x", "st2"), (c1.Name, c1.Stereotype));
         Assert.Equal("Inner", Assert.Single(await c1.GetElementsAsync()).Name);
         Assert.Equal("ED", Assert.Single(await c1.GetDiagramsAsync()).Name);
         Assert.Equal("D2", (await repo.GetDiagramAsync(m.Diagram.Id))!.Name);
@@ -124,7 +125,8 @@ public class EFRepositoryTests
         var arg = Assert.Single(await run.GetParametersAsync());
         Assert.Equal(("arg", "int"), (arg.Name, arg.Type));
         Assert.Equal("ms", (await arg.GetTagByName("unit")).Value);
-        Assert.Equal("cmd", (await run.GetTagByName("kind")).Value);
+        Assert.Equal("cmd", (await run.InsertTagIfNotExistsAsync("kind", "other")).Value);
+        Assert.Equal("new", (await run.InsertTagIfNotExistsAsync("added", "new")).Value);
         Assert.Equal("ready", Assert.Single(await run.GetPreConditionsAsync()).Name);
         Assert.Equal("done", Assert.Single(await run.GetPostConditionsAsync()).Name);
 
@@ -282,5 +284,156 @@ public class EFRepositoryTests
 
         Assert.Null(await diagram.DeleteAsync());
         Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));
+    }
+
+    [Fact]
+    public async Task R7_moves_and_copies_packages_and_elements()
+    {
+        using var m = await ModelAsync();
+        await m.C2.InsertAttributeAsync("x");
+        await (await m.C2.InsertOperationAsync("Run")).InsertParameterAsync("arg", "int");
+        await m.C2.InsertTagAsync("owner", "ann");
+        await m.C2.InsertElementAsync("Inner", "Class");
+        var clone = (EntArchElement)m.C2.Clone();
+        Assert.Equal((0, null, null), (clone.Id, clone.Guid, clone.Repository));
+
+        Assert.Null(await m.C1.MoveIntoAsync(m.B));
+        var (text, copy) = await m.Repo.CopyIntoAsync(m.C2, m.B);
+        Assert.Null(text);
+        var c = await m.B.InsertPackageAsync("C");
+        Assert.Null(await m.Repo.MoveIntoAsync(c, m.A));
+        var (packageText, packageCopy) = await m.Repo.CopyIntoAsync(m.A, m.B);
+        Assert.Null(packageText);
+        Assert.Null((await m.Repo.CopyIntoAsync(m.B, m.B)).Item1);
+
+        var repo = m.Fresh();
+        var b = (await repo.GetPackageAsync(m.B.Id))!;
+        Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["A", "B"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["A"], (await (await b.GetPackagesAsync()).Last().GetPackagesAsync()).Select(p => p.Name));
+        var c2 = (await repo.GetElementAsync(copy.Guid))!;
+        Assert.NotEqual(m.C2.Guid, c2.Guid);
+        Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);
+        Assert.Equal("arg", Assert.Single(await Assert.Single(await c2.GetOperationsAsync()).GetParametersAsync()).Name);
+        Assert.Equal("ann", (await c2.GetTagByName("owner")).Value);
+        Assert.Equal("Inner", Assert.Single(await c2.GetElementsAsync()).Name);
+        var a2 = (await repo.GetPackageAsync(packageCopy.Guid))!;
+        Assert.Equal(["C"], (await a2.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["C2"], (await a2.GetElementsAsync()).Select(e => e.Name));
+    }
+
+    [Fact]
+    public async Task R8_tree_tools_skeleton_and_sql()
+    {
+        using var m = await ModelAsync();
+        await m.C1.InsertAttributeAsync("x");
+        await m.C1.InsertOperationAsync("Run");
+        var repo = m.Fresh();
+
+        var a = repo.PathToBranchEntity("Model.A");
+        Assert.Equal(m.A.Guid, a.Guid);
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        Assert.Equal("Model.A.", c1.Path());
+        var model = Assert.Single(await repo.GetModelsAsync());
+        await model.FetchTreeChildrenAsync();
+        await model.FetchAllChildrenAsync();
+        var sb = new StringBuilder();
+        model.ToStructureStringAsync(sb);
+        Assert.Equal(["- Package: Model", "  - Package: A", "    - Element: C1", "      - Attribute: x", "      - Operation: Run", "    - Element: C2", "    - Diagram: D", "  - Package: B"],
+            sb.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(" (")[0]));
+        Assert.Contains(m.C2.Guid, model.ToStructureYaml());
+        Assert.Contains("name: C1", c1.ToYaml());
+        var code = a.ToStructureCSharp();
+        Assert.Contains("Name = @\"C1\"", code);
+        Assert.Contains("InsertAsync(", c1.ToCSharp() + code);
+
+        Assert.Equal(3, (await repo.SkeletonPackagesAsync()).Count);
+        Assert.Equal(5, (await repo.SkeletonElementsAsync()).Count);
+        Assert.Single(await repo.SkeletonDiagramsAsync());
+        Assert.Single(await repo.SkeletonAttributesAsync());
+        Assert.Single(await repo.SkeletonOperationsAsync());
+        Assert.Equal("<EADATA><Dataset_0><Data><Row><name>C1</name><id>" + m.C1.Id + "</id></Row><Row><name>C2</name><id>" + m.C2.Id + "</id></Row></Data></Dataset_0></EADATA>",
+            repo.SQLQuery("select name, object_id as id from t_object where object_type = 'Class' order by name"));
+    }
+
+    [Fact]
+    public async Task Missing_ids_and_guids_give_null_and_a_package_needs_no_element_row()
+    {
+        using var m = await ModelAsync();
+        var repo = m.Fresh();
+        const string missing = "{00000000-0000-0000-0000-000000000000}";
+        Assert.Null(await repo.TryGetElementAsync(missing));
+        Assert.Null(await repo.TryGetAssociatedElementAsync(999));
+        Assert.Null(await repo.GetPackageAsync(missing));
+        Assert.Null(await repo.GetDiagramAsync(999));
+        Assert.Null(await repo.GetConnectorAsync(missing));
+        Assert.Null(await repo.GetAttributeAsync(missing));
+        Assert.Null(await repo.GetOperationAsync(999));
+
+        repo.SQLQuery("delete from t_object where object_type = 'Package'");
+        var b = (await repo.GetPackageAsync(m.B.Guid))!;
+        Assert.Equal(("B", ""), (b.Name, b.Type));
+        b.Name = "B2";
+        Assert.Null(await b.UpdateAsync());
+        Assert.Equal("B2", (await m.Fresh().GetPackageAsync(m.B.Id))!.Name);
+    }
+
+    [Fact]
+    public async Task Deleting_the_model_removes_every_row_it_owns()
+    {
+        using var m = await ModelAsync();
+        var att = await m.C1.InsertAttributeAsync("x");
+        await att.InsertTagAsync("t", "1");
+        await att.InsertAttributeConstraintAsync("c", ConstraintType.Invariant);
+        var op = await m.C1.InsertOperationAsync("Run");
+        await (await op.InsertParameterAsync("p", "int")).InsertTagAsync("t", "1");
+        await op.InsertTagAsync("t", "1");
+        await op.InsertPreAsync("pre", ConstraintType.PreCondition);
+        await op.InsertPostAsync("post", ConstraintType.PostCondition);
+        await m.C1.InsertTagAsync("t", "1");
+        await m.C1.InsertIssueAsync("i", "me");
+        await m.C1.InsertRequirementAsync("r");
+        await m.C1.InsertConstraintAsync("c");
+        await m.C1.InsertScenarioAsync("s");
+        await m.C1.InsertFileAsync("f", FileType.LocalFile);
+        await m.C1.InsertEffortAsync("e");
+        await m.C1.InsertMetricAsync("m");
+        await m.C1.InsertRiskAsync("r");
+        await m.C1.InsertResourceAsync("r", "dev");
+        await m.C1.InsertTestAsync("t");
+        Assert.Null(await m.Repo.CreateAsync(new EntArchElementCustomProperty { Parent = m.C1, Name = "p", Type = "String", Value = "v" }));
+        await m.A.InsertTagAsync("t", "1");
+        var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
+        await conn.InsertTagAsync("t", "1");
+        await conn.InsertConstraintAsync("c");
+        await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(0, 0, 10, 10), "");
+        await m.Diagram.AddLinkAsync(conn, false, "", "", "");
+        await m.C2.InsertDiagramAsync("ED", "Logical");
+        await m.B.InsertElementAsync("E", "Class");
+
+        string[] tables = ["t_package", "t_object", "t_diagram", "t_diagramobjects", "t_diagramlinks", "t_connector", "t_connectortag",
+            "t_connectorconstraint", "t_attribute", "t_attributetag", "t_attributeconstraints", "t_operation", "t_operationparams",
+            "t_operationtag", "t_operationpres", "t_operationposts", "t_taggedvalue", "t_objectproperties", "t_objectproblems",
+            "t_objectrequires", "t_objectconstraint", "t_objectscenarios", "t_objectfiles", "t_objecteffort", "t_objectmetrics",
+            "t_objectrisks", "t_objectresource", "t_objecttests", "t_xref"];
+        var count = "select " + string.Join(" + ", tables.Select(t => $"(select count(*) from {t})")) + " as n";
+        Assert.DoesNotContain("<n>0</n>", m.Repo.SQLQuery(count));
+        Assert.Null(await (await m.Fresh().GetPackageAsync(m.Root.Id))!.DeleteAsync());
+        Assert.Contains("<n>0</n>", m.Repo.SQLQuery(count));
+    }
+
+    [Fact]
+    public async Task Positions_keep_the_insert_order()
+    {
+        using var m = await ModelAsync();
+        // Without stored positions the names' numbers would decide: x1, x2, x3.
+        foreach (var name in new[] { "x3", "x1", "x2" })
+        {
+            await m.C1.InsertAttributeAsync(name);
+            await m.C1.InsertOperationAsync(name + "()");
+        }
+        var c1 = (await m.Fresh().GetElementAsync(m.C1.Id))!;
+        Assert.Equal(["x3", "x1", "x2"], (await c1.GetAttributesAsync()).Select(a => a.Name));
+        Assert.Equal(["x3()", "x1()", "x2()"], (await c1.GetOperationsAsync()).Select(o => o.Name));
     }
 }
