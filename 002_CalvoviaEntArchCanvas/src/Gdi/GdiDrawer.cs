@@ -71,7 +71,7 @@ namespace Calvovia.EntArch.Canvas.Gdi
         {
         }
 
-        public void Path(List<(char operation, List<Point> points)> steps, StyleGroup style)
+        public void Path(List<(char letter, List<Point> points)> steps, StyleGroup style)
         {
         }
     }

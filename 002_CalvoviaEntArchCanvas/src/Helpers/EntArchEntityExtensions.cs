@@ -19,7 +19,7 @@ public static class EntArchEntityExtensions
     /// </summary>
     public static string ToParams(this EntArchOperation operation) => operation.GetParametersAsync(false).Result.Any() ? $"({string.Join(", ", operation.GetParametersAsync(false).Result.Select(x => x.Type))})" : "";
 
-    public static int TextLength(string text)
+    public static int TextLength(this string text)
     {
         using Bitmap bitmap = new Bitmap(1, 1);
         using Graphics graphics = Graphics.FromImage(bitmap);

@@ -44,9 +44,9 @@ public class DiagramCanvas
         objectsCanvas = diagram.GetDiagramObjectsAsync(false).Result
             .OrderBy(x => -x.Top).ThenBy(x => x.Left)
             .Select(CanvasObject).ToList();
-        // Links start empty and nothing in this class adds to them, so they add nothing to Contour
-        // or Render unless filled.
-        linksCanvas = [];
+        // Links are drawn between the object canvases their connector ends name.
+        linksCanvas = diagram.GetDiagramLinksAsync(false).Result
+            .Select(x => CanvasLink(x, objectsCanvas)).ToList();
     }
     
     private DiagramObjectCanvas CanvasObject(EntArchDiagramObject diagramObject)

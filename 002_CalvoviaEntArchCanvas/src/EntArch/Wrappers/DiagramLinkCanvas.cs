@@ -52,19 +52,19 @@ public abstract class DiagramLinkCanvas
 
     protected virtual List<Point> CalculatePath()
     {
-        // Only Custom uses stored geometry. Every other style is a straight segment between the
+        // Only CustomLine uses stored geometry. Every other style is a straight segment between the
         // two object centres. diagramLink must be non-null here.
         return diagramLink.LineStyle switch
         {
-            LineStyle.Rectilinear => [startObject.Middle, endObject.Middle],
-            LineStyle.Horizontal => [startObject.Middle, endObject.Middle],
-            LineStyle.Custom => CalculateCustomLine(),
-            LineStyle.Vertical => [startObject.Middle, endObject.Middle],
-            LineStyle.AutoRoute => [startObject.Middle, endObject.Middle],
-            LineStyle.Topological => [startObject.Middle, endObject.Middle],
-            LineStyle.Routable => [startObject.Middle, endObject.Middle],
-            LineStyle.LockedVertical => [startObject.Middle, endObject.Middle],
-            LineStyle.Isometric => [startObject.Middle, endObject.Middle],
+            LineStyle.Direct => [startObject.Middle, endObject.Middle],
+            LineStyle.AutoRouting => [startObject.Middle, endObject.Middle],
+            LineStyle.CustomLine => CalculateCustomLine(),
+            LineStyle.TreeVertical => [startObject.Middle, endObject.Middle],
+            LineStyle.TreeHorizontal => [startObject.Middle, endObject.Middle],
+            LineStyle.LateralVertical => [startObject.Middle, endObject.Middle],
+            LineStyle.LateralHorizontal => [startObject.Middle, endObject.Middle],
+            LineStyle.OrthogonalSquare => [startObject.Middle, endObject.Middle],
+            LineStyle.OrthogonalRounded => [startObject.Middle, endObject.Middle],
             _ => [startObject.Middle, endObject.Middle]
         };
     }

@@ -77,12 +77,17 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
         }
 
         /// <summary>
-        /// Only "Class" gets its own colour, chosen by whether a stereotype is set. The cast
-        /// assumes every "Class" element is an EntArchBranchEntity.
+        /// "Class" gets its own colour, chosen by whether a stereotype is set, and the class-like
+        /// types get theirs. The cast assumes every "Class" element is an EntArchBranchEntity.
         /// </summary>
         protected Color ElementFillColorByType => DiagramObject.Element.Type switch
         {
             "Class" => string.IsNullOrWhiteSpace(((EntArchBranchEntity)DiagramObject.Element).Stereotype) ? Theme.Class : Theme.ClassWithStereotype,
+            "Interface" => Theme.Interface,
+            "DataType" => Theme.DataType,
+            "Enumeration" => Theme.Enumeration,
+            "PrimitiveType" => Theme.PrimitiveType,
+            "Signal" => Theme.Signal,
             _ => Theme.ElementFill
         };
 

@@ -80,7 +80,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Component
         {
             // Blocks on the async call until the child list is loaded; only direct children count,
             // so nested descendants alone never add this divider.
-            if (obj.Element.GetElementsAsync(recursive: false).Result.Any())
+            if (obj.Element.GetElementsAsync(force: false).Result.Any())
             {
                 Drawer.Path(new Point[] { this.Contour.Location + new Size(0, this.Row), this.Contour.Location + new Size(0, this.Row) + new Size(Contour.Width, 0) },
                     new StyleGroup()
