@@ -202,10 +202,12 @@ public class MdgObject : ShapeScript
 
 	public void setorigin(string dir, int x, int y)
 	{
+		ShapeSetOrigin(dir, x, y);
 	}
 
 	public void print(string msg)
 	{
+		println(msg);
 	}
 
 	public void println(string msg)
@@ -486,6 +488,7 @@ public class MdgObject : ShapeScript
 		ShapeCanvas!.HorizontalAlign = type.ToLower() switch
 		{
 			"center" => ShapeHorizontalAlign.Center,
+			"left" => ShapeHorizontalAlign.Left,
 			_ => throw new NotImplementedException()
 		};
 	}

@@ -32,8 +32,8 @@ public class ShapeScript(
     /// </summary>
     private Size DefSize;
     /// <summary>
-    /// Absolute anchor set by ShapeSetOrigin; every script coordinate is scaled and then added to
-    /// it. It is zero until that call, so drawing starts from the canvas origin.
+    /// Absolute anchor, the object's top-left corner on each render or what ShapeSetOrigin sets;
+    /// every script coordinate is scaled and then added to it.
     /// </summary>
     public Size Origin;
     /// <summary>
@@ -60,6 +60,7 @@ public class ShapeScript(
         // Colours go back to the element's user colours on every render, so a previous script
         // run's colour changes do not carry over.
         base.Render();
+        Origin = new Size(Contour.Location);
         ShapeSetPenColor(ShapeGetUserBorderColor());
         ShapeSetFillColor(ShapeGetUserFillColor());
     }

@@ -2,6 +2,7 @@ using Calvovia.EntArch.Canvas.MDG;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Canvas.Drawer;
 using Calvovia.EntArch.Canvas.EntArch.Wrappers;
+using Calvovia.EntArch.Canvas.Shape;
 
 namespace Calvovia.EntArch.Canvas.Tests.MDG;
 
@@ -17,7 +18,9 @@ public class CanvasDataObject : MdgObject
     {
         base.Render();
 
-        shape_main();
+        ShapeCanvas = new ShapeCanvas();
+        Shape_main();
+        CanvasRender(ShapeCanvas, Contour);
         shape_label();
         // The 16 by 16 default size and the NW origin offset of 2 are set after the main shape and
         // label are drawn.

@@ -18,12 +18,12 @@ public class CanvasDataStore : MdgObject
     {
         base.Render();
         
-        // This cast assumes the element is an EntArchTreeEntity. Informations.Add is called on
+        // This cast assumes the element is an EntArchTreeEntity. Informations is set again on
         // every render.
-        Informations.Add("NAME", ((EntArchTreeEntity)DiagramObject.Element).Name);
-        Informations.Add("CLASSIFIER", DiagramObject.Element.ClassifierName);
+        Informations["NAME"] = ((EntArchTreeEntity)DiagramObject.Element).Name;
+        Informations["CLASSIFIER"] = DiagramObject.Element.ClassifierName;
         // dataState is registered as empty, so the dataState check in shape_label finds it empty.
-        Informations.Add("TAG:dataState", "");
+        Informations["TAG:dataState"] = "";
 
         shape_main();
         shape_label();

@@ -18,9 +18,9 @@ public class CanvasGateway : MdgObject
     {
         base.Render();
         
-        Informations.Add("NAME", ((EntArchTreeEntity)DiagramObject.Element).Name);
-        Informations.Add("CLASSIFIER", DiagramObject.Element.ClassifierName);
-        Informations.Add("TAG:dataState", "");
+        Informations["NAME"] = ((EntArchTreeEntity)DiagramObject.Element).Name;
+        Informations["CLASSIFIER"] = DiagramObject.Element.ClassifierName;
+        Informations["TAG:dataState"] = "";
 
         shape_main();
         shape_label();
