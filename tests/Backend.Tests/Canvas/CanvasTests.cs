@@ -21,29 +21,29 @@ public sealed class CanvasTests : IDisposable
     public void Dispose() => db.Dispose();
 
     /// <summary>
-    /// Stores the elements (type, name, stereotype) on a new diagram, 150 apart in a row, connects
+    /// Stores the elements on a new diagram that shows all members, 150 apart in a row, connects
     /// them by (from, to, connector type), and reads the diagram back through a new repository.
     /// </summary>
-    private async Task<EntArchDiagram> StoreAsync(string diagramType, (string Type, string Name, string Stereotype)[] elements,
-        (int From, int To, string Type)[] links, Func<EntArchElement, Task>? fill = null)
+    private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links)
     {
         var repo = new EntArchRepoEF(db.NewContext());
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
         Assert.Null(await repo.CreateAsync(model));
         var package = await model.InsertPackageAsync("P");
-        var diagram = await package.InsertDiagramAsync("D", diagramType);
-        var stored = new List<EntArchElement>();
-        foreach (var (type, name, stereotype) in elements)
+        var diagram = new EntArchDiagram(null, null) { Name = "D", Type = diagramType, ShowPublic = true, ShowPrivate = true };
+        Assert.Null(await package.InsertAsync(diagram));
+        for (var i = 0; i < elements.Length; i++)
         {
-            var element = await package.InsertElementAsync(name, type, stereotype);
-            if (fill != null) await fill(element);
-            await diagram.AddObjectAsync(element, stored.Count, new Rectangle(10 + 150 * stored.Count, 10, 120, 80), "");
-            stored.Add(element);
+            Assert.Null(await package.InsertAsync(elements[i]));
+            await diagram.AddObjectAsync(elements[i], i, new Rectangle(10 + 150 * i, 10, 120, 80), "");
         }
         foreach (var (from, to, type) in links)
-            await diagram.AddLinkAsync(await stored[from].ConnectElementAsync(stored[to], type), false, "", "", "");
+            await diagram.AddLinkAsync(await elements[from].ConnectElementAsync(elements[to], type), false, "", "", "");
         return await new EntArchRepoEF(db.NewContext()).GetDiagramAsync(diagram.Guid);
     }
+
+    private static EntArchElement E(string type, string name, string stereotype = "", int subtype = 0) =>
+        new() { Type = type, Name = name, Stereotype = stereotype, Subtype = subtype };
 
     private static string Svg(EntArchDiagram diagram)
     {
@@ -58,36 +58,34 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C1_diagram_objects_and_links_render_to_svg()
     {
-        (string, string, string)[] elements =
+        EntArchElement[] elements =
         [
-            ("Class", "Order", ""), ("Actor", "Clerk", ""), ("Package", "Sales", ""), ("Note", "Remember", ""),
-            ("UseCase", "Checkout", ""), ("StateNode", "Start", ""), ("State", "Open", ""), ("Interface", "Payable", ""),
+            E("Class", "Order"), E("Actor", "Clerk"), E("Package", "Sales"), E("Note", "Remember"), E("UseCase", "Checkout"),
+            E("StateNode", "Start", subtype: 100), E("State", "Open"), E("StateNode", "End", subtype: 101), E("Interface", "Payable"),
         ];
         var diagram = await StoreAsync("Logical", elements,
-            [(1, 4, "UseCase"), (0, 7, "Realisation"), (5, 6, "StateFlow"), (0, 2, "Dependency")],
-            async e =>
-            {
-                if (e.Name != "Order") return;
-                await e.InsertAttributeAsync("number", "int");
-                await e.InsertOperationAsync("Total", "decimal");
-            });
+            [(1, 4, "UseCase"), (0, 8, "Realisation"), (5, 6, "StateFlow"), (6, 7, "StateFlow"), (0, 2, "Dependency")]);
+        await elements[0].InsertAttributeAsync("number", "int");
+        await elements[0].InsertOperationAsync("Total", "decimal");
 
         var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
         var svg = Svg(diagram);
 
-        foreach (var (_, name, _) in elements) Assert.Contains($">{name}</text>", svg);
+        foreach (var name in new[] { "Order", "Clerk", "Sales", "Remember", "Checkout", "Open", "Payable" })
+            Assert.Contains($">{name}</text>", svg);
+        Assert.DoesNotContain(">Start</text>", svg);
         Assert.Contains(">number: int</text>", svg);
         Assert.Contains(">Total(): decimal</text>", svg);
-        Assert.Equal(4, LinkPaths(svg));
+        Assert.Equal(5, LinkPaths(svg));
         Assert.Equal(elements.Length, canvas.Zones().Count);
-        Assert.Equal(new Rectangle(10, 10, 150 * 7 + 120, 80), canvas.Contour);
-        Assert.True(canvas.ContainsElement(canvas.Zones()[0].Element!));
+        Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);
+        Assert.True(canvas.ContainsElement(elements[8]));
     }
 
     [Fact]
     public async Task C2_interaction_diagram_renders_lifelines_and_messages()
     {
-        var diagram = await StoreAsync("Sequence", [("Actor", "User", ""), ("Sequence", "Shop", ""), ("Sequence", "Bank", "")],
+        var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
             [(0, 1, "Sequence"), (1, 2, "Sequence")]);
         diagram.MetaType = "Interaction";
 
@@ -103,7 +101,7 @@ public sealed class CanvasTests : IDisposable
     public async Task C3_bpmn_shapes_render_twice_alike()
     {
         var diagram = await StoreAsync("BPMN",
-            [("Decision", "Route", "Gateway"), ("Artifact", "Invoice", "DataObject"), ("Artifact", "Ledger", "DataStore"), ("Activity", "Pay", "")],
+            [E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay")],
             [(0, 3, "ControlFlow")]);
         var drawer = new SvgDrawer();
         var canvas = new DiagramCanvas(diagram, drawer, new Theme());
@@ -125,7 +123,7 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C4_gdi_drawer_draws_outlines_on_a_bitmap()
     {
-        var diagram = await StoreAsync("Logical", [("Class", "Order", ""), ("Class", "Line", "")], []);
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
         using var bitmap = new Bitmap(300, 100);
         using var graphics = Graphics.FromImage(bitmap);
         graphics.Clear(Color.White);

@@ -385,6 +385,7 @@ internal static class EFPullPutPush
             Id          = connector.ConnectorId,
             DiagramId   = connector.DiagramId ?? 0,
             Type        = connector.Connector_Type,
+            MetaType    = connector.Connector_Type,
             Direction   = connector.Direction ?? "",
             Guid        = connector.Ea_Guid,
             Stereotype  = connector.Stereotype ?? "",
@@ -552,7 +553,10 @@ internal static class EFPullPutPush
             Scale                   = diagram.Scale             ?? 100,
             ShowDetails             = (diagram.ShowDetails ?? 0) == 1,
             ShowPackageContents     = (diagram.ShowPackageContents ?? 0) == 1,
-            StyleEx                 = diagram.StyleEx,
+            ShowPublic              = (diagram.AttPub ?? 0) == 1,
+            ShowPrivate             = (diagram.AttPri ?? 0) == 1,
+            ShowProtected           = (diagram.AttPro ?? 0) == 1,
+            StyleEx                 = diagram.StyleEx           ?? string.Empty,
             Swimlanes               = diagram.Swimlanes,
             Version                 = diagram.Version,
         };
@@ -610,6 +614,10 @@ internal static class EFPullPutPush
             Scale                    = diagram.Scale,
             ShowDetails              = diagram.ShowDetails ? 1 : 0,
             ShowPackageContents      = diagram.ShowPackageContents ? 1 : 0,
+            AttPub                   = diagram.ShowPublic ? 1 : 0,
+            AttPri                   = diagram.ShowPrivate ? 1 : 0,
+            AttPro                   = diagram.ShowProtected ? 1 : 0,
+            StyleEx                  = diagram.StyleEx,
             Version                  = diagram.Version
         };
     }
@@ -627,6 +635,8 @@ internal static class EFPullPutPush
             ParentId        = element.ParentId        ?? 0,
             Name            = element.Name            ?? string.Empty,
             Type            = element.Type            ?? string.Empty,
+            MetaType        = element.Type            ?? string.Empty,
+            Subtype         = element.Ntype           ?? 0,
             Id              = element.ObjectId,
             Guid            = element.ObjectGUID,
             Notes           = element.Note,
@@ -684,14 +694,15 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObject Put(this EntArchElement entity)
     {
-        // An insert sets name, type, notes, stereotype, alias, position, classifier, parent and
-        // package. The identity and the rest of the columns are left at the row type's defaults.
+        // An insert sets name, type, notes, stereotype, subtype, alias, position, classifier, parent
+        // and package. The identity and the rest of the columns are left at the row type's defaults.
         return new TObject
         {
             Name                    = entity.Name,
             Type                    = entity.Type,
             Note                    = entity.Notes,
             Stereotype              = entity.Stereotype,
+            Ntype                   = entity.Subtype,
             Alias                   = entity.Alias,
             Tpos                    = entity.TreePos,
             Classifier              = entity.ClassifierID,
