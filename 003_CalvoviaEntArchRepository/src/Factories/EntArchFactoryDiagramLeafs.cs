@@ -61,7 +61,7 @@ namespace Calvovia.EntArch.Repository.Factories
             return diaLink;
         }
 
-        private static LineStyle DetermineLineStyle(string style)
+        internal static LineStyle DetermineLineStyle(string style)
         {
             // Modes 1 to 3 map to Direct, AutoRouting and CustomLine. Anything else, including an
             // empty style, falls back to Direct.

@@ -24,7 +24,8 @@ public sealed class CanvasTests : IDisposable
     /// Stores the elements on a new diagram that shows all members, 150 apart in a row, connects
     /// them by (from, to, connector type), and reads the diagram back through a new repository.
     /// </summary>
-    private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links)
+    private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links,
+        string linkStyle = "", string linkPath = "")
     {
         var repo = new EntArchRepoEF(db.NewContext());
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
@@ -38,7 +39,7 @@ public sealed class CanvasTests : IDisposable
             await diagram.AddObjectAsync(elements[i], i, new Rectangle(10 + 150 * i, 10, 120, 80), "");
         }
         foreach (var (from, to, type) in links)
-            await diagram.AddLinkAsync(await elements[from].ConnectElementAsync(elements[to], type), false, "", "", "");
+            await diagram.AddLinkAsync(await elements[from].ConnectElementAsync(elements[to], type), false, "", linkStyle, linkPath);
         return await new EntArchRepoEF(db.NewContext()).GetDiagramAsync(diagram.Guid);
     }
 
@@ -80,6 +81,18 @@ public sealed class CanvasTests : IDisposable
         Assert.Equal(elements.Length, canvas.Zones().Count);
         Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);
         Assert.True(canvas.ContainsElement(elements[8]));
+    }
+
+    [Fact]
+    public async Task Custom_line_runs_from_border_to_border_through_its_bends()
+    {
+        var diagram = await StoreAsync("Logical", [E("Class", "A"), E("Class", "B")], [(0, 1, "Association")], "Mode=3;", "150:-150;");
+        var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
+
+        // The bend at (150, 150) widens the contour, and each end is clipped where the line to the
+        // bend leaves its object's box (bottoms at y 90); the drawing is shifted by (25, 30).
+        Assert.Equal(new Rectangle(10, 10, 270, 140), canvas.Contour);
+        Assert.Contains("d=\"M 127 120 L 175 180 L 217 120\"", Svg(diagram));
     }
 
     [Fact]

@@ -105,6 +105,7 @@ internal static class EFPullPutPush
             Geometry    = diagramLink.Geometry,
             Path        = diagramLink.Path,
             Style       = diagramLink.Style,
+            LineStyle   = Factories.EntArchFactoryDiagramLeafs.DetermineLineStyle(diagramLink.Style ?? ""),
             IsHidden    = diagramLink.Hidden.ValueToBool(),
         };
     }
