@@ -4,6 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Calvovia.EntArch.Canvas.EntArch.Wrappers;
 using Calvovia.EntArch.Canvas.Gdi;
+using Calvovia.EntArch.Canvas.Helpers;
 using Calvovia.EntArch.Canvas.MDG;
 using Calvovia.EntArch.Canvas.Svg;
 using Calvovia.EntArch.Repository.Entity.Diagram;
@@ -96,6 +97,21 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
+    public async Task Info_view_option_draws_the_element_details_instead_of_its_shape()
+    {
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
+        var order = (await diagram.GetDiagramObjectsAsync()).Single(o => o.Element.Name == "Order");
+        diagram.StyleEx = $"OPTIONS_{order.InstanceGuid}=InfoView={(int)(InfoViewPropertiesEnum.CapitalizeName | InfoViewPropertiesEnum.Type)}:;";
+
+        var svg = Svg(diagram);
+
+        Assert.Contains(">ORDER</text>", svg);
+        Assert.Contains(">Class </text>", svg);
+        Assert.DoesNotContain(">Order</text>", svg);
+        Assert.Contains(">Line</text>", svg);
+    }
+
+    [Fact]
     public async Task C2_interaction_diagram_renders_lifelines_and_messages()
     {
         var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
@@ -108,6 +124,8 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">Shop</text>", svg);
         Assert.Contains(">Bank</text>", svg);
         Assert.Equal(2, LinkPaths(svg));
+        // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
+        Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);
     }
 
     [Fact]

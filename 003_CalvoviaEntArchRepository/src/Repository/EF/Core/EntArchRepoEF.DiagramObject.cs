@@ -15,7 +15,7 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 		public async Task<IEnumerable<EntArchDiagramObject>> GetDiagramObjectsAsync(EntArchDiagram diagram) {
 			return (await _dbContext.DiagramObjects
 					.Where(diaObjects => diaObjects.DiagramId == diagram.Id)
-					.ToListAsync()).Select(x => EFPullPutPush.Pull(x, this));
+					.ToListAsync()).Select(x => EFPullPutPush.Pull(x, this, diagram));
 		}
 
 		/// <summary>
