@@ -73,6 +73,7 @@ public class EFRepositoryTests
         m.A.Name = "A2";
         m.A.Stereotype = "folder";
         m.C1.Name = "C1x";
+        m.C1.Stereotype = "st2";
         m.Diagram.Name = "D2";
         Assert.Null(await m.A.UpdateAsync());
         Assert.Null(await m.C1.UpdateAsync());
@@ -84,7 +85,7 @@ public class EFRepositoryTests
         var a = await repo.GetPackageAsync(m.A.Guid);
         Assert.Equal(("A2", "folder"), (a!.Name, a.Stereotype));
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
-        Assert.Equal("C1x", c1.Name);
+        Assert.Equal(("C1x", "st2"), (c1.Name, c1.Stereotype));
         Assert.Equal("Inner", Assert.Single(await c1.GetElementsAsync()).Name);
         Assert.Equal("ED", Assert.Single(await c1.GetDiagramsAsync()).Name);
         Assert.Equal("D2", (await repo.GetDiagramAsync(m.Diagram.Id))!.Name);
@@ -124,7 +125,8 @@ public class EFRepositoryTests
         var arg = Assert.Single(await run.GetParametersAsync());
         Assert.Equal(("arg", "int"), (arg.Name, arg.Type));
         Assert.Equal("ms", (await arg.GetTagByName("unit")).Value);
-        Assert.Equal("cmd", (await run.GetTagByName("kind")).Value);
+        Assert.Equal("cmd", (await run.InsertTagIfNotExistsAsync("kind", "other")).Value);
+        Assert.Equal("new", (await run.InsertTagIfNotExistsAsync("added", "new")).Value);
         Assert.Equal("ready", Assert.Single(await run.GetPreConditionsAsync()).Name);
         Assert.Equal("done", Assert.Single(await run.GetPostConditionsAsync()).Name);
 
@@ -302,11 +304,13 @@ public class EFRepositoryTests
         Assert.Null(await m.Repo.MoveIntoAsync(c, m.A));
         var (packageText, packageCopy) = await m.Repo.CopyIntoAsync(m.A, m.B);
         Assert.Null(packageText);
+        Assert.Null((await m.Repo.CopyIntoAsync(m.B, m.B)).Item1);
 
         var repo = m.Fresh();
         var b = (await repo.GetPackageAsync(m.B.Id))!;
         Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
-        Assert.Equal(["A"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["A", "B"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["A"], (await (await b.GetPackagesAsync()).Last().GetPackagesAsync()).Select(p => p.Name));
         var c2 = (await repo.GetElementAsync(copy.Guid))!;
         Assert.NotEqual(m.C2.Guid, c2.Guid);
         Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);
