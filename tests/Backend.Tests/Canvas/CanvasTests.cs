@@ -67,6 +67,7 @@ public sealed class CanvasTests : IDisposable
         ];
         var diagram = await StoreAsync("Logical", elements,
             [(1, 4, "UseCase"), (0, 8, "Realisation"), (5, 6, "StateFlow"), (6, 7, "StateFlow"), (0, 2, "Dependency")]);
+        // Members are read when the class is drawn.
         await elements[0].InsertAttributeAsync("number", "int");
         await elements[0].InsertOperationAsync("Total", "decimal");
 
@@ -75,7 +76,9 @@ public sealed class CanvasTests : IDisposable
 
         foreach (var name in new[] { "Order", "Clerk", "Sales", "Remember", "Checkout", "Open", "Payable" })
             Assert.Contains($">{name}</text>", svg);
+        // State nodes are drawn as circles without their names.
         Assert.DoesNotContain(">Start</text>", svg);
+        Assert.DoesNotContain(">End</text>", svg);
         Assert.Contains(">number: int</text>", svg);
         Assert.Contains(">Total(): decimal</text>", svg);
         Assert.Equal(5, LinkPaths(svg));
@@ -116,6 +119,7 @@ public sealed class CanvasTests : IDisposable
     {
         var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
             [(0, 1, "Sequence"), (1, 2, "Sequence")]);
+        // The model tables keep no diagram meta type; the host would give this one.
         diagram.MetaType = "Interaction";
 
         var svg = Svg(diagram);
