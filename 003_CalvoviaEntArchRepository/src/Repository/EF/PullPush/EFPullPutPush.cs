@@ -589,6 +589,10 @@ internal static class EFPullPutPush
         // The flags are written as 1 or 0, matching the == 1 test in Pull.
         diagram.ShowDetails              = entity.ShowDetails ? 1 : 0;
         diagram.ShowPackageContents      = entity.ShowPackageContents ? 1 : 0;
+        diagram.AttPub                   = entity.ShowPublic ? 1 : 0;
+        diagram.AttPri                   = entity.ShowPrivate ? 1 : 0;
+        diagram.AttPro                   = entity.ShowProtected ? 1 : 0;
+        diagram.StyleEx                  = entity.StyleEx;
         diagram.Version = entity.Version;
         return diagram;
     }
