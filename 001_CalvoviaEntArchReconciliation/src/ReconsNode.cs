@@ -228,11 +228,11 @@ namespace Calvovia.EntArch.Reconciliation
             if (!filter.ShowTechnicalProperties && (Scope == ReconsNodeScope.Technical)) return false;
 
             // Filter by kind group
-            if (!filter.ShowSubElements && (Label == "element")) return false;
-            if (!filter.ShowSubDiagrams && (Label == "diagram")) return false;
-            if (!filter.ShowPackages && (Label == "package")) return false;
-            if (!filter.ShowAttributes && (Label == "attribute")) return false;
-            if (!filter.ShowOperations && (Label == "operation")) return false;
+            if (!filter.ShowSubElements && (Label == "Elements")) return false;
+            if (!filter.ShowSubDiagrams && (Label == "Diagrams")) return false;
+            if (!filter.ShowPackages && (Label == "Packages")) return false;
+            if (!filter.ShowAttributes && (Label == "Attributes")) return false;
+            if (!filter.ShowOperations && (Label == "Operations")) return false;
             if (!filter.ShowRelations && (Label == "connector")) return false;
 
             return true;

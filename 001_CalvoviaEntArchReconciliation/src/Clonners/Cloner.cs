@@ -8,7 +8,6 @@ using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces;
-using Calvovia.EntArch.Repository.Interfaces.Helper;
 using Calvovia.EntArch.Repository.Interfaces.Own;
 using Microsoft.Extensions.Logging;
 using System.Reflection.Emit;
@@ -209,7 +208,7 @@ public static class Cloner
         if (deep == 0)
             return cpy;
 
-        if (kind.HasFlag(EntityKind.Package))
+        if (kind.HasFlag(EntityKind.Packages))
         {
             _ = cpy.GetPackagesAsync().Result;         // prazdny test na existenci potomku, aby se Insert vratil ID
             foreach (var item in original.GetPackagesAsync().Result)
@@ -219,7 +218,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Element))
+        if (kind.HasFlag(EntityKind.Elements))
         {
             _ = cpy.GetElementsAsync().Result;
             foreach (var item in original.GetElementsAsync().Result)
@@ -229,7 +228,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Diagram))
+        if (kind.HasFlag(EntityKind.Diagrams))
         {
             _ = cpy.GetDiagramsAsync().Result;
             foreach (var item in original.GetDiagramsAsync().Result)
@@ -263,7 +262,7 @@ public static class Cloner
         if (deep == 0)
             return cpy;
 
-        if (kind.HasFlag(EntityKind.Element))
+        if (kind.HasFlag(EntityKind.Elements))
         {
             _ = cpy.GetElementsAsync().Result;
             foreach (var item in original.GetElementsAsync().Result)
@@ -273,7 +272,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Diagram))
+        if (kind.HasFlag(EntityKind.Diagrams))
         {
             _ = cpy.GetDiagramsAsync().Result;
             foreach (var item in original.GetDiagramsAsync().Result)
@@ -283,7 +282,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Attribute))
+        if (kind.HasFlag(EntityKind.Attributes))
         {
             _ = cpy.GetAttributesAsync().Result;
             foreach (var item in original.GetAttributesAsync().Result)
@@ -293,7 +292,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Operation))
+        if (kind.HasFlag(EntityKind.Operations))
         {
             _ = cpy.GetOperationsAsync().Result;
             foreach (var item in original.GetOperationsAsync().Result)
@@ -388,7 +387,7 @@ public static class Cloner
             cpy.InsertAsync(cln).Wait();
         }
 
-        if (kind.HasFlag(EntityKind.Param))
+        if (kind.HasFlag(EntityKind.Parameters))
         {
             _ = cpy.GetParametersAsync().Result;
             foreach (var item in original.GetParametersAsync().Result)
@@ -432,7 +431,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetPackagesAsync().Result;                // nacte svoje potomky
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             target = clone;
         }
         else
@@ -470,7 +469,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetElementsAsync().Result;                // nacte svoje potomky
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             target = clone;
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
@@ -516,7 +515,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetDiagramsAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             foreach (var item in clone.GetDiagramObjectsAsync().Result)
             {
                 clone.InsertAsync(item).Wait();
@@ -546,7 +545,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetAttributesAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
             {
@@ -574,14 +573,14 @@ public static class Cloner
         if (include)
         {
             _ = target.GetOperationsAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             if (clone is IOwnParameters o)
                 foreach (var item in clone.GetParametersAsync().Result)
                     ParameterInsert(item, o, true);
 
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
-                clone.InsertAsync(item);
+                clone.InsertAsync(item).Wait();
 
         }
         else
@@ -600,7 +599,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetParametersAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
         }
         else
         {

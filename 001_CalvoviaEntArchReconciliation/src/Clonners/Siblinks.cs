@@ -36,36 +36,36 @@ public static class Siblinks {
 			}
 			if (siblink.ClnObj is EntArchElement clnElm && siblink.OrgObj is EntArchElement orgElm) {
 				StringBuilder cloned = new();
-				cloned.AppendLine($"{Siblink.Coded.elm};{orgElm.Guid};{clnElm.Guid}");
+				cloned.AppendLine($"{Siblink.KindEntArchElement};{orgElm.Guid};{clnElm.Guid}");
 				foreach (EntArchAttribute attClone in clnElm.GetAttributesAsync(false).Result) {
 					// Single throws unless each cloned attribute appears in siblinks exactly once,
 					// so the list must also hold every sub-item of the clone.
 					EntArchAttribute orgAtt = siblinks.Where(x => x.ClnObj == attClone).Single().OrgObj as EntArchAttribute;
-					if (orgAtt != null) cloned.AppendLine($"{Siblink.Coded.att};{orgAtt.Guid};{attClone.Guid}");
+					if (orgAtt != null) cloned.AppendLine($"{Siblink.KindEntArchAttribute};{orgAtt.Guid};{attClone.Guid}");
 					foreach (EntArchAttributeTaggedValue atgClone in attClone.GetTaggedValuesAsync(false).Result) {
 						EntArchAttributeTaggedValue orgAtg = siblinks.Where(x => x.ClnObj == atgClone).Single().OrgObj as EntArchAttributeTaggedValue;
-						if (orgAtg != null) cloned.AppendLine($"{Siblink.Coded.atg};{orgAtg.Guid};{atgClone.Guid}");
+						if (orgAtg != null) cloned.AppendLine($"{Siblink.KindEntArchAttributeTaggedValue};{orgAtg.Guid};{atgClone.Guid}");
 					}
 					foreach (EntArchAttributeConstraint acnClone in attClone.GetConstraintsAsync(false).Result) {
 						EntArchAttributeConstraint orgAcn = siblinks.Where(x => x.ClnObj == acnClone).Single().OrgObj as EntArchAttributeConstraint;
 						// Constraints are recorded by Id, not Guid, unlike the other parts.
-						if (orgAcn != null) cloned.AppendLine($"{Siblink.Coded.acn};{orgAcn.Id};{acnClone.Id}");
+						if (orgAcn != null) cloned.AppendLine($"{Siblink.KindEntArchAttributeConstraint};{orgAcn.Id};{acnClone.Id}");
 					}
 				}
 				foreach (EntArchOperation oprClone in clnElm.GetOperationsAsync(false).Result) {
 					EntArchOperation orgOpr = siblinks.Where(x => x.ClnObj == oprClone).Single().OrgObj as EntArchOperation;
-					if (orgOpr != null) cloned.AppendLine($"{Siblink.Coded.opr};{orgOpr.Guid};{oprClone.Guid}");
+					if (orgOpr != null) cloned.AppendLine($"{Siblink.KindEntArchOperation};{orgOpr.Guid};{oprClone.Guid}");
 					foreach (EntArchParameter opaClone in oprClone.GetParametersAsync(false).Result) {
 						EntArchParameter orgOpa = siblinks.Where(x => x.ClnObj == opaClone).Single().OrgObj as EntArchParameter;
-						if (orgOpa != null) cloned.AppendLine($"{Siblink.Coded.opa};{orgOpa.Guid};{opaClone.Guid}");
-						foreach (EntArchOperationTaggedValue optClone in oprClone.GetTaggedValuesAsync(false).Result) {
+						if (orgOpa != null) cloned.AppendLine($"{Siblink.KindEntArchParameter};{orgOpa.Guid};{opaClone.Guid}");
+						foreach (EntArchParameterTaggedValue optClone in opaClone.GetTaggedValuesAsync().Result) {
 							EntArchParameterTaggedValue orgOpt = siblinks.Where(x => x.ClnObj == optClone).Single().OrgObj as EntArchParameterTaggedValue;
-							if (orgOpt != null) cloned.AppendLine($"{Siblink.Coded.opt};{orgOpt.Guid};{optClone.Guid}");
+							if (orgOpt != null) cloned.AppendLine($"{Siblink.KindEntArchParameterTaggedValue};{orgOpt.Guid};{optClone.Guid}");
 						}
 					}
 					foreach (EntArchOperationTaggedValue otgClone in oprClone.GetTaggedValuesAsync(false).Result) {
 						EntArchOperationTaggedValue orgOtg = siblinks.Where(x => x.ClnObj == otgClone).Single().OrgObj as EntArchOperationTaggedValue;
-						if (orgOtg != null) cloned.AppendLine($"{Siblink.Coded.otg};{orgOtg.Guid};{otgClone.Guid}");
+						if (orgOtg != null) cloned.AppendLine($"{Siblink.KindEntArchOperationTaggedValue};{orgOtg.Guid};{otgClone.Guid}");
 					}
 				}
 				// Each note line is "code;originalGuid;cloneGuid", for example
@@ -104,7 +104,7 @@ public static class Siblinks {
 		// Packages with no Guid in Version produce no entry of their own, but their children are
 		// still searched.
 		if (Guid.TryParse(package.Version, out _))
-			siblinks.Add(new(Siblink.Coded.pck, package.Version, package.Guid));
+			siblinks.Add(new(Siblink.KindEntArchPackage, package.Version, package.Guid));
 		foreach (EntArchPackage orgSub in package.GetPackagesAsync(false).Result) {
 			siblinks.AddRange(PackageSiblinks(orgSub));
 		}
@@ -145,6 +145,6 @@ public static class Siblinks {
 	private static List<Siblink> DiagramSiblinks(EntArchDiagram diagram) {
 		// Unlike packages, a diagram without a Guid in Version is an error.
 		if (!Guid.TryParse(diagram.Version, out _)) throw new ArgumentException("Diagram namá odkaz na originál");
-		return [new(Siblink.Coded.dgr, diagram.Version, diagram.Guid)];
+		return [new(Siblink.KindEntArchDiagram, diagram.Version, diagram.Guid)];
 	}
 }

@@ -6,7 +6,6 @@ using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Attribute;
 using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
-using Calvovia.EntArch.Repository.Entity.Diagram.Objects;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;

@@ -45,7 +45,7 @@ namespace Calvovia.EntArch.Reconciliation.XMI
         [XmlArray("Namespace.ownedElement")]
         [XmlArrayItem(typeof(Class))]
         [XmlArrayItem(typeof(Comment))]
-        public List<TaggedValue> OwnedElement { get; set; } = null!;
+        public List<OwnedElement> OwnedElement { get; set; } = null!;
         
         /// <summary>
         /// XmlSerializer requires this constructor. Without it, serializing Package fails at
