@@ -37,6 +37,13 @@ public abstract class EntArchBranchEntity : EntArchTreeEntity, IHaveNameIdGuid, 
     /// Additional notes.
     /// </summary>
     public string? Notes { get; set; } = null;
+
+    /// <summary>
+    /// Children inserted while this entity had no repository (a clone being filled). From then on
+    /// the child getters answer from this list, so the clone is inserted later with the same child
+    /// objects.
+    /// </summary>
+    protected List<EntArchWhatever>? detachedChildren;
     
     #endregion
 
@@ -119,9 +126,15 @@ public abstract class EntArchBranchEntity : EntArchTreeEntity, IHaveNameIdGuid, 
         {
             eaBranch.Parent = this;
         }
+        if (Repository == null || detachedChildren != null && !detachedChildren.Contains(entity))
+            (detachedChildren ??= []).Add(entity);
         // The base call sets the repository on the child and picks the create call by its concrete
         // type.
         return base.ProtectedInsertAsync(entity);
     }
+    /// <summary>
+    /// The kept children of one kind, or null when nothing was inserted while detached.
+    /// </summary>
+    protected IOrderedEnumerable<T>? DetachedChildren<T>() => detachedChildren?.OfType<T>().OrderBy(x => 0);
     #endregion
 }

@@ -93,7 +93,7 @@ namespace Calvovia.EntArch.Repository.Entity.Attribute
         /// </summary>
         public async Task<IEnumerable<EntArchAttributeTaggedValue>> 
             GetTaggedValuesAsync(bool force = false)
-            => Repository == null ? [] : await Repository.GetTaggedValuesAsync(this);
+            => DetachedChildren<EntArchAttributeTaggedValue>() ?? (Repository == null ? [] : await Repository.GetTaggedValuesAsync(this));
 
         #endregion
 

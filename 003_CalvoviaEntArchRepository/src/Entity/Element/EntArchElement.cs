@@ -16,7 +16,8 @@ namespace Calvovia.EntArch.Repository.Entity.Element
     /// <summary>
     /// A model element that owns child elements, attributes, operations and diagrams, and whose
     /// other child items are read on demand through Repository. When Repository is null, each
-    /// Get...Async collection method returns an empty collection instead of querying. The force
+    /// Get...Async collection method returns an empty collection (or, for children the cloner fills,
+    /// those inserted while detached) instead of querying. The force
     /// parameter on those methods is accepted but not passed to the repository, so every call goes
     /// back to Repository.
     /// </summary>
@@ -71,7 +72,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         ///     The collection contains all attributes childs of this element.
         ///     The collection will be lazy loaded when accessed.
         /// </summary>
-        public async Task<IOrderedEnumerable<EntArchAttribute>> GetAttributesAsync(bool force = false) => this.Repository == null ? new List<EntArchAttribute>().OrderBy(x => 0) : await Repository.GetPositionedAttributesAsync(this);
+        public async Task<IOrderedEnumerable<EntArchAttribute>> GetAttributesAsync(bool force = false) => DetachedChildren<EntArchAttribute>() ?? (this.Repository == null ? new List<EntArchAttribute>().OrderBy(x => 0) : await Repository.GetPositionedAttributesAsync(this));
 
         /// <summary>
         ///     Will be removed as is not used by Enterprise Architect.
@@ -110,7 +111,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         ///     The collection contains all diagrams in this element.
         ///     The collection will be lazy loaded when accessed.
         /// </summary>
-        public async Task<IOrderedEnumerable<EntArchDiagram>> GetDiagramsAsync(bool force = false) => this.Repository == null ? new List<EntArchDiagram>().OrderBy(x => 0) : await Repository.GetPositionedDiagramsAsync(this);
+        public async Task<IOrderedEnumerable<EntArchDiagram>> GetDiagramsAsync(bool force = false) => DetachedChildren<EntArchDiagram>() ?? (this.Repository == null ? new List<EntArchDiagram>().OrderBy(x => 0) : await Repository.GetPositionedDiagramsAsync(this));
 
         /// <summary>
         ///     Collection of type EntArchEffort.
@@ -124,7 +125,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         ///     The collection contains all elements childs of this element.
         ///     The collection will be lazy loaded when accessed.
         /// </summary>
-        public async Task<IOrderedEnumerable<EntArchElement>> GetElementsAsync(bool force = false) => this.Repository == null ? new List<EntArchElement>().OrderBy(x => 0) : await Repository.GetPositionedElementsAsync(this);
+        public async Task<IOrderedEnumerable<EntArchElement>> GetElementsAsync(bool force = false) => DetachedChildren<EntArchElement>() ?? (this.Repository == null ? new List<EntArchElement>().OrderBy(x => 0) : await Repository.GetPositionedElementsAsync(this));
 
         /// <summary>
         ///     Obsolete feature that was formerly handled by the Roles in the Task/Scope page.
@@ -384,7 +385,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         ///     The collection contains all tagged values in this element.
         ///     The collection will be lazy loaded when accessed.
         /// </summary>
-        public async Task<IEnumerable<EntArchElementTaggedValue>> GetTaggedValuesAsync(bool force = false) => this.Repository == null ? Array.Empty<EntArchElementTaggedValue>() : await ((IReadElementLeafs)this.Repository).GetTaggedValuesAsync(this);
+        public async Task<IEnumerable<EntArchElementTaggedValue>> GetTaggedValuesAsync(bool force = false) => DetachedChildren<EntArchElementTaggedValue>() ?? (this.Repository == null ? Array.Empty<EntArchElementTaggedValue>() : await ((IReadElementLeafs)this.Repository).GetTaggedValuesAsync(this));
 
         /// <summary>
         ///     Collection of type EntArchElementConstraint.
@@ -442,7 +443,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
         ///     The collection contains all operations in this element.
         ///     The collection will be lazy loaded when accessed.
         /// </summary>
-        public async Task<IOrderedEnumerable<EntArchOperation>> GetOperationsAsync(bool force = false) => this.Repository == null ? new List<EntArchOperation>().OrderBy(x => 0) : await Repository.GetPositionedOperationsAsync(this);
+        public async Task<IOrderedEnumerable<EntArchOperation>> GetOperationsAsync(bool force = false) => DetachedChildren<EntArchOperation>() ?? (this.Repository == null ? new List<EntArchOperation>().OrderBy(x => 0) : await Repository.GetPositionedOperationsAsync(this));
 
         #endregion
 
@@ -655,7 +656,7 @@ namespace Calvovia.EntArch.Repository.Entity.Element
             // _package and _diagramObject are shared with the source.
             EntArchElement clone = (EntArchElement)MemberwiseClone();
             // The clone is detached from the interop object and the repository. Its Get...Async
-            // methods return empty collections until it is attached again.
+            // methods return empty collections (or the children inserted into it) until attached.
             clone.Self = null;
             clone.Repository = null;
             //Empty important ID's

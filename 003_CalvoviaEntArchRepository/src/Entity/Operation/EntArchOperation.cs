@@ -23,11 +23,11 @@ public class EntArchOperation : EntArchBranchEntity, ICloneable, IOwnParameters,
     {
         // No repository gives an empty ordered sequence; the constant OrderBy only satisfies the
         // return type, and force is unused.
-        return Repository == null
+        return DetachedChildren<EntArchParameter>() ?? (Repository == null
             ? Enumerable
                 .Empty<EntArchParameter>()
                 .OrderBy(x => 0) 
-            : await Repository.GetPositionedParametersAsync(this);
+            : await Repository.GetPositionedParametersAsync(this));
     }
     
     /// <summary>
@@ -72,9 +72,9 @@ public class EntArchOperation : EntArchBranchEntity, ICloneable, IOwnParameters,
     /// <returns></returns>
     public async Task<IEnumerable<EntArchOperationTaggedValue>> GetTaggedValuesAsync(bool force = false)
     {
-        return Repository == null
+        return DetachedChildren<EntArchOperationTaggedValue>() ?? (Repository == null
             ? Array.Empty<EntArchOperationTaggedValue>()
-            : await Repository.GetTaggedValuesAsync(this);
+            : await Repository.GetTaggedValuesAsync(this));
     }
 
     /// <summary>

@@ -27,14 +27,14 @@ public class EntArchPackage : EntArchBranchEntity, IEnumerable<EntArchBranchEnti
     /// <returns></returns>
     public async Task<IOrderedEnumerable<Diagram.EntArchDiagram>> GetDiagramsAsync(bool force = false)
     {
-        // A detached package, one with no repository such as a fresh clone, yields an empty
-        // ordered sequence instead of throwing; OrderBy on a constant only satisfies the
+        // A detached package, one with no repository such as a fresh clone, yields the children
+        // inserted into it (else an empty ordered sequence) instead of throwing; OrderBy on a constant only satisfies the
         // IOrderedEnumerable return type. The force flag is not used.
-        return Repository == null
+        return DetachedChildren<Diagram.EntArchDiagram>() ?? (Repository == null
             ? Enumerable
                 .Empty<Diagram.EntArchDiagram>()
                 .OrderBy(x => 0)
-            : await Repository.GetPositionedDiagramsAsync(this);
+            : await Repository.GetPositionedDiagramsAsync(this));
     }
     
     ///<summary>
@@ -45,11 +45,11 @@ public class EntArchPackage : EntArchBranchEntity, IEnumerable<EntArchBranchEnti
     {
         // Same detached-package rule as diagrams: no repository gives an empty ordered list, and
         // force is ignored.
-        return Repository == null
+        return DetachedChildren<Element.EntArchElement>() ?? (Repository == null
             ? Enumerable
                 .Empty<Element.EntArchElement>()
                 .OrderBy(x => 0) 
-            : await Repository.GetPositionedElementsAsync(this);
+            : await Repository.GetPositionedElementsAsync(this));
     }
     
     ///<summary>
@@ -90,11 +90,11 @@ public class EntArchPackage : EntArchBranchEntity, IEnumerable<EntArchBranchEnti
     public async Task<IOrderedEnumerable<EntArchPackage>> GetPackagesAsync(bool force = false)
     {
         // No repository gives an empty ordered list; force is ignored here as well.
-        return Repository == null
+        return DetachedChildren<EntArchPackage>() ?? (Repository == null
             ? Enumerable
                 .Empty<EntArchPackage>()
                 .OrderBy(x => 0)
-            : await Repository.GetPositionedPackagesAsync(this);
+            : await Repository.GetPositionedPackagesAsync(this));
     }
     
     /// <summary>
