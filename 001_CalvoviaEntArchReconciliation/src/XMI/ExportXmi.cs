@@ -145,17 +145,17 @@ namespace Calvovia.EntArch.Reconciliation.XMI
             TaggedValues.Add(new TaggedValue()
             {
                 Tag = "phase",
-                Value = package.AssociatedElement?.Phase.ToString() ?? string.Empty
+                Value = package.AssociatedElement?.Phase?.ToString() ?? string.Empty
             });
             TaggedValues.Add(new TaggedValue()
             {
                 Tag = "status",
-                Value = package.AssociatedElement?.Status.ToString() ?? string.Empty
+                Value = package.AssociatedElement?.Status?.ToString() ?? string.Empty
             });
             TaggedValues.Add(new TaggedValue()
             {
                 Tag = "complexity",
-                Value = package.AssociatedElement?.Complexity.ToString() ?? string.Empty
+                Value = package.AssociatedElement?.Complexity?.ToString() ?? string.Empty
             });
             // These tags are always written with empty values so that the tag list keeps the same
             // fixed set and order for every package.
