@@ -162,7 +162,7 @@ public static class Cloner
                     _logger?.LogInformation("CleanConnectorsInsert siblink {siblink}", siblink.ToString());
                     cln.StartId = cln.StartElement.Id;
                     cln.EndId = cln.EndElement.Id;
-                    cln.UpdateAsync();
+                    cln.UpdateAsync().Wait();
                     _logger?.LogInformation("CleanConnectorsInsert connector {connecotr}", cln.ToString());
                 }
         }
@@ -624,7 +624,7 @@ public static class Cloner
                 _logger?.LogTrace("CleanDiagramObjects set {diaobj} ElementId to {}", diaobj.ToString(),
                     clnElement.Id);
                 diaobj.ElementID = clnElement.Id;
-                diaobj.UpdateAsync();
+                diaobj.UpdateAsync().Wait();
             }
         }
     }
@@ -643,7 +643,7 @@ public static class Cloner
                 _logger?.LogTrace("CleanDiagramLinks set {dialnk} ConnectorId to {}", dialnk.ToString(),
                     clnConnector.Id);
                 dialnk.Item2.ConnectorID = clnConnector.Id;
-                dialnk.Item2.UpdateAsync();
+                dialnk.Item2.UpdateAsync().Wait();
             }
         }
     }

@@ -28,11 +28,11 @@ public static class Siblinks {
 			// stores an empty string.
 			if (siblink.ClnObj is EntArchPackage clnPkg) {
 				clnPkg.Version = (siblink.OrgObj as EntArchPackage)?.Guid ?? "";
-				clnPkg.UpdateAsync();
+				clnPkg.UpdateAsync().Wait();
 			}
 			if (siblink.ClnObj is EntArchDiagram clnDgr) {
 				clnDgr.Version = (siblink.OrgObj as EntArchDiagram)?.Guid ?? "";
-				clnDgr.UpdateAsync();
+				clnDgr.UpdateAsync().Wait();
 			}
 			if (siblink.ClnObj is EntArchElement clnElm && siblink.OrgObj is EntArchElement orgElm) {
 				StringBuilder cloned = new();
@@ -82,7 +82,7 @@ public static class Siblinks {
 				};
 				// The connection runs from the clone to the original, matching StartId;
 				// ElementSiblinks finds it by StartId equal to the clone's Id.
-				_ = cnnClone.ConnectAsync(clnElm, orgElm);
+				cnnClone.ConnectAsync(clnElm, orgElm).Wait();
 			}
 		}
 	}
