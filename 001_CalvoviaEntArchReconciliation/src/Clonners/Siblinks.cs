@@ -37,6 +37,10 @@ public static class Siblinks {
 			if (siblink.ClnObj is EntArchElement clnElm && siblink.OrgObj is EntArchElement orgElm) {
 				StringBuilder cloned = new();
 				cloned.AppendLine($"{Siblink.KindEntArchElement};{orgElm.Guid};{clnElm.Guid}");
+				foreach (EntArchElementTaggedValue etgClone in clnElm.GetTaggedValuesAsync(false).Result) {
+					EntArchElementTaggedValue orgEtg = siblinks.Where(x => x.ClnObj == etgClone).Single().OrgObj as EntArchElementTaggedValue;
+					if (orgEtg != null) cloned.AppendLine($"{Siblink.KindElementTaggedValue};{orgEtg.Guid};{etgClone.Guid}");
+				}
 				foreach (EntArchAttribute attClone in clnElm.GetAttributesAsync(false).Result) {
 					// Single throws unless each cloned attribute appears in siblinks exactly once,
 					// so the list must also hold every sub-item of the clone.

@@ -13,6 +13,7 @@ using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Interfaces;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo;
 using Calvovia.EntArch.Repository.Interfaces.EntArchRepo.IRead;
+using Calvovia.EntArch.Repository.Interfaces.Have;
 
 namespace Calvovia.EntArch.Reconciliation.Comparators;
 
@@ -40,15 +41,17 @@ public class Comparator
         )
     {
         var nodes = new List<ReconsTreeNode>();
+        // A repository may map its rows anew on each pass, and pairs are compared by reference
+        // below, so each side is read once.
+        originals = originals.ToList();
+        clones = clones.ToList();
 
         //nodes in the original-tree
         foreach (var original in originals)
         {
             // The lookup returns null when it recognises the entity type but finds no partner. In
             // that case the original is reported with all its property rows marked Extra and no
-            // children are compared. The lookups built in BuildCompareTree use First, so an entity
-            // of a handled type with no matching siblink throws InvalidOperationException instead
-            // of returning null.
+            // children are compared.
             var pair = cloneSibling(original, clones);
             
             //if there is no node of the same kind in the clone it is marked as a added item
@@ -436,18 +439,18 @@ public class Comparator
         //finds the original belonging to the given clone
         static EntArchTreeEntity GetOriginalSibling(EntArchTreeEntity clone, IEnumerable<EntArchTreeEntity> originals, List<Siblink> siblinks)
         {
-            // Branch entities and tagged values are paired by Guid through the siblink list. First
-            // throws when the list has no entry for the Guid or no candidate carries the key. Any
-            // other type returns null and is reported as having no partner.
-            if (clone is EntArchBranchEntity branch)
+            // Branch entities, parameters and tagged values are paired by Guid through the siblink
+            // list. No entry for the Guid (an item added later) or no candidate carrying the key
+            // (an item removed) gives null, as does any other type: reported as having no partner.
+            if (clone is IHaveGuid branch)
             {
-                var siblink = siblinks.First(s => s.ClnKey == branch.Guid);
-                return originals.First(o => ((EntArchBranchEntity)o).Guid == siblink.OrgKey);
+                var siblink = siblinks.FirstOrDefault(s => s.ClnKey == branch.Guid);
+                return originals.FirstOrDefault(o => ((IHaveGuid)o).Guid == siblink?.OrgKey);
             }
             if (clone is ITaggedValue tgv)
             {
-                var siblink = siblinks.First(s => s.ClnKey == tgv.Guid);
-                return originals.First(o => ((ITaggedValue)o).Guid == siblink.OrgKey);
+                var siblink = siblinks.FirstOrDefault(s => s.ClnKey == tgv.Guid);
+                return originals.FirstOrDefault(o => ((ITaggedValue)o).Guid == siblink?.OrgKey);
             }
             return null;
         }
@@ -456,15 +459,15 @@ public class Comparator
         static EntArchTreeEntity GetCloneSibling(EntArchTreeEntity original, IEnumerable<EntArchTreeEntity> clones, List<Siblink> siblinks)
         {
             // Mirror of the lookup above, going from OrgKey to ClnKey.
-            if (original is EntArchBranchEntity branch)
+            if (original is IHaveGuid branch)
             {
-                var siblink = siblinks.First(s => s.OrgKey == branch.Guid);
-                return clones.First(c => ((EntArchBranchEntity)c).Guid == siblink.ClnKey);
+                var siblink = siblinks.FirstOrDefault(s => s.OrgKey == branch.Guid);
+                return clones.FirstOrDefault(c => ((IHaveGuid)c).Guid == siblink?.ClnKey);
             }
             if (original is ITaggedValue tgv)
             {
-                var siblink = siblinks.First(s => s.OrgKey == tgv.Guid);
-                return clones.First(c => ((ITaggedValue)c).Guid == siblink.ClnKey);
+                var siblink = siblinks.FirstOrDefault(s => s.OrgKey == tgv.Guid);
+                return clones.FirstOrDefault(c => ((ITaggedValue)c).Guid == siblink?.ClnKey);
             }
             return null;
         }
