@@ -1,0 +1,146 @@
+using System.Drawing;
+using System.Xml.Linq;
+using Calvovia.EntArch.Reconciliation;
+using Calvovia.EntArch.Reconciliation.Clonners;
+using Calvovia.EntArch.Reconciliation.Comparators;
+using Calvovia.EntArch.Reconciliation.XMI;
+using Calvovia.EntArch.Repository.Entity;
+using Calvovia.EntArch.Repository.Entity.Diagram;
+using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Entity.Package;
+using Calvovia.EntArch.Repository.Factories;
+using Calvovia.EntArch.Repository.Repository.EF.Core;
+
+namespace Backend.Tests.Reconciliation;
+
+public class ReconciliationTests
+{
+    /// <summary>Src holds A (attribute x with a tag, operation run with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
+    private static async Task<(EntArchRepoEF repo, EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
+    {
+        var repo = new EntArchRepoEF(db.NewContext());
+        var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
+        Assert.Null(await repo.CreateAsync(model));
+        var src = await model.InsertPackageAsync("Src");
+        var a = await src.InsertElementAsync("A", "Class");
+        var b = await src.InsertElementAsync("B", "Class");
+        var x = await a.InsertAttributeAsync("x");
+        await x.InsertTagAsync("unit", "cm");
+        var run = await a.InsertOperationAsync("run");
+        await run.InsertTagAsync("async", "true");
+        await a.InsertTagAsync("owner", "me");
+        var ab = await a.ConnectElementAsync(b, "Association");
+        var d = await src.InsertDiagramAsync("D", "Logical");
+        await d.AddObjectAsync(a, 1, new Rectangle(10, 10, 100, 50), "");
+        await d.AddObjectAsync(b, 2, new Rectangle(200, 10, 100, 50), "");
+        await d.AddLinkAsync(ab, false, "", "", "");
+        return (repo, src, await model.InsertPackageAsync("Dst"));
+    }
+
+    /// <summary>The caller's clone: Src's children into Dst, connectors, repointing, traceability.</summary>
+    private static List<Siblink> Clone(EntArchPackage src, EntArchPackage dst)
+    {
+        var siblinks = new List<Siblink>();
+        void Sibling(EntArchWhatever o, EntArchWhatever c) => siblinks.Add(Siblink.FromPair(o, c));
+        var copy = src.CloneBranchChildren(EntityKind.All, 3, Sibling);
+        src.CloneConnectors(Sibling);
+        Assert.Equal("", copy.InsertBranchChildren(dst, false));
+        Cloner.InsertConnectors(siblinks);
+        Cloner.CleanConnectorsInsert(siblinks);
+        Cloner.CleanDiagramInsertClone(siblinks);
+        Siblinks.SiblingToClonedConnector(siblinks);
+        return siblinks;
+    }
+
+    [Fact]
+    public async Task X1_clone_a_subtree_with_traceability()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "1");
+        var (repo, src, dst) = await ModelAsync(db);
+        Clone(src, dst);
+
+        var fresh = new EntArchRepoEF(db.NewContext());
+        var target = await fresh.GetPackageAsync(dst.Guid);
+        var elements = (await target!.GetElementsAsync()).ToList();
+        Assert.Equal(["A", "B"], elements.Select(e => e.Name).Order());
+        var a = elements.Single(e => e.Name == "A");
+        var b = elements.Single(e => e.Name == "B");
+        Assert.Equal("x", (await a.GetAttributesAsync()).Single().Name);
+        Assert.Equal("cm", (await (await a.GetAttributesAsync()).Single().GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("true", (await (await a.GetOperationsAsync()).Single().GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("me", (await a.GetTaggedValuesAsync()).Single().Value);
+        var connectors = (await a.GetConnectorsAsync()).ToList();
+        Assert.Contains(connectors, c => c.Type == "Association" && c.StartId == a.Id && c.EndId == b.Id);
+        var cloned = connectors.Single(c => c.Stereotype == "Cloned");
+        var orgA = (await src.GetElementsAsync()).Single(e => e.Name == "A");
+        Assert.Equal((a.Id, orgA.Id), (cloned.StartId, cloned.EndId));
+        Assert.StartsWith($"elm;{orgA.Guid};{a.Guid}", cloned.Notes);
+        var diagram = (await target.GetDiagramsAsync()).Single();
+        Assert.Equal(src.GetDiagramsAsync().Result.Single().Guid, diagram.Version);
+        Assert.Equal([a.Id, b.Id], (await diagram.GetDiagramObjectsAsync()).Select(o => o.ElementID).Order());
+        Assert.Equal(connectors.Single(c => c.Type == "Association").Id, (await diagram.GetDiagramLinksAsync()).Single().DiagramLink.ConnectorID);
+    }
+
+    [Fact]
+    public async Task X2_compare_clones_with_originals_into_a_tree()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "2");
+        var (repo, src, dst) = await ModelAsync(db);
+        Clone(src, dst);
+        var fresh = new EntArchRepoEF(db.NewContext());
+        var clones = (await (await fresh.GetPackageAsync(dst.Guid))!.GetElementsAsync()).ToList();
+        var a = clones.Single(e => e.Name == "A");
+        a.Notes = "changed";
+        await a.UpdateAsync();
+        await (await a.GetAttributesAsync()).Single().DeleteAsync();
+        await a.InsertOperationAsync("added");
+
+        var tree = Comparator.BuildCompareTree(clones.ToDictionary(c => (EntArchBranchEntity)c, c => Siblinks.SiblinksFromConnector(c)));
+        Assert.Equal(2, tree.Count);
+        var nodeA = tree.Single(n => n.Clone?.Name == "A");
+        var nodeB = tree.Single(n => n.Clone?.Name == "B");
+        Assert.Equal((ReconsNodeStatus.Diff, ReconsNodeStatus.Same), (nodeA.Status, nodeB.Status));
+        Assert.Equal("A [Class]", nodeA.OriginalItemText);
+        var notes = nodeA.Children.Single(n => n.Label == "Notes");
+        Assert.Equal((ReconsNodeStatus.Diff, "Notes = changed"), (notes.Status, notes.ClonePropText));
+        var attributes = nodeA.Children.Single(n => n.Label == "Attributes");
+        Assert.Equal(ReconsNodeStatus.Extra, attributes.Children.Single().Status);
+        var operations = nodeA.Children.Single(n => n.Label == "Operations").Children;
+        Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Insert], operations.Select(n => n.Status).Order());
+        Assert.Contains("Notes [ Diff  / None] : A => A", tree.ToTree());
+        Assert.StartsWith("{\"\" : \"", tree.ToJson());
+        var hideAttributes = new TreeNodeFilter(true, true, true, true, true, true, true, true, true, true, true, true, true, false, true, true, true);
+        Assert.Equal([false, true], new[] { attributes, nodeA }.Select(n => n.Filter(hideAttributes)));
+    }
+
+    [Fact]
+    public async Task X3_compare_the_objects_of_two_diagrams()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "3");
+        var (repo, src, dst) = await ModelAsync(db);
+        Clone(src, dst);
+        var fresh = new EntArchRepoEF(db.NewContext());
+        var orig = (await (await fresh.GetPackageAsync(src.Guid))!.GetDiagramsAsync()).Single();
+        var clone = (await (await fresh.GetPackageAsync(dst.Guid))!.GetDiagramsAsync()).Single();
+        var moved = (await clone.GetDiagramObjectsAsync()).Single(o => o.Element.Name == "B");
+        moved.Left += 40;
+        await moved.UpdateAsync();
+
+        var nodes = Comparator.CompareDiagram((await orig.GetDiagramObjectsAsync(true)).ToList(), (await clone.GetDiagramObjectsAsync(true)).ToList());
+        Assert.Equal([("A", ReconsNodeStatus.Same), ("B", ReconsNodeStatus.Diff)],
+            nodes.Select(n => (((EntArchDiagramObject)n.Original).Element.Name, n.Status)).Order());
+    }
+
+    [Fact]
+    public async Task X4_export_a_package_to_xmi()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "4");
+        var (repo, src, _) = await ModelAsync(db);
+        src.Version = "1.2";
+        var xmi = XDocument.Parse(src.Export());
+        Assert.Equal("Src", xmi.Root!.Attribute("name")!.Value);
+        var tags = xmi.Root.Element("ModelElement.taggedValue")!.Elements().ToDictionary(t => t.Attribute("tag")!.Value, t => t.Attribute("value")?.Value);
+        Assert.Equal(20, tags.Count);
+        Assert.Equal("1.2", tags["version"]);
+    }
+}
