@@ -66,6 +66,7 @@ public class Comparator
 
                     Original = original,
                     Clone = null,
+                    Label = label,
                     Status = ReconsNodeStatus.Extra,
                     Kind = ReconsNodeKind.Item,
                     Children = children
@@ -142,6 +143,8 @@ public class Comparator
                     Clone = clone,
                     Label = label,
                     Status = ReconsNodeStatus.Insert,
+                    Kind = ReconsNodeKind.Item,
+                    Children = children
                 }
                 );
 
@@ -163,6 +166,8 @@ public class Comparator
                     Clone = clone,
                     Label = label,
                     Status = ReconsNodeStatus.Clone,
+                    Kind = ReconsNodeKind.Item,
+                    Children = children
                 }
                 );
 

@@ -28,6 +28,7 @@ public class ReconciliationTests
         await x.InsertTagAsync("unit", "cm");
         var run = await a.InsertOperationAsync("run");
         await run.InsertTagAsync("async", "true");
+        await run.InsertParameterAsync("p", "int");
         await a.InsertTagAsync("owner", "me");
         var ab = await a.ConnectElementAsync(b, "Association");
         var d = await src.InsertDiagramAsync("D", "Logical");
@@ -38,13 +39,13 @@ public class ReconciliationTests
     }
 
     /// <summary>The caller's clone: Src's children into Dst, connectors, repointing, traceability.</summary>
-    private static List<Siblink> Clone(EntArchPackage src, EntArchPackage dst)
+    private static List<Siblink> Clone(EntArchPackage src, EntArchPackage dst, bool include = false)
     {
         var siblinks = new List<Siblink>();
         void Sibling(EntArchWhatever o, EntArchWhatever c) => siblinks.Add(Siblink.FromPair(o, c));
         var copy = src.CloneBranchChildren(EntityKind.All, 3, Sibling);
         src.CloneConnectors(Sibling);
-        Assert.Equal("", copy.InsertBranchChildren(dst, false));
+        Assert.Equal("", copy.InsertBranchChildren(dst, include));
         Cloner.InsertConnectors(siblinks);
         Cloner.CleanConnectorsInsert(siblinks);
         Cloner.CleanDiagramInsertClone(siblinks);
@@ -107,6 +108,7 @@ public class ReconciliationTests
         Assert.Equal(ReconsNodeStatus.Extra, attributes.Children.Single().Status);
         var operations = nodeA.Children.Single(n => n.Label == "Operations").Children;
         Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Insert], operations.Select(n => n.Status).Order());
+        Assert.Equal(ReconsNodeStatus.Same, nodeA.Children.Single(n => n.Label == "Tagged Values").Status);
         Assert.Contains("Notes [ Diff  / None] : A => A", tree.ToTree());
         Assert.StartsWith("{\"\" : \"", tree.ToJson());
         var hideAttributes = new TreeNodeFilter(true, true, true, true, true, true, true, true, true, true, true, true, true, false, true, true, true);
@@ -142,5 +144,50 @@ public class ReconciliationTests
         var tags = xmi.Root.Element("ModelElement.taggedValue")!.Elements().ToDictionary(t => t.Attribute("tag")!.Value, t => t.Attribute("value")?.Value);
         Assert.Equal(20, tags.Count);
         Assert.Equal("1.2", tags["version"]);
+    }
+
+    [Fact]
+    public async Task A_cloned_package_itself_compares_same_with_its_original()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "5");
+        var (repo, src, dst) = await ModelAsync(db);
+        var copy = (await new EntArchRepoEF(db.NewContext()).GetPackageAsync(Clone(src, dst, true)[0].ClnKey))!;
+        Assert.Equal(src.Guid, copy.Version);
+        var tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
+        Assert.True(tree.Single().IsSame, tree.ToTree());
+        Assert.Equal(["Elements", "Diagrams"], tree.Single().Children.Where(n => n.Kind == ReconsNodeKind.Node).Select(n => n.Label));
+    }
+
+    [Fact]
+    public async Task Diagram_objects_added_or_removed_in_the_clone_are_one_sided()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests) + "6");
+        var (repo, src, dst) = await ModelAsync(db);
+        Clone(src, dst);
+        var fresh = new EntArchRepoEF(db.NewContext());
+        var target = (await fresh.GetPackageAsync(dst.Guid))!;
+        var clone = (await target.GetDiagramsAsync()).Single();
+        await (await clone.GetDiagramObjectsAsync()).Single(o => o.Element.Name == "B").DeleteAsync();
+        await clone.AddObjectAsync(await target.InsertElementAsync("C", "Class"), 3, new Rectangle(0, 100, 50, 50), "");
+        var orig = (await (await fresh.GetPackageAsync(src.Guid))!.GetDiagramsAsync()).Single();
+
+        var nodes = Comparator.CompareDiagram((await orig.GetDiagramObjectsAsync()).ToList(), (await clone.GetDiagramObjectsAsync(true)).ToList());
+        Assert.Equal([("A", ReconsNodeStatus.Same), ("B", ReconsNodeStatus.Orig), ("C", ReconsNodeStatus.Insert)],
+            nodes.Select(n => (((EntArchDiagramObject)(n.Original ?? n.Clone)).Element.Name, n.Status)).Order());
+        Assert.Throws<ArgumentException>(() => Siblinks.SiblinksFromConnector(orig));
+    }
+
+    [Fact]
+    public void Caller_matchers_that_find_a_partner_elsewhere_give_Orig_and_Clone()
+    {
+        EntArchPackage P(string name) => new() { Name = name, Type = "Package", Stereotype = "" };
+        EntArchTreeEntity? ByName(EntArchTreeEntity x, IEnumerable<EntArchTreeEntity> all) => all.FirstOrDefault(y => y.Name == x.Name);
+        var (kept, moved, elsewhere) = (P("kept"), P("moved"), P("moved"));
+        var clones = new[] { (EntArchPackage)kept.Clone() };
+        var nodes = Comparator.CompareTree([kept, moved], clones, "Packages", ByName, (o, c) => ByName(o, c.Append(elsewhere)));
+        Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Orig], nodes.Single().Children.Select(n => n.Status));
+        nodes = Comparator.CompareTree(clones, [kept, moved], "Packages", (c, o) => ByName(c, o.Append(elsewhere)), ByName);
+        Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Clone], nodes.Single().Children.Select(n => n.Status));
+        Assert.Equal(("moved [Package]", "moved [Package]"), (nodes.Single().Children[1].OriginalStatusText, nodes.Single().Children[1].CloneStatusText));
     }
 }
