@@ -16,7 +16,7 @@ namespace Backend.Tests.Reconciliation;
 public class ReconciliationTests
 {
     /// <summary>Src holds A (attribute x with a tag, operation run with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
-    private static async Task<(EntArchRepoEF repo, EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
+    private static async Task<(EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
     {
         var repo = new EntArchRepoEF(db.NewContext());
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
@@ -35,7 +35,7 @@ public class ReconciliationTests
         await d.AddObjectAsync(a, 1, new Rectangle(10, 10, 100, 50), "");
         await d.AddObjectAsync(b, 2, new Rectangle(200, 10, 100, 50), "");
         await d.AddLinkAsync(ab, false, "", "", "");
-        return (repo, src, await model.InsertPackageAsync("Dst"));
+        return (src, await model.InsertPackageAsync("Dst"));
     }
 
     /// <summary>The caller's clone: Src's children into Dst, connectors, repointing, traceability.</summary>
@@ -56,8 +56,8 @@ public class ReconciliationTests
     [Fact]
     public async Task X1_clone_a_subtree_with_traceability()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "1");
-        var (repo, src, dst) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
 
         var fresh = new EntArchRepoEF(db.NewContext());
@@ -85,8 +85,8 @@ public class ReconciliationTests
     [Fact]
     public async Task X2_compare_clones_with_originals_into_a_tree()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "2");
-        var (repo, src, dst) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
         var fresh = new EntArchRepoEF(db.NewContext());
         var clones = (await (await fresh.GetPackageAsync(dst.Guid))!.GetElementsAsync()).ToList();
@@ -118,8 +118,8 @@ public class ReconciliationTests
     [Fact]
     public async Task X3_compare_the_objects_of_two_diagrams()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "3");
-        var (repo, src, dst) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
         var fresh = new EntArchRepoEF(db.NewContext());
         var orig = (await (await fresh.GetPackageAsync(src.Guid))!.GetDiagramsAsync()).Single();
@@ -136,8 +136,8 @@ public class ReconciliationTests
     [Fact]
     public async Task X4_export_a_package_to_xmi()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "4");
-        var (repo, src, _) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, _) = await ModelAsync(db);
         src.Version = "1.2";
         var xmi = XDocument.Parse(src.Export());
         Assert.Equal("Src", xmi.Root!.Attribute("name")!.Value);
@@ -149,8 +149,8 @@ public class ReconciliationTests
     [Fact]
     public async Task A_cloned_package_itself_compares_same_with_its_original()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "5");
-        var (repo, src, dst) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
         var copy = (await new EntArchRepoEF(db.NewContext()).GetPackageAsync(Clone(src, dst, true)[0].ClnKey))!;
         Assert.Equal(src.Guid, copy.Version);
         var tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
@@ -161,8 +161,8 @@ public class ReconciliationTests
     [Fact]
     public async Task Diagram_objects_added_or_removed_in_the_clone_are_one_sided()
     {
-        using var db = new PgDatabase(nameof(ReconciliationTests) + "6");
-        var (repo, src, dst) = await ModelAsync(db);
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
         var fresh = new EntArchRepoEF(db.NewContext());
         var target = (await fresh.GetPackageAsync(dst.Guid))!;
