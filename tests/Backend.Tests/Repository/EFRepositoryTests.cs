@@ -204,4 +204,151 @@ public class EFRepositoryTests
         Assert.Empty(await r.GetTestsAsync());
         Assert.Empty(await r.GetResourcesAsync());
     }
+
+    [Fact]
+    public async Task R5_connectors_with_leaves_and_queries()
+    {
+        using var m = await ModelAsync();
+        var c3 = await m.A.InsertElementAsync("C3", "Class");
+        var obj = new EntArchElement { Name = "o", Type = "Object", ClassifierGuid = m.C2.Guid };
+        Assert.Null(await m.A.InsertAsync(obj));
+        var serving = await m.C1.ConnectElementAsync(m.C2, "Association", "ArchiMate_Serving", "serves");
+        await m.C2.ConnectElementAsync(m.C1, "Dependency", "ArchiMate_Access");
+        await c3.ConnectElementAsync(m.C1, "Generalization");
+        await serving.InsertTagAsync("rate", "1");
+        await serving.InsertConstraintAsync("always");
+
+        var repo = m.Fresh();
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        var c2 = (await repo.GetElementAsync(m.C2.Id))!;
+        Assert.Equal(3, (await c1.GetConnectorsAsync()).Count());
+        var conn = (await repo.GetConnectorAsync(serving.Guid))!;
+        Assert.Equal(("serves", "C1", "C2"), (conn.Name, conn.StartElement.Name, conn.EndElement.Name));
+        Assert.Equal("1", (await conn.GetTagByName("rate")).Value);
+        Assert.Equal("always", Assert.Single(await conn.GetConstraintsAsync()).Name);
+        Assert.Equal(["C1"], (await c2.GetStartElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C2"], (await c1.GetEndElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["C1"], (await (await repo.GetElementAsync(c3.Id))!.GetBaseClassesAsync()).Select(e => e.Name));
+        Assert.Equal(["C3"], (await c1.GetLeafClassesAsync()).Select(e => e.Name));
+        var decorated = await c2.GetDecoratedElementsAsync();
+        Assert.Equal(["C1"], decorated.Supported.Select(e => e.Name));
+        Assert.Equal(["C1"], decorated.Output.Select(e => e.Name));
+        Assert.Equal("o :C2", await (await repo.GetElementAsync(obj.Id))!.GetNameWithClassifier());
+
+        conn.Name = "serves2";
+        Assert.Null(await conn.UpdateAsync());
+        await conn.UpdateTagAsync("rate", "2");
+        repo = m.Fresh();
+        var fresh = (await repo.GetConnectorAsync(serving.Id))!;
+        Assert.Equal(("serves2", "2"), (fresh.Name, (await fresh.GetTagByName("rate")).Value));
+        Assert.Null(await repo.DeleteAsync((await fresh.GetConstraintsAsync()).Single()));
+        Assert.Null(await fresh.DeleteAsync());
+        Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));
+        Assert.Equal("0", m.Repo.SQLQuery("select count(*) as n from t_connectortag").Split("<n>")[1][..1]);
+    }
+
+    [Fact]
+    public async Task R6_diagram_objects_and_links()
+    {
+        using var m = await ModelAsync();
+        await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(10, 20, 100, 50), "BCol=1;");
+        var o2 = await m.Diagram.AddObjectAsync(m.C2, 2, new Rectangle(200, 20, 100, 50), "");
+        var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
+        await m.Diagram.AddLinkAsync(conn, false, "EDGE=2;", "Mode=3;", "150:-40;");
+        Assert.Equal(2, (await m.Diagram.GetDiagramObjectsAsync()).Count());
+
+        var repo = m.Fresh();
+        var diagram = (await repo.GetDiagramAsync(m.Diagram.Id))!;
+        var objects = (await diagram.GetDiagramObjectsAsync()).OrderBy(o => o.Sequence).ToList();
+        Assert.Equal([(10, -20, 110, -70, "BCol=1;"), (200, -20, 300, -70, "")], objects.Select(o => (o.Left, o.Top, o.Right, o.Bottom, o.Style)));
+        Assert.Equal(2, objects.Select(o => o.InstanceGuid).Distinct().Count());
+        Assert.Equal(o2.InstanceGuid, objects[1].InstanceGuid);
+        var (connector, link) = Assert.Single(await diagram.GetDiagramLinksAsync());
+        Assert.Equal((conn.Id, "EDGE=2;", "150:-40;"), (connector.Id, link.Geometry, link.Path));
+        Assert.Equal(10, (await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, diagram))!.Left);
+        Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, await m.B.InsertDiagramAsync("E", "Logical")));
+        Assert.Equal(diagram.Id, Assert.Single(await (await repo.GetElementAsync(m.C2.Id))!.GetDiagramObjects()).DiagramID);
+        Assert.Equal("Mode=3;", Assert.Single(await repo.GetWrappedEntArchDiagramLinks(diagram)).Style);
+        Assert.Equal(diagram.Id, Assert.Single(await connector.GetDiagramLinksAsync()).DiagramID);
+
+        objects[0].Left = 30;
+        link.Geometry = "EDGE=4;";
+        Assert.Null(await objects[0].UpdateAsync());
+        Assert.Null(await link.UpdateAsync());
+        Assert.Null(await objects[1].DeleteAsync());
+        diagram = (await m.Fresh().GetDiagramAsync(m.Diagram.Id))!;
+        Assert.Equal(30, Assert.Single(await diagram.GetDiagramObjectsAsync()).Left);
+        Assert.Equal("EDGE=4;", Assert.Single(await diagram.GetDiagramLinksAsync()).DiagramLink.Geometry);
+
+        Assert.Null(await diagram.DeleteAsync());
+        Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));
+    }
+
+    [Fact]
+    public async Task R7_moves_and_copies_packages_and_elements()
+    {
+        using var m = await ModelAsync();
+        await m.C2.InsertAttributeAsync("x");
+        await (await m.C2.InsertOperationAsync("Run")).InsertParameterAsync("arg", "int");
+        await m.C2.InsertTagAsync("owner", "ann");
+        await m.C2.InsertElementAsync("Inner", "Class");
+        var clone = (EntArchElement)m.C2.Clone();
+        Assert.Equal((0, null, null), (clone.Id, clone.Guid, clone.Repository));
+
+        Assert.Null(await m.C1.MoveIntoAsync(m.B));
+        var (text, copy) = await m.Repo.CopyIntoAsync(m.C2, m.B);
+        Assert.Null(text);
+        var c = await m.B.InsertPackageAsync("C");
+        Assert.Null(await m.Repo.MoveIntoAsync(c, m.A));
+        var (packageText, packageCopy) = await m.Repo.CopyIntoAsync(m.A, m.B);
+        Assert.Null(packageText);
+
+        var repo = m.Fresh();
+        var b = (await repo.GetPackageAsync(m.B.Id))!;
+        Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
+        Assert.Equal(["A"], (await b.GetPackagesAsync()).Select(p => p.Name));
+        var c2 = (await repo.GetElementAsync(copy.Guid))!;
+        Assert.NotEqual(m.C2.Guid, c2.Guid);
+        Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);
+        Assert.Equal("arg", Assert.Single(await Assert.Single(await c2.GetOperationsAsync()).GetParametersAsync()).Name);
+        Assert.Equal("ann", (await c2.GetTagByName("owner")).Value);
+        Assert.Equal("Inner", Assert.Single(await c2.GetElementsAsync()).Name);
+        var a2 = (await repo.GetPackageAsync(packageCopy.Guid))!;
+        Assert.Equal(["C"], (await a2.GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["C2"], (await a2.GetElementsAsync()).Select(e => e.Name));
+    }
+
+    [Fact]
+    public async Task R8_tree_tools_skeleton_and_sql()
+    {
+        using var m = await ModelAsync();
+        await m.C1.InsertAttributeAsync("x");
+        await m.C1.InsertOperationAsync("Run");
+        var repo = m.Fresh();
+
+        var a = repo.PathToBranchEntity("Model.A");
+        Assert.Equal(m.A.Guid, a.Guid);
+        var c1 = (await repo.GetElementAsync(m.C1.Id))!;
+        Assert.Equal("Model.A.", c1.Path());
+        var model = Assert.Single(await repo.GetModelsAsync());
+        await model.FetchTreeChildrenAsync();
+        await model.FetchAllChildrenAsync();
+        var sb = new StringBuilder();
+        model.ToStructureStringAsync(sb);
+        Assert.Equal(["- Package: Model", "  - Package: A", "    - Element: C1", "      - Attribute: x", "      - Operation: Run", "    - Element: C2", "    - Diagram: D", "  - Package: B"],
+            sb.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(" (")[0]));
+        Assert.Contains(m.C2.Guid, model.ToStructureYaml());
+        Assert.Contains("name: C1", c1.ToYaml());
+        var code = a.ToStructureCSharp();
+        Assert.Contains("Name = @\"C1\"", code);
+        Assert.Contains("InsertAsync(", c1.ToCSharp() + code);
+
+        Assert.Equal(3, (await repo.SkeletonPackagesAsync()).Count);
+        Assert.Equal(5, (await repo.SkeletonElementsAsync()).Count);
+        Assert.Single(await repo.SkeletonDiagramsAsync());
+        Assert.Single(await repo.SkeletonAttributesAsync());
+        Assert.Single(await repo.SkeletonOperationsAsync());
+        Assert.Equal("<EADATA><Dataset_0><Data><Row><name>C1</name><id>" + m.C1.Id + "</id></Row><Row><name>C2</name><id>" + m.C2.Id + "</id></Row></Data></Dataset_0></EADATA>",
+            repo.SQLQuery("select name, object_id as id from t_object where object_type = 'Class' order by name"));
+    }
 }
