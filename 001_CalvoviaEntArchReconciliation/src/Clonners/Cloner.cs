@@ -156,8 +156,9 @@ public static class Cloner
 
         foreach (var siblink in siblinks)
         {
+            // A copy InsertConnectors skipped (an end outside the copied set) was never stored.
             if (siblink.Kind == "cnc")
-                if (siblink.ClnObj is EntArchConnector cln)
+                if (siblink.ClnObj is EntArchConnector { Repository: not null } cln)
                 {
                     _logger?.LogInformation("CleanConnectorsInsert siblink {siblink}", siblink.ToString());
                     cln.StartId = cln.StartElement.Id;

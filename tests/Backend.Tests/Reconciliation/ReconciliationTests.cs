@@ -190,4 +190,16 @@ public class ReconciliationTests
         Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Clone], nodes.Single().Children.Select(n => n.Status));
         Assert.Equal(("moved [Package]", "moved [Package]"), (nodes.Single().Children[1].OriginalStatusText, nodes.Single().Children[1].CloneStatusText));
     }
+
+    [Fact]
+    public async Task Cloning_again_skips_connectors_that_leave_the_cloned_set()
+    {
+        using var db = new PgDatabase(nameof(ReconciliationTests));
+        var (src, dst) = await ModelAsync(db);
+        Clone(src, dst);
+        var again = await ((EntArchPackage)src.Parent!).InsertPackageAsync("Again");
+        Clone(src, again);
+        var a = (await again.GetElementsAsync()).Single(e => e.Name == "A");
+        Assert.Equal(["Association", "Dependency"], (await a.GetConnectorsAsync()).Select(c => c.Type).Order());
+    }
 }
