@@ -15,13 +15,14 @@ namespace Backend.Tests.Reconciliation;
 
 public class ReconciliationTests
 {
-    /// <summary>Src holds A (attribute x with a tag, operation run with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
+    /// <summary>Src holds Sub (with S), A (attribute x with a tag, operation run with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
     private static async Task<(EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
     {
         var repo = new EntArchRepoEF(db.NewContext());
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
         Assert.Null(await repo.CreateAsync(model));
         var src = await model.InsertPackageAsync("Src");
+        await (await src.InsertPackageAsync("Sub")).InsertElementAsync("S", "Class");
         var a = await src.InsertElementAsync("A", "Class");
         var b = await src.InsertElementAsync("B", "Class");
         var x = await a.InsertAttributeAsync("x");
@@ -64,6 +65,7 @@ public class ReconciliationTests
         var target = await fresh.GetPackageAsync(dst.Guid);
         var elements = (await target!.GetElementsAsync()).ToList();
         Assert.Equal(["A", "B"], elements.Select(e => e.Name).Order());
+        Assert.Equal("S", (await (await target.GetPackagesAsync()).Single().GetElementsAsync()).Single().Name);
         var a = elements.Single(e => e.Name == "A");
         var b = elements.Single(e => e.Name == "B");
         Assert.Equal("x", (await a.GetAttributesAsync()).Single().Name);
@@ -155,7 +157,7 @@ public class ReconciliationTests
         Assert.Equal(src.Guid, copy.Version);
         var tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
         Assert.True(tree.Single().IsSame, tree.ToTree());
-        Assert.Equal(["Elements", "Diagrams"], tree.Single().Children.Where(n => n.Kind == ReconsNodeKind.Node).Select(n => n.Label));
+        Assert.Equal(["Packages", "Elements", "Diagrams"], tree.Single().Children.Where(n => n.Kind == ReconsNodeKind.Node).Select(n => n.Label));
     }
 
     [Fact]
