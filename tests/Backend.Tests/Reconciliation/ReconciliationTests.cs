@@ -153,7 +153,8 @@ public class ReconciliationTests
     {
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, dst) = await ModelAsync(db);
-        var copy = (await new EntArchRepoEF(db.NewContext()).GetPackageAsync(Clone(src, dst, true)[0].ClnKey))!;
+        Clone(src, dst, true);
+        var copy = (await (await new EntArchRepoEF(db.NewContext()).GetPackageAsync(dst.Guid))!.GetPackagesAsync()).Single();
         Assert.Equal(src.Guid, copy.Version);
         var tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
         Assert.True(tree.Single().IsSame, tree.ToTree());

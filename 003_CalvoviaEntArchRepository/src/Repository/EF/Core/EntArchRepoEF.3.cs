@@ -111,15 +111,22 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
 
         public async Task<IEnumerable<EntArchPackage>> GetPackagesAsync(EntArchPackage package)
         {
-            // Only direct children are returned. Grandchildren need further calls.
-            List<TPackage> results =
+            // Only direct children are returned. Grandchildren need further calls. Each is joined
+            // with its element row as in GetPackageAsync, so a child reads the same Type,
+            // Stereotype and Alias as when it is read by its id.
+            List<EFPullPutPush.TPackageElementPair> results =
             [
-                .. await _dbContext.Packages.Where(x => x.ParentId == package.Id)
-                    .ToListAsync()
+                .. await (
+                    from pck in _dbContext.Packages
+                    join elem in _dbContext.Elements on pck.PackageGUID equals elem.ObjectGUID into elems
+                    from elem in elems.DefaultIfEmpty()
+                    where pck.ParentId == package.Id
+                    select new EFPullPutPush.TPackageElementPair(pck, elem)
+                ).ToListAsync()
             ];
 
             // The parent is passed to Pull so each child is linked to this package instance.
-            return results.Select(p => EFPullPutPush.Pull(p, this, package)).ToList();
+            return results.Select(p => p.Pull(this, package)).ToList();
         }
 
         // The package is joined with the element row of the same GUID, which fills its Type,
