@@ -112,7 +112,8 @@ public class ReconciliationTests
         Assert.Equal([ReconsNodeStatus.Same, ReconsNodeStatus.Insert], operations.Select(n => n.Status).Order());
         Assert.Equal(ReconsNodeStatus.Same, nodeA.Children.Single(n => n.Label == "Tagged Values").Status);
         Assert.Contains("Notes [ Diff  / None] : A => A", tree.ToTree());
-        Assert.StartsWith("{\"\" : \"", tree.ToJson());
+        var json = System.Text.Json.JsonDocument.Parse("[" + tree.ToJson() + "]").RootElement;
+        Assert.Equal(nodeA.ToString(), json.EnumerateArray().Single(n => n.GetProperty("").GetString()!.EndsWith("A => A")).GetProperty("").GetString());
         var hideAttributes = new TreeNodeFilter(true, true, true, true, true, true, true, true, true, true, true, true, true, false, true, true, true);
         Assert.Equal([false, true], new[] { attributes, nodeA }.Select(n => n.Filter(hideAttributes)));
     }
