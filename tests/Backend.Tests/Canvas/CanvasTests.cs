@@ -1,0 +1,195 @@
+using System.Drawing;
+using System.IO.Compression;
+using System.Text;
+using System.Text.RegularExpressions;
+using Calvovia.EntArch.Canvas.EntArch.Wrappers;
+using Calvovia.EntArch.Canvas.Gdi;
+using Calvovia.EntArch.Canvas.Helpers;
+using Calvovia.EntArch.Canvas.MDG;
+using Calvovia.EntArch.Canvas.Svg;
+using Calvovia.EntArch.Repository.Entity.Diagram;
+using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Entity.Package;
+using Calvovia.EntArch.Repository.Factories;
+using Calvovia.EntArch.Repository.Repository.EF.Core;
+
+namespace Backend.Tests.Canvas;
+
+public sealed class CanvasTests : IDisposable
+{
+    private readonly PgDatabase db = new(nameof(CanvasTests));
+
+    public void Dispose() => db.Dispose();
+
+    /// <summary>
+    /// Stores the elements on a new diagram that shows all members, 150 apart in a row, connects
+    /// them by (from, to, connector type), and reads the diagram back through a new repository.
+    /// </summary>
+    private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links,
+        string linkStyle = "", string linkPath = "")
+    {
+        var repo = new EntArchRepoEF(db.NewContext());
+        var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
+        Assert.Null(await repo.CreateAsync(model));
+        var package = await model.InsertPackageAsync("P");
+        var diagram = new EntArchDiagram(null, null) { Name = "D", Type = diagramType, ShowPublic = true, ShowPrivate = true };
+        Assert.Null(await package.InsertAsync(diagram));
+        for (var i = 0; i < elements.Length; i++)
+        {
+            Assert.Null(await package.InsertAsync(elements[i]));
+            await diagram.AddObjectAsync(elements[i], i, new Rectangle(10 + 150 * i, 10, 120, 80), "");
+        }
+        foreach (var (from, to, type) in links)
+            await diagram.AddLinkAsync(await elements[from].ConnectElementAsync(elements[to], type), false, "", linkStyle, linkPath);
+        return await new EntArchRepoEF(db.NewContext()).GetDiagramAsync(diagram.Guid);
+    }
+
+    private static EntArchElement E(string type, string name, string stereotype = "", int subtype = 0) =>
+        new() { Type = type, Name = name, Stereotype = stereotype, Subtype = subtype };
+
+    private static string Svg(EntArchDiagram diagram)
+    {
+        var drawer = new SvgDrawer();
+        new DiagramCanvas(diagram, drawer, new Theme()).Render();
+        return drawer.GetImage();
+    }
+
+    private static int LinkPaths(string svg) =>
+        Regex.Matches(svg, $"stroke:{ColorTranslator.ToHtml(new Theme().ConnectorLines)};[^>]*>\\s*<path d=\"M").Count;
+
+    [Fact]
+    public async Task C1_diagram_objects_and_links_render_to_svg()
+    {
+        EntArchElement[] elements =
+        [
+            E("Class", "Order"), E("Actor", "Clerk"), E("Package", "Sales"), E("Note", "Remember"), E("UseCase", "Checkout"),
+            E("StateNode", "Start", subtype: 100), E("State", "Open"), E("StateNode", "End", subtype: 101), E("Interface", "Payable"),
+        ];
+        var diagram = await StoreAsync("Logical", elements,
+            [(1, 4, "UseCase"), (0, 8, "Realisation"), (5, 6, "StateFlow"), (6, 7, "StateFlow"), (0, 2, "Dependency")]);
+        // Members are read when the class is drawn.
+        await elements[0].InsertAttributeAsync("number", "int");
+        await elements[0].InsertOperationAsync("Total", "decimal");
+
+        var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
+        var svg = Svg(diagram);
+
+        foreach (var name in new[] { "Order", "Clerk", "Sales", "Remember", "Checkout", "Open", "Payable" })
+            Assert.Contains($">{name}</text>", svg);
+        // State nodes are drawn as circles without their names.
+        Assert.DoesNotContain(">Start</text>", svg);
+        Assert.DoesNotContain(">End</text>", svg);
+        Assert.Contains(">number: int</text>", svg);
+        Assert.Contains(">Total(): decimal</text>", svg);
+        Assert.Equal(5, LinkPaths(svg));
+        Assert.Equal(elements.Length, canvas.Zones().Count);
+        Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);
+        Assert.True(canvas.ContainsElement(elements[8]));
+    }
+
+    [Fact]
+    public async Task Custom_line_runs_from_border_to_border_through_its_bends()
+    {
+        var diagram = await StoreAsync("Logical", [E("Class", "A"), E("Class", "B")], [(0, 1, "Association")], "Mode=3;", "150:-150;");
+        var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
+
+        // The bend at (150, 150) widens the contour, and each end is clipped where the line to the
+        // bend leaves its object's box (bottoms at y 90); the drawing is shifted by (25, 30).
+        Assert.Equal(new Rectangle(10, 10, 270, 140), canvas.Contour);
+        Assert.Contains("d=\"M 127 120 L 175 180 L 217 120\"", Svg(diagram));
+    }
+
+    [Fact]
+    public async Task Info_view_option_draws_the_element_details_instead_of_its_shape()
+    {
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
+        var order = (await diagram.GetDiagramObjectsAsync()).Single(o => o.Element.Name == "Order");
+        diagram.StyleEx = $"OPTIONS_{order.InstanceGuid}=InfoView={(int)(InfoViewPropertiesEnum.CapitalizeName | InfoViewPropertiesEnum.Type)}:;";
+
+        var svg = Svg(diagram);
+
+        Assert.Contains(">ORDER</text>", svg);
+        Assert.Contains(">Class </text>", svg);
+        Assert.DoesNotContain(">Order</text>", svg);
+        Assert.Contains(">Line</text>", svg);
+    }
+
+    [Fact]
+    public async Task C2_interaction_diagram_renders_lifelines_and_messages()
+    {
+        var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
+            [(0, 1, "Sequence"), (1, 2, "Sequence")]);
+        // The model tables keep no diagram meta type; the host would give this one.
+        diagram.MetaType = "Interaction";
+
+        var svg = Svg(diagram);
+
+        Assert.Contains(">User</text>", svg);
+        Assert.Contains(">Shop</text>", svg);
+        Assert.Contains(">Bank</text>", svg);
+        Assert.Equal(2, LinkPaths(svg));
+        // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
+        Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);
+    }
+
+    [Fact]
+    public async Task C3_bpmn_shapes_render_twice_alike()
+    {
+        var diagram = await StoreAsync("BPMN",
+            [E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay")],
+            [(0, 3, "ControlFlow")]);
+        var drawer = new SvgDrawer();
+        var canvas = new DiagramCanvas(diagram, drawer, new Theme());
+
+        canvas.Render();
+        var first = drawer.GetImage();
+        drawer.Svg.Clear();
+        canvas.Render();
+
+        Assert.Equal(first, drawer.GetImage());
+        Assert.Contains(">Route</text>", first);
+        Assert.Contains(">Ledger</text>", first);
+        // The data object's page: a closed path of five lines.
+        Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){5} Z", first);
+        // The activity's rounded outline.
+        Assert.Contains("rx=\"5.00\"", first);
+    }
+
+    [Fact]
+    public async Task C4_gdi_drawer_draws_outlines_on_a_bitmap()
+    {
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
+        using var bitmap = new Bitmap(300, 100);
+        using var graphics = Graphics.FromImage(bitmap);
+        graphics.Clear(Color.White);
+
+        new DiagramCanvas(diagram, new GdiDrawer(graphics), new Theme()).Render();
+
+        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 10).ToArgb());
+        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(70, 50).ToArgb());
+    }
+
+    [Fact]
+    public void C5_mdg_shape_scripts_are_extracted()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        using var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+        using (var entry = archive.CreateEntry("str.dat").Open())
+            entry.Write(Encoding.Unicode.GetBytes("shape main { ellipse(0,0,100,100); }"));
+        var mdg = Path.Combine(dir, "mdg.xml");
+        File.WriteAllText(mdg, $"""
+            <MDG.Technology><UMLProfiles><UMLProfile><Content><Stereotypes>
+            <Stereotype name="Gateway" metatype="Gateway"><Image type="EAShapeScript 1.0">{Convert.ToBase64String(zip.ToArray())}</Image></Stereotype>
+            <Stereotype name="Plain" metatype="Plain"/>
+            </Stereotypes></Content></UMLProfile></UMLProfiles></MDG.Technology>
+            """);
+
+        MdgHelpers.XmlToCs(mdg, Path.Combine(dir, "bpmn_"));
+
+        Assert.Equal("shape main { ellipse(0,0,100,100); }", File.ReadAllText(Path.Combine(dir, "bpmn_Gateway.shape")));
+        Assert.False(File.Exists(Path.Combine(dir, "bpmn_Plain.shape")));
+        Directory.Delete(dir, true);
+    }
+}
