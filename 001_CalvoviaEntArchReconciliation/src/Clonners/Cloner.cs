@@ -8,7 +8,6 @@ using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Interfaces;
-using Calvovia.EntArch.Repository.Interfaces.Helper;
 using Calvovia.EntArch.Repository.Interfaces.Own;
 using Microsoft.Extensions.Logging;
 using System.Reflection.Emit;
@@ -157,13 +156,14 @@ public static class Cloner
 
         foreach (var siblink in siblinks)
         {
+            // A copy InsertConnectors skipped (an end outside the copied set) was never stored.
             if (siblink.Kind == "cnc")
-                if (siblink.ClnObj is EntArchConnector cln)
+                if (siblink.ClnObj is EntArchConnector { Repository: not null } cln)
                 {
                     _logger?.LogInformation("CleanConnectorsInsert siblink {siblink}", siblink.ToString());
                     cln.StartId = cln.StartElement.Id;
                     cln.EndId = cln.EndElement.Id;
-                    cln.UpdateAsync();
+                    cln.UpdateAsync().Wait();
                     _logger?.LogInformation("CleanConnectorsInsert connector {connecotr}", cln.ToString());
                 }
         }
@@ -209,7 +209,7 @@ public static class Cloner
         if (deep == 0)
             return cpy;
 
-        if (kind.HasFlag(EntityKind.Package))
+        if (kind.HasFlag(EntityKind.Packages))
         {
             _ = cpy.GetPackagesAsync().Result;         // prazdny test na existenci potomku, aby se Insert vratil ID
             foreach (var item in original.GetPackagesAsync().Result)
@@ -219,7 +219,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Element))
+        if (kind.HasFlag(EntityKind.Elements))
         {
             _ = cpy.GetElementsAsync().Result;
             foreach (var item in original.GetElementsAsync().Result)
@@ -229,7 +229,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Diagram))
+        if (kind.HasFlag(EntityKind.Diagrams))
         {
             _ = cpy.GetDiagramsAsync().Result;
             foreach (var item in original.GetDiagramsAsync().Result)
@@ -263,7 +263,7 @@ public static class Cloner
         if (deep == 0)
             return cpy;
 
-        if (kind.HasFlag(EntityKind.Element))
+        if (kind.HasFlag(EntityKind.Elements))
         {
             _ = cpy.GetElementsAsync().Result;
             foreach (var item in original.GetElementsAsync().Result)
@@ -273,7 +273,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Diagram))
+        if (kind.HasFlag(EntityKind.Diagrams))
         {
             _ = cpy.GetDiagramsAsync().Result;
             foreach (var item in original.GetDiagramsAsync().Result)
@@ -283,7 +283,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Attribute))
+        if (kind.HasFlag(EntityKind.Attributes))
         {
             _ = cpy.GetAttributesAsync().Result;
             foreach (var item in original.GetAttributesAsync().Result)
@@ -293,7 +293,7 @@ public static class Cloner
             }
         }
 
-        if (kind.HasFlag(EntityKind.Operation))
+        if (kind.HasFlag(EntityKind.Operations))
         {
             _ = cpy.GetOperationsAsync().Result;
             foreach (var item in original.GetOperationsAsync().Result)
@@ -388,7 +388,7 @@ public static class Cloner
             cpy.InsertAsync(cln).Wait();
         }
 
-        if (kind.HasFlag(EntityKind.Param))
+        if (kind.HasFlag(EntityKind.Parameters))
         {
             _ = cpy.GetParametersAsync().Result;
             foreach (var item in original.GetParametersAsync().Result)
@@ -432,7 +432,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetPackagesAsync().Result;                // nacte svoje potomky
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             target = clone;
         }
         else
@@ -470,7 +470,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetElementsAsync().Result;                // nacte svoje potomky
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             target = clone;
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
@@ -516,7 +516,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetDiagramsAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             foreach (var item in clone.GetDiagramObjectsAsync().Result)
             {
                 clone.InsertAsync(item).Wait();
@@ -546,7 +546,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetAttributesAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
             {
@@ -574,14 +574,14 @@ public static class Cloner
         if (include)
         {
             _ = target.GetOperationsAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
             if (clone is IOwnParameters o)
                 foreach (var item in clone.GetParametersAsync().Result)
                     ParameterInsert(item, o, true);
 
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
-                clone.InsertAsync(item);
+                clone.InsertAsync(item).Wait();
 
         }
         else
@@ -600,7 +600,7 @@ public static class Cloner
         if (include)
         {
             _ = target.GetParametersAsync().Result;
-            target.InsertAsync(clone);
+            target.InsertAsync(clone).Wait();
         }
         else
         {
@@ -625,7 +625,7 @@ public static class Cloner
                 _logger?.LogTrace("CleanDiagramObjects set {diaobj} ElementId to {}", diaobj.ToString(),
                     clnElement.Id);
                 diaobj.ElementID = clnElement.Id;
-                diaobj.UpdateAsync();
+                diaobj.UpdateAsync().Wait();
             }
         }
     }
@@ -644,7 +644,7 @@ public static class Cloner
                 _logger?.LogTrace("CleanDiagramLinks set {dialnk} ConnectorId to {}", dialnk.ToString(),
                     clnConnector.Id);
                 dialnk.Item2.ConnectorID = clnConnector.Id;
-                dialnk.Item2.UpdateAsync();
+                dialnk.Item2.UpdateAsync().Wait();
             }
         }
     }
