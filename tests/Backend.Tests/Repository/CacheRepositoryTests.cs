@@ -24,14 +24,24 @@ public class CacheRepositoryTests
         var cache = new EntArchRepoCache(new EntArchRepoEF(db.NewContext()));
 
         Assert.Same(await cache.GetPackageAsync(a.Guid), await cache.GetPackageAsync(a.Id));
-        Assert.Equal("C1", Assert.Single(await cache.GetElementsAsync(a)).Name);
+        var cachedC1 = await cache.GetElementAsync(c1.Guid);
+        Assert.Same(cachedC1, Assert.Single(await cache.GetElementsAsync(a)));
+        Assert.Equal("C1", cachedC1.Name);
         Assert.Equal("C2", Assert.Single(await cache.GetElementsAsync(b)).Name);
-        Assert.Equal("one", Assert.Single(await cache.GetTaggedValuesAsync(c1)).Value);
+        var tag = Assert.Single(await cache.GetTaggedValuesAsync(c1));
+        Assert.Equal("one", tag.Value);
+        Assert.Same(tag, Assert.Single(await cache.GetTaggedValuesAsync(c1)));
         Assert.Equal("two", Assert.Single(await cache.GetTaggedValuesAsync(c2)).Value);
 
         Assert.Contains("C2", cache.SQLQuery("select name from t_object order by name"));
         var (_, copy) = await cache.CopyIntoAsync(c1, b);
         Assert.Equal("C1", copy.Name);
         Assert.Equal(["C1", "C2"], (await cache.GetElementsAsync(b)).Select(e => e.Name).Order());
+
+        Assert.Null(await cache.GetPackageAsync("{00000000-0000-0000-0000-000000000000}"));
+        Assert.Null(await cache.GetOperationAsync(-1));
+        // B itself was never cached; deleting it removes C2, which the cache then drops.
+        Assert.Null(await cache.DeleteAsync(b));
+        Assert.Null(await cache.GetElementAsync(c2.Guid));
     }
 }

@@ -122,6 +122,7 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         // The cache holds the items of every parent read so far, so the repository is asked each
         // time for the items of this call's parent.
         var collection = await getCollection();
+        var items = new List<T>();
         foreach (var item in collection)
         {
             // The specific interfaces are tested before the default arm. Each must come before the
@@ -135,13 +136,12 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
                 IHaveCompositeKey_ParentId_Name_Class test => GenerateCompositeKey(test),
                 _ => GenerateCompositeKey(item)
             };
-            // TryAdd keeps the first item for a composite key. A later item with the same parent,
-            // name and other key parts is not cached, but it is still in the returned collection.
-            cache.TryAdd(compositeKey, item);
+            // GetOrAdd keeps the first item for a composite key, and the caller gets that cached
+            // instance in the item's place.
+            items.Add(cache.GetOrAdd(compositeKey, item));
         }
 
-        // The caller gets the repository's own collection, duplicates included.
-        return collection;
+        return items;
     }
 
     /// <summary> 
@@ -152,12 +152,9 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     {
         // Same rule as the composite variant.
         var collection = await getCollection();
-        // Items with a Guid already present are skipped silently. The first one wins.
-        foreach (var item in collection)
-            cache.TryAdd(item.Guid, item);
-        // The repository collection is returned unchanged, so its order and any duplicates are
-        // kept.
-        return collection;
+        // An item with a Guid already present gives the cached instance. The first one wins, and
+        // the repository's order is kept.
+        return collection.Select(item => cache.GetOrAdd(item.Guid, item)).ToList();
     }
 
     /// <summary>
@@ -168,20 +165,18 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     {
         // Id-keyed twin of the Guid version.
         var collection = await getCollection();
-        foreach (var item in collection)
-            cache.TryAdd(item.Id, item);
-        return collection;
+        return collection.Select(item => cache.GetOrAdd(item.Id, item)).ToList();
     }
 
     /// <summary>
     /// Získá nebo přidat entity do cache podle GUID.
     /// </summary>
-    [Obsolete("Nebude fungovat")]
     private static T GetOrAdd<T>(ConcurrentDictionary<string, T> cache, T entity) where T : IHaveGuid
     {
         // If the Guid is cached, the existing instance is returned and the argument is discarded.
-        // A freshly loaded copy with newer data does not replace what is cached.
-        return cache.GetOrAdd(entity.Guid, entity);
+        // A freshly loaded copy with newer data does not replace what is cached. Null (none found)
+        // stays null.
+        return entity is null ? entity : cache.GetOrAdd(entity.Guid, entity);
     }
 
     /// <summary>
@@ -200,7 +195,13 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
     /// </summary>
     private static async Task<T> GetOrAddAsync<T>(ConcurrentDictionary<string, T> cache, string guid, Func<Task<T>> getEntity)
         where T : IHaveGuid
-        => cache.GetOrAdd(guid, await getEntity());
+    {
+        // Null from the repository (the item is gone, e.g. deleted with its parent) drops it from
+        // the cache.
+        var entity = await getEntity();
+        if (entity is null) cache.TryRemove(guid, out _);
+        return entity is null ? entity : cache.GetOrAdd(guid, entity);
+    }
 
     /// <summary>
     /// Asynchronně získá entity ID z zadané cache nebo přidá zadané entity.
@@ -794,12 +795,10 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         var result = await ((IEntArchRepoCRUD<T>)_entArchRepo).DeleteAsync(entity);
         if (result is not null) return result;
         var key = keySelector(entity);
-        // Removal is by key only, so whatever instance is cached under that key is removed.
-        var removed = cache.TryRemove(key, out _);
-        // A key missing from the cache throws InvalidOperationException even though the repository
-        // delete has already succeeded.
-        if (!removed) throw new InvalidOperationException($"{entity} is already removed or was not found!");
-        else return null;
+        // Removal is by key only, so whatever instance is cached under that key is removed. An item
+        // never cached leaves nothing to remove, and the repository's answer is returned.
+        cache.TryRemove(key, out _);
+        return result;
     }
 
     private Task<string> TryUpdateAsync<T>(ConcurrentDictionary<string, T> cache, T entity)
