@@ -191,7 +191,7 @@ namespace Calvovia.EntArch.Repository.Helpers
         // - starting blanks
         static string Replace_32_160(this string text)
         {
-            // The scan counts leading spaces, but the text is returned unchanged.
+            // Leading spaces become non-breaking spaces, so HTML keeps the indentation.
             if (string.IsNullOrEmpty(text)) return text;
             int i = 0;
             const int oneSpace = ' ';
@@ -200,7 +200,7 @@ namespace Calvovia.EntArch.Repository.Helpers
                 if (i >= text.Length || text[i] != oneSpace) break;
                 i++;
             }
-            return text;
+            return new string('\u00a0', i) + text.Substring(i);
         }
         static string Replace_160_32(this string text)
         {

@@ -20,6 +20,7 @@ public class ConversionTests
 
         Assert.Equal("First<br><ul><li>one</li><li>two</li></ul>Last\u00a0line", html);
         Assert.Equal(ea.Replace('\u00a0', ' '), html.HtmlStringToEaString());
+        Assert.Equal("\u00a0\u00a0indented<br>x", "  indented\r\nx".EaStringToHtmlString());
         Assert.Equal("a<br>b", "<div>a</div><div>b</div>".HtmlStringToEaString().Replace("\r\n", "<br>"));
         Assert.Equal("a<br />b\n", "a\r\nb\n".TextAreaToDiv());
     }
