@@ -335,8 +335,6 @@ public class EFRepositoryTests
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
         Assert.Equal("Model.A.", c1.Path());
         var model = Assert.Single(await repo.GetModelsAsync());
-        await model.FetchTreeChildrenAsync();
-        await model.FetchAllChildrenAsync();
         var sb = new StringBuilder();
         model.ToStructureStringAsync(sb);
         Assert.Equal(["- Package: Model", "  - Package: A", "    - Element: C1", "      - Attribute: x", "      - Operation: Run", "    - Element: C2", "    - Diagram: D", "  - Package: B"],
@@ -346,6 +344,10 @@ public class EFRepositoryTests
         var code = a.ToStructureCSharp();
         Assert.Contains("Name = @\"C1\"", code);
         Assert.Contains("InsertAsync(", c1.ToCSharp() + code);
+        Assert.Contains($"var Name_D_ID_{m.Diagram.Id} = new EntArchDiagram()", code);
+        // Each `new T()` the code writes has a constructor that takes no arguments (else CS1729).
+        Assert.All(System.Text.RegularExpressions.Regex.Matches(code, @"new (\w+)\(\)").Select(n => n.Groups[1].Value), t => Assert.Contains(
+            typeof(EntArchDiagram).Assembly.GetTypes().Where(x => x.Name == t).SelectMany(x => x.GetConstructors()), c => c.GetParameters().All(p => p.IsOptional)));
 
         Assert.Equal(3, (await repo.SkeletonPackagesAsync()).Count);
         Assert.Equal(5, (await repo.SkeletonElementsAsync()).Count);

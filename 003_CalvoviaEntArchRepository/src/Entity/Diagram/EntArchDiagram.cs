@@ -66,7 +66,7 @@ public class EntArchDiagram : EntArchBranchEntity, ICloneable
 
     #region Constructors
 
-    public EntArchDiagram(IEntArchRepo? repository, object? self) : base(repository, self) { }
+    public EntArchDiagram(IEntArchRepo? repository = null, object? self = null) : base(repository, self) { }
 
     public EntArchDiagram(IEntArchRepo repository, object self, EntArchBranchEntity? parent) : base(repository, self, parent) { }
 
