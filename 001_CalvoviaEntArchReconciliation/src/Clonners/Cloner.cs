@@ -361,6 +361,13 @@ public static class Cloner
             cpy.InsertAsync(cln).Wait();
         }
 
+        foreach (var org in original.GetConstraintsAsync().Result)
+        {
+            var cln = (EntArchAttributeConstraint)org.Clone();
+            sibling(org, cln);
+            cpy.InsertAsync(cln).Wait();
+        }
+
         if (deep == 0)
             return cpy;
 
@@ -412,6 +419,13 @@ public static class Cloner
 
         var cpy = (EntArchParameter)original.Clone();
         sibling(original, cpy);
+        foreach (var org in original.GetTaggedValuesAsync().Result)
+        {
+            var cln = (EntArchParameterTaggedValue)org.Clone();
+            sibling(org, cln);
+            cpy.InsertAsync(cln).Wait();
+        }
+
         if (deep == 0)
             return cpy;
 
@@ -553,6 +567,9 @@ public static class Cloner
                 clone.InsertAsync(item).Wait();
             }
 
+            foreach (var item in clone.GetConstraintsAsync().Result)
+                clone.InsertAsync(item).Wait();
+
         }
         else
         {
@@ -601,6 +618,8 @@ public static class Cloner
         {
             _ = target.GetParametersAsync().Result;
             target.InsertAsync(clone).Wait();
+            foreach (var item in clone.GetTaggedValuesAsync().Result)
+                clone.InsertAsync(item).Wait();
         }
         else
         {

@@ -113,7 +113,10 @@ public static class Siblinks {
 			siblinks.AddRange(PackageSiblinks(orgSub));
 		}
 		foreach (EntArchElement orgElm in package.GetElementsAsync(false).Result) {
-			siblinks.AddRange(ElementSiblinks(orgElm));
+			// An element added to the copy has no «Cloned» link to an original, so it adds no
+			// siblinks and compares as an Insert item.
+			if (orgElm.GetConnectorsAsync(false).Result.Any(x => x.Type == "Dependency" && x.Stereotype == "Cloned" && x.StartId == orgElm.Id))
+				siblinks.AddRange(ElementSiblinks(orgElm));
 		}
 		foreach (EntArchDiagram orgDgr in package.GetDiagramsAsync(false).Result) {
 			siblinks.AddRange(DiagramSiblinks(orgDgr));

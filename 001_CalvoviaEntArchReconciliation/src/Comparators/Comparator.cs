@@ -207,11 +207,11 @@ public class Comparator
         List<ReconsDiagramNode> diag = new();
         foreach (var old in original)
         {
-            // A diagram object is matched through its element's single "Dependency" connector with
-            // stereotype "Cloned". SingleOrDefault throws if an element has more than one such
-            // connector. An element without one counts as Extra. The lookup blocks on .Result.
-            var pair = old.Element.GetConnectorsAsync(false).Result.SingleOrDefault(x => x.Type == "Dependency" && x.Stereotype == "Cloned");
-            if(pair == null)
+            // A diagram object is matched through its element's "Dependency" connectors with
+            // stereotype "Cloned", one for each time the element was cloned. An element without
+            // one counts as Extra. The lookup blocks on .Result.
+            var pairs = old.Element.GetConnectorsAsync(false).Result.Where(x => x.Type == "Dependency" && x.Stereotype == "Cloned").ToList();
+            if(pairs.Count == 0)
             {
                 diag.Add(new ReconsDiagramNode
                 {
@@ -223,10 +223,10 @@ public class Comparator
             }
 
 
-            // On the original side the clone is the connector's StartId. Element must be an
-            // EntArchBranchEntity, or the cast throws. SingleOrDefault throws if two clone objects
-            // show the same element.
-            var cl = clone.SingleOrDefault(x => ((EntArchBranchEntity)x.Element).Id == pair.StartId);
+            // On the original side the clone is the StartId of one of those connectors, picked
+            // among the given clone objects. Element must be an EntArchBranchEntity, or the cast
+            // throws. SingleOrDefault throws if two clone objects show the same element.
+            var cl = clone.SingleOrDefault(x => pairs.Any(pair => ((EntArchBranchEntity)x.Element).Id == pair.StartId));
             if(cl == null)
             {
                 diag.Add(new ReconsDiagramNode
@@ -445,8 +445,10 @@ public class Comparator
         static EntArchTreeEntity GetOriginalSibling(EntArchTreeEntity clone, IEnumerable<EntArchTreeEntity> originals, List<Siblink> siblinks)
         {
             // Branch entities, parameters and tagged values are paired by Guid through the siblink
-            // list. No entry for the Guid (an item added later) or no candidate carrying the key
-            // (an item removed) gives null, as does any other type: reported as having no partner.
+            // list, attribute constraints by their attributes' Ids (which the siblinks hold for
+            // them) and their names. No entry for the key (an item added later) or no candidate
+            // carrying it (an item removed) gives null, as does any other type: reported as having
+            // no partner.
             if (clone is IHaveGuid branch)
             {
                 var siblink = siblinks.FirstOrDefault(s => s.ClnKey == branch.Guid);
@@ -456,6 +458,11 @@ public class Comparator
             {
                 var siblink = siblinks.FirstOrDefault(s => s.ClnKey == tgv.Guid);
                 return originals.FirstOrDefault(o => ((ITaggedValue)o).Guid == siblink?.OrgKey);
+            }
+            if (clone is EntArchAttributeConstraint acn)
+            {
+                var siblink = siblinks.FirstOrDefault(s => s.Kind == Siblink.KindEntArchAttributeConstraint && s.ClnKey == acn.Id.ToString());
+                return originals.FirstOrDefault(o => ((EntArchAttributeConstraint)o).Id.ToString() == siblink?.OrgKey && o.Name == acn.Name);
             }
             return null;
         }
@@ -474,6 +481,11 @@ public class Comparator
                 var siblink = siblinks.FirstOrDefault(s => s.OrgKey == tgv.Guid);
                 return clones.FirstOrDefault(c => ((ITaggedValue)c).Guid == siblink?.ClnKey);
             }
+            if (original is EntArchAttributeConstraint acn)
+            {
+                var siblink = siblinks.FirstOrDefault(s => s.Kind == Siblink.KindEntArchAttributeConstraint && s.OrgKey == acn.Id.ToString());
+                return clones.FirstOrDefault(c => ((EntArchAttributeConstraint)c).Id.ToString() == siblink?.ClnKey && c.Name == acn.Name);
+            }
             return null;
         }
     }
@@ -482,15 +494,15 @@ public class Comparator
     /// <summary>
     /// Dispatches on the runtime type of whichever side is present. For a one-sided entity the cast
     /// of the null side stays null, so each property row compares a value with null. Such a row is
-    /// Diff unless that property is itself null on the present side. Diagrams yield no property
-    /// rows on this path, and any type not listed throws KeyNotFoundException. A new entity type
-    /// therefore needs a case here, or CompareTree fails on it.
+    /// Diff unless that property is itself null on the present side. Any type not listed throws
+    /// KeyNotFoundException. A new entity type therefore needs a case here, or CompareTree fails
+    /// on it.
     /// </summary>
     public static List<ReconsTreeNode> CompareTreeEntityProperties(EntArchTreeEntity original, EntArchTreeEntity clone) => (original ?? clone) switch
     {
         EntArchPackage => CompareTreeEntityProperties((EntArchPackage)original, (EntArchPackage)clone),
         EntArchElement => CompareTreeEntityProperties((EntArchElement)original, (EntArchElement)clone),
-        EntArchDiagram => new(),
+        EntArchDiagram => CompareTreeEntityProperties((EntArchDiagram)original, (EntArchDiagram)clone),
         EntArchAttribute => CompareTreeEntityProperties((EntArchAttribute)original, (EntArchAttribute)clone),
         EntArchOperation => CompareTreeEntityProperties((EntArchOperation)original, (EntArchOperation)clone),
         EntArchParameter => CompareTreeEntityProperties((EntArchParameter)original, (EntArchParameter)clone),

@@ -174,6 +174,9 @@ namespace Calvovia.EntArch.Reconciliation.XMI
                 Tag = "gentype",
                 Value = ""
             });
+            // The package's own elements, each through Instance; sub-packages and diagrams are
+            // not written.
+            OwnedElement = package.GetElementsAsync().Result.Select(XMI.OwnedElement.Instance).ToList();
         }
     }
     
@@ -212,11 +215,11 @@ namespace Calvovia.EntArch.Reconciliation.XMI
     public class OwnedElement
     {
         /// <summary>
-        /// The element argument is not read; every call returns a new, empty Class.
+        /// Every call returns a new Class with the element's name.
         /// </summary>
-        public OwnedElement Instance(EntArchElement element)
+        public static OwnedElement Instance(EntArchElement element)
         {
-            var o = new Class();
+            var o = new Class { Name = element.Name };
             return o;
         }
     }

@@ -5,6 +5,7 @@ using Calvovia.EntArch.Reconciliation.Clonners;
 using Calvovia.EntArch.Reconciliation.Comparators;
 using Calvovia.EntArch.Reconciliation.XMI;
 using Calvovia.EntArch.Repository.Entity;
+using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
@@ -15,7 +16,7 @@ namespace Backend.Tests.Reconciliation;
 
 public class ReconciliationTests
 {
-    /// <summary>Src holds Sub (with S), A (attribute x with a tag, operation run with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
+    /// <summary>Src holds Sub (with S), A (attribute x with a tag and a constraint, operation run with a tag and parameter p with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
     private static async Task<(EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
     {
         var repo = new EntArchRepoEF(db.NewContext());
@@ -27,9 +28,10 @@ public class ReconciliationTests
         var b = await src.InsertElementAsync("B", "Class");
         var x = await a.InsertAttributeAsync("x");
         await x.InsertTagAsync("unit", "cm");
+        await x.InsertAttributeConstraintAsync("positive", ConstraintType.Invariant);
         var run = await a.InsertOperationAsync("run");
         await run.InsertTagAsync("async", "true");
-        await run.InsertParameterAsync("p", "int");
+        await (await run.InsertParameterAsync("p", "int")).InsertTagAsync("unit", "ms");
         await a.InsertTagAsync("owner", "me");
         var ab = await a.ConnectElementAsync(b, "Association");
         var d = await src.InsertDiagramAsync("D", "Logical");
@@ -70,7 +72,9 @@ public class ReconciliationTests
         var b = elements.Single(e => e.Name == "B");
         Assert.Equal("x", (await a.GetAttributesAsync()).Single().Name);
         Assert.Equal("cm", (await (await a.GetAttributesAsync()).Single().GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("positive", (await (await a.GetAttributesAsync()).Single().GetConstraintsAsync()).Single().Name);
         Assert.Equal("true", (await (await a.GetOperationsAsync()).Single().GetTaggedValuesAsync()).Single().Value);
+        Assert.Equal("ms", (await (await (await a.GetOperationsAsync()).Single().GetParametersAsync()).Single().GetTaggedValuesAsync()).Single().Value);
         Assert.Equal("me", (await a.GetTaggedValuesAsync()).Single().Value);
         var connectors = (await a.GetConnectorsAsync()).ToList();
         Assert.Contains(connectors, c => c.Type == "Association" && c.StartId == a.Id && c.EndId == b.Id);
@@ -124,6 +128,7 @@ public class ReconciliationTests
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
+        Clone(src, await ((EntArchPackage)src.Parent!).InsertPackageAsync("Again"));
         var fresh = new EntArchRepoEF(db.NewContext());
         var orig = (await (await fresh.GetPackageAsync(src.Guid))!.GetDiagramsAsync()).Single();
         var clone = (await (await fresh.GetPackageAsync(dst.Guid))!.GetDiagramsAsync()).Single();
@@ -147,6 +152,7 @@ public class ReconciliationTests
         var tags = xmi.Root.Element("ModelElement.taggedValue")!.Elements().ToDictionary(t => t.Attribute("tag")!.Value, t => t.Attribute("value")?.Value);
         Assert.Equal(20, tags.Count);
         Assert.Equal("1.2", tags["version"]);
+        Assert.Equal(["A", "B"], xmi.Root.Element("Namespace.ownedElement")!.Elements("Class").Select(c => c.Attribute("name")!.Value).Order());
     }
 
     [Fact]
@@ -160,6 +166,15 @@ public class ReconciliationTests
         var tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
         Assert.True(tree.Single().IsSame, tree.ToTree());
         Assert.Equal(["Packages", "Elements", "Diagrams"], tree.Single().Children.Where(n => n.Kind == ReconsNodeKind.Node).Select(n => n.Label));
+        await copy.InsertElementAsync("C", "Class");
+        var diagram = (await copy.GetDiagramsAsync()).Single();
+        diagram.Name = "D2";
+        await diagram.UpdateAsync();
+        tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
+        var c = tree.Single().Children.Single(n => n.Label == "Elements").Children.Single(n => n.Clone?.Name == "C");
+        Assert.Equal((ReconsNodeStatus.Insert, null), (c.Status, c.Original));
+        var d = tree.Single().Children.Single(n => n.Label == "Diagrams").Children.Single();
+        Assert.Equal((ReconsNodeStatus.Diff, "Name"), (d.Status, d.Children.Single(n => n.Status == ReconsNodeStatus.Diff).Label));
     }
 
     [Fact]

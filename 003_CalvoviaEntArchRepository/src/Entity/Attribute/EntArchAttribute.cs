@@ -78,11 +78,12 @@ namespace Calvovia.EntArch.Repository.Entity.Attribute
         #region EntArchAttribute Methods
 
         /// <summary>
-        /// Returns an empty sequence when detached. The force flag is not used.
+        /// When detached, returns the constraints inserted meanwhile, or an empty sequence. The
+        /// force flag is not used.
         /// </summary>
         public async Task<IEnumerable<EntArchAttributeConstraint>> 
             GetConstraintsAsync(bool force = false)
-            => Repository == null ? [] : await Repository.GetConstraintsAsync(this);
+            => DetachedChildren<EntArchAttributeConstraint>() ?? (Repository == null ? [] : await Repository.GetConstraintsAsync(this));
 
         #endregion
 

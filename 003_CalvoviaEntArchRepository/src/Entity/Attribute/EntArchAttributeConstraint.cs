@@ -8,7 +8,7 @@ namespace Calvovia.EntArch.Repository.Entity.Attribute
     /// Constraint on an attribute. Only deletion through its parent attribute is supported.
     /// </summary>
     public class EntArchAttributeConstraint
-        : EntArchLeafEntity, IHaveCompositeKey_ParentId_Name
+        : EntArchLeafEntity, ICloneable, IHaveCompositeKey_ParentId_Name
     {
         public int Id { get; set; }
 
@@ -22,6 +22,26 @@ namespace Calvovia.EntArch.Repository.Entity.Attribute
             :
             base(repository, self, parent)
         { }
+
+        /// <summary>
+        /// MemberwiseClone than null all the self reference fields and the Id's.
+        /// </summary>
+        /// <returns></returns>
+        public object Clone()
+        {
+            // Shallow copy. Identity and ownership are removed, so the clone belongs to no
+            // attribute until it is inserted under one.
+            EntArchAttributeConstraint clone = (EntArchAttributeConstraint)this.MemberwiseClone();
+
+            clone.Self = null;
+            clone.Repository = null;
+
+            clone.ParentId = 0;
+            clone.Parent = null;
+            clone.Id = 0;
+
+            return clone;
+        }
 
         /// <summary>
         /// Requires the parent to be an EntArchAttribute. Otherwise it throws.

@@ -138,13 +138,19 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
             => Repository!.UpdateAsync(this);
 
         /// <summary>
-        /// A detached parameter, such as one made by Clone, returns an empty list without calling
-        /// the repository.
+        /// Tagged values inserted while this parameter had no repository (a clone being filled),
+        /// kept as a branch entity keeps its detached children.
+        /// </summary>
+        private List<EntArchParameterTaggedValue>? detachedTaggedValues;
+
+        /// <summary>
+        /// A detached parameter, such as one made by Clone, returns the tagged values inserted
+        /// meanwhile, or an empty list, without calling the repository.
         /// </summary>
         public async Task<IEnumerable<EntArchParameterTaggedValue>> GetTaggedValuesAsync()
-            => Repository == null
+            => detachedTaggedValues ?? (Repository == null
                 ? Array.Empty<EntArchParameterTaggedValue>()
-                : await Repository.GetTaggedValuesAsync(this);
+                : await Repository.GetTaggedValuesAsync(this));
 
         /// <summary>
         /// Insert the specified entity.
@@ -153,9 +159,11 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
         public async Task<string> InsertAsync(EntArchParameterTaggedValue entity)
         {
             // ParGuid must be set before the insert because it ties the tagged value to this
-            // parameter. If this parameter's Guid is null, for example after Clone, the value is
-            // stored with no owner.
+            // parameter. A copy made by Clone has no Guid and no repository, so the value is only
+            // kept, and inserting it again once the copy is stored gives it the copy's Guid.
             entity.ParGuid = Guid;
+            if (Repository == null || detachedTaggedValues != null && !detachedTaggedValues.Contains(entity))
+                (detachedTaggedValues ??= []).Add(entity);
             return await ProtectedInsertAsync(entity);
         }
 
