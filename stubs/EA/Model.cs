@@ -32,15 +32,30 @@ public class Package : Item
     public DateTime LastLoadDate { get; set; }
     public DateTime LastSaveDate { get; set; }
     /// <summary>
-    /// The element that stands for the package; this stand-in keeps none.
+    /// The element that stands for the package, of type "Package" and in the parent package; a
+    /// model has none.
     /// </summary>
-    public Element Element => null!;
+    public Element Element => PackageElement.Cast<Element>().FirstOrDefault()!;
 
     public Collection Packages => Of(x => x.ParentID == PackageID, (name, type) => new Package { Name = name, ParentID = PackageID });
-    public Collection Elements => Of(x => x.PackageID == PackageID && x.ParentID == 0, (name, type) => new Element { Name = name, Type = type, PackageID = PackageID });
+    public Collection Elements => Of(x => x.PackageID == PackageID && x.ParentID == 0 && x.Type != "Package", (name, type) => new Element { Name = name, Type = type, PackageID = PackageID });
     public Collection Diagrams => Of(x => x.PackageID == PackageID && x.ParentID == 0, (name, type) => new Diagram { Name = name, Type = type, PackageID = PackageID });
+    private Collection PackageElement => Of<Element>(x => x.Owner == this && x.Type == "Package", (name, type) => new Element { Name = name, Type = type });
 
-    internal override IEnumerable<Collection> Owned() => [Packages, Elements, Diagrams];
+    /// <summary>
+    /// Saves the package, then its element with the package's name in the parent package.
+    /// </summary>
+    public override bool Update()
+    {
+        base.Update();
+        if (IsModel) return true;
+        var element = Element ?? (Element)PackageElement.AddNew(Name, "Package");
+        element.Name = Name;
+        element.PackageID = ParentID;
+        return element.Update();
+    }
+
+    internal override IEnumerable<Collection> Owned() => [Packages, Elements, Diagrams, PackageElement];
 }
 
 public class Element : Item
@@ -77,7 +92,10 @@ public class Element : Item
     public string Gentype { get; set; } = "";
     public object Header1 { get; set; } = "";
     public object Header2 { get; set; } = "";
-    public string MetaType { get; set; } = "";
+    /// <summary>
+    /// The type, unless a meta type is set.
+    /// </summary>
+    public string MetaType { get => string.IsNullOrEmpty(field) ? Type : field; set; } = "";
     public string Multiplicity { get; set; } = "";
     public string Persistence { get; set; } = "";
     public string Phase { get; set; } = "";
@@ -270,7 +288,10 @@ public class Connector : Item
     public string Notes { get; set; } = "";
     public string Type { get; set; } = "";
     public string Stereotype { get; set; } = "";
-    public string MetaType { get; set; } = "";
+    /// <summary>
+    /// The type, unless a meta type is set.
+    /// </summary>
+    public string MetaType { get => string.IsNullOrEmpty(field) ? Type : field; set; } = "";
     public string Subtype { get; set; } = "";
     public string StyleEx { get; set; } = "";
     public string Direction { get; set; } = "";

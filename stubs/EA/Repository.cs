@@ -161,7 +161,7 @@ public abstract class Item
     /// </summary>
     internal Item Owner = null!;
 
-    public bool Update()
+    public virtual bool Update()
     {
         Host.Store(this);
         return true;
