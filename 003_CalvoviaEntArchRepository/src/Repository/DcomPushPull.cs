@@ -445,6 +445,7 @@ namespace Calvovia.EntArch.Repository.Repository
                 AssociationClassConnectorID = dcomObject.AssociationClassConnectorID,
                 Author = dcomObject.Author,
                 ClassifierID = dcomObject.ClassifierID,
+                ClassifierGuid = Dcom.EntArchRepoDcom.Repository.GetElementByID(dcomObject.ClassifierID)?.ElementGUID,
                 ClassifierName = dcomObject.ClassifierName,
                 ClassifierType = dcomObject.ClassifierType,
                 Complexity = dcomObject.Complexity,
@@ -504,7 +505,7 @@ namespace Calvovia.EntArch.Repository.Repository
             dcomObject.ActionFlags = element.ActionFlags;
             dcomObject.Alias = element.Alias;
             dcomObject.Author = element.Author;
-            dcomObject.ClassifierID = element.ClassifierID;
+            dcomObject.ClassifierID = Dcom.EntArchRepoDcom.Repository.GetElementByGuid(element.ClassifierGuid)?.ElementID ?? 0;
             dcomObject.ClassifierName = element.ClassifierName;
             dcomObject.Complexity = element.Complexity;
             dcomObject.Created = element.Created;

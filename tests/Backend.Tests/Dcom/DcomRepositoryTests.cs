@@ -1,8 +1,12 @@
 using System.Drawing;
 using System.Xml.Linq;
+using Calvovia.EntArch.Canvas.EntArch.Wrappers;
+using Calvovia.EntArch.Canvas.Svg;
 using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
+using Calvovia.EntArch.Repository.Extensions;
+using Calvovia.EntArch.Repository.Extensions.Repository;
 using Calvovia.EntArch.Repository.Factories;
 using Calvovia.EntArch.Repository.Repository.Dcom;
 using Calvovia.EntArch.Repository.Repository.EF.Core;
@@ -50,6 +54,10 @@ public class DcomRepositoryTests
         await diagram.AddObjectAsync(customer, 1, new Rectangle(10, 10, 100, 60), "");
         await diagram.AddObjectAsync(order, 2, new Rectangle(200, 10, 100, 60), "");
         await diagram.AddLinkAsync(places, false, "", "", "");
+        // An object of class Order, off the diagram, with a connector onto it.
+        var copy7 = new EntArchElement { Name = "Copy 7", Type = "Object", ClassifierGuid = order.Guid };
+        Assert.Null(await model.InsertAsync(copy7));
+        await copy7.ConnectElementAsync(order, "Dependency");
 
         // Read back from a fresh walk down the tree.
         var readSales = (await (await repo.GetModelsAsync()).Single().GetPackagesAsync()).Single(x => x.Name == "Sales");
@@ -74,14 +82,36 @@ public class DcomRepositoryTests
             (await readCustomer.GetCustomPropertiesAsync()).Select(x => x.Name)
         }.SelectMany(x => x));
         var readPlaces = (await readCustomer.GetConnectorsAsync()).Single();
-        Assert.Equal((customer.Id, order.Id), (readPlaces.StartId, readPlaces.EndId));
+        Assert.Equal((customer.Id, order.Id, "Association"), (readPlaces.StartId, readPlaces.EndId, readPlaces.MetaType));
         Assert.Equal("atLeastOne", (await readPlaces.GetConstraintsAsync()).Single().Name);
         Assert.Equal(["Customer", "Order", "Overview"], readSales.Select(x => x.Name));
         var readDiagram = (await readSales.GetDiagramsAsync()).Single();
         Assert.Null(repo.LayoutDiagram(readDiagram));
         repo.RefreshOpenDiagrams();
         Assert.Equal([customer.Id, order.Id], (await readDiagram.GetDiagramObjectsAsync()).Select(x => x.ElementID));
-        Assert.Equal(places.Id, (await readDiagram.GetDiagramLinksAsync()).Single(x => x.DiagramLink != null).Connector.Id);
+        Assert.Equal(places.Id, (await readDiagram.GetDiagramLinksAsync()).Single().Connector.Id);
+        Assert.Single(await repo.GetWrappedEntArchDiagramLinks(readDiagram));
+        Assert.Equal("Copy 7 :Order", await (await repo.GetElementAsync(copy7.Id)).GetNameWithClassifier());
+        Assert.Equal("Package", readSales.Type);
+        Assert.Equal(["Copy 7"], (await repo.GetElementsAsync(model)).Select(x => x.Name));
+        await readSales.InsertIssueAsync("late", "ann");
+        await readSales.InsertTagAsync("team", "north");
+        var salesElement = await readSales.GetAssociatedElementAsync();
+        Assert.Equal(("late", "north"), ((await salesElement.GetIssuesAsync()).Single().Name, (await salesElement.GetTaggedValuesAsync()).Single().Value));
+
+        // The link keeps its id and takes the new line; the diagram renders with the class's members.
+        var link = (await readDiagram.GetDiagramLinksAsync()).Single().DiagramLink;
+        (link.LineColor, link.LineWidth) = (255, 3);
+        Assert.Null(await link.UpdateAsync());
+        Assert.Equal((link.Id, 255, 3), (await repo.GetDiagramLinksAsync(readDiagram)).Select(x => (x.Item2.Id, x.Item2.LineColor, x.Item2.LineWidth)).Single());
+        (readDiagram.ShowPublic, readDiagram.ShowPrivate) = (true, true);
+        var drawer = new SvgDrawer();
+        new DiagramCanvas(readDiagram, drawer, new Theme()).Render();
+        var svg = drawer.GetImage();
+        Assert.Contains(">name: string</text>", svg);
+        Assert.Contains(">rename(string): void</text>", svg);
+        // From the middle of Customer to the middle of Order, shifted by the drawing's margin.
+        Assert.Contains("d=\"M 85 70 L 275 70\"", svg);
         Assert.Equal(readDiagram.Id, (await repo.GetDiagramObjectsAsync(readCustomer)).Single().DiagramID);
         Assert.Equal(readDiagram.Id, (await repo.GetDiagramLinksAsync(readPlaces)).Single().DiagramID);
         Assert.Equal(customer.Guid, (await repo.GetElementAsync(customer.Id)).Guid);

@@ -23,7 +23,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         /// Static, so every instance shares one automation repository, and constructing any
         /// instance replaces it for all existing ones.
         /// </summary>
-        private static EA.Repository Repository { get; set; }
+        internal static EA.Repository Repository { get; set; }
         
         public EntArchRepoDcom(EA.Repository repository)
         {
@@ -546,7 +546,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         // interface EntArchDiagramLink
         public Task<IEnumerable<ValueTuple<EntArchConnector, EntArchDiagramLink>>> GetDiagramLinksAsync(EntArchDiagram diagram) => Task.FromResult(GetDiagramLinks(diagram));
         /// <summary>
-        /// Returns every connector that touches any element on the diagram, each paired with its
+        /// Returns every connector whose two ends are both on the diagram, each paired with its
         /// diagram link, or with null when the diagram does not draw it.
         /// </summary>
         private IEnumerable<ValueTuple<EntArchConnector, EntArchDiagramLink>> GetDiagramLinks(EntArchDiagram diagram)
@@ -554,6 +554,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
             if (diagram.Self is not Diagram d) throw new ArgumentException("{0} is not EA.Diagram", nameof(diagram));
             var diagramLinks = d.DiagramLinks.Cast<DiagramLink>();
             var diagramObjects = d.DiagramObjects.Cast<DiagramObject>();
+            var elementIds = diagramObjects.Select(x => x.ElementID).ToList();
             // A connector between two elements shown on the diagram appears in both elements'
             // collections, so it is gathered once by ConnectorID. The Any check scans the list, so
             // the cost grows with the square of the connector count.
@@ -566,6 +567,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 foreach (var connector in element.Connectors.Cast<Connector>())
                 {
                     if (connectors.Any(x => x.ConnectorID == connector.ConnectorID)) continue;
+                    if (!elementIds.Contains(connector.ClientID) || !elementIds.Contains(connector.SupplierID)) continue;
                     connectors.Add(connector);
                 }
             }
@@ -714,17 +716,13 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         public Task<string> UpdateAsync(EntArchDiagramLink diagramLink) => Task.FromResult(Update(diagramLink));
 
         /// <summary>
-        /// The link is found by InstanceID. A new link is added that copies only ConnectorID,
-        /// Geometry and Style from the existing one, and then the existing one is deleted by
-        /// position.
+        /// The link is found by InstanceID, given the entity's fields and saved. Returns null on a
+        /// successful save and the tool error otherwise.
         /// </summary>
         public string Update(EntArchDiagramLink diagramLink)
         {
             var d = (Diagram) diagramLink.Parent.Self;
             var collection = d.DiagramLinks;
-            // i counts the links passed before the match, so it equals the match's index when the
-            // loop breaks.
-            short i = 0;
             DiagramLink? originalDL = null;
             for (short j = 0; j < collection.Count; j++)
             {
@@ -734,23 +732,12 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                     originalDL = candidate;
                     break;
                 }
-
-                i++;
             }
 
             if (originalDL == null) return "Diagram link not found";
             
-            // None of the entity's own properties are pushed here; only the three fields copied
-            // from the existing link carry over.
-            var DL = (DiagramLink) collection.AddNew("", "");
-            DL.ConnectorID = originalDL.ConnectorID;
-            DL.Geometry = originalDL.Geometry;
-            DL.Style = originalDL.Style;
-            DL.Update();
-            collection.Delete(i);
-            
-            var message = "Error";
-            return message;
+            DcomPushPull.Push(diagramLink, originalDL);
+            return originalDL.Update() ? null : originalDL.GetLastError();
         }
 
         public Task<string> DeleteAsync(EntArchDiagramLink entity) => Task.FromResult(Delete(entity));
