@@ -3,6 +3,7 @@ using System.Text;
 using Calvovia.EntArch.Repository.CSharp;
 using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Entity._Extensions;
+using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
@@ -219,6 +220,8 @@ public class EFRepositoryTests
         await c3.ConnectElementAsync(m.C1, "Generalization");
         await serving.InsertTagAsync("rate", "1");
         await serving.InsertConstraintAsync("always");
+        var message = new EntArchConnector { Type = "Sequence", StartPointY = 80, EndPointX = 5, SequenceNo = 1, ClientRole = "r" };
+        Assert.Null(await message.ConnectAsync(obj, c3));
 
         var repo = m.Fresh();
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
@@ -236,13 +239,17 @@ public class EFRepositoryTests
         Assert.Equal(["C1"], decorated.Supported.Select(e => e.Name));
         Assert.Equal(["C1"], decorated.Output.Select(e => e.Name));
         Assert.Equal("o :C2", await (await repo.GetElementAsync(obj.Id))!.GetNameWithClassifier());
+        var msg = (await repo.GetConnectorAsync(message.Id))!;
+        Assert.Equal((80, 5, 1, "r"), (msg.StartPointY, msg.EndPointX, msg.SequenceNo, msg.ClientRole));
 
         conn.Name = "serves2";
+        conn.StartPointY = 120;
+        conn.Subtype = "Strong";
         Assert.Null(await conn.UpdateAsync());
         await conn.UpdateTagAsync("rate", "2");
         repo = m.Fresh();
         var fresh = (await repo.GetConnectorAsync(serving.Id))!;
-        Assert.Equal(("serves2", "2"), (fresh.Name, (await fresh.GetTagByName("rate")).Value));
+        Assert.Equal(("serves2", "2", 120, "Strong"), (fresh.Name, (await fresh.GetTagByName("rate")).Value, fresh.StartPointY, fresh.Subtype));
         Assert.Null(await repo.DeleteAsync((await fresh.GetConstraintsAsync()).Single()));
         Assert.Null(await fresh.DeleteAsync());
         Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));

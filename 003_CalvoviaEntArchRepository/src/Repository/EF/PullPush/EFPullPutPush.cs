@@ -392,6 +392,26 @@ internal static class EFPullPutPush
             Stereotype  = connector.Stereotype ?? "",
             Name        = connector.Name ?? "",
             Notes       = connector.Notes ?? "",
+            Subtype     = connector.SubType,
+            StartPointX = connector.PtStartX ?? 0,
+            StartPointY = connector.PtStartY ?? 0,
+            EndPointX   = connector.PtEndX ?? 0,
+            EndPointY   = connector.PtEndY ?? 0,
+            SequenceNo  = connector.SeqNo ?? 0,
+            RouteStyle  = connector.RouteStyle ?? 0,
+            Color       = connector.LineColor ?? 0,
+            IsLeaf      = connector.IsLeaf.ValueToBool(),
+            IsRoot      = connector.IsRoot.ValueToBool(),
+            IsSpec      = connector.IsSpec.ValueToBool(),
+            StateFlags  = connector.StateFlags,
+            EventFlags  = connector.EventFlags,
+            StyleEx     = connector.StyleEx,
+            PData4      = connector.Pdata4,
+            PData5      = connector.Pdata5,
+            ClientRole  = connector.SourceRole,
+            SupplierRole = connector.DestRole,
+            ClientCardinality = connector.SourceCard,
+            SupplierCardinality = connector.DestCard,
         };
     }
 
@@ -410,6 +430,26 @@ internal static class EFPullPutPush
         connector.Stereotype       = entity.Stereotype;
         connector.Name             = entity.Name;
         connector.Notes            = entity.Notes;
+        connector.SubType          = entity.Subtype;
+        connector.PtStartX         = entity.StartPointX;
+        connector.PtStartY         = entity.StartPointY;
+        connector.PtEndX           = entity.EndPointX;
+        connector.PtEndY           = entity.EndPointY;
+        connector.SeqNo            = entity.SequenceNo;
+        connector.RouteStyle       = entity.RouteStyle;
+        connector.LineColor        = entity.Color;
+        connector.IsLeaf           = entity.IsLeaf ? 1 : 0;
+        connector.IsRoot           = entity.IsRoot ? 1 : 0;
+        connector.IsSpec           = entity.IsSpec ? 1 : 0;
+        connector.StateFlags       = entity.StateFlags;
+        connector.EventFlags       = entity.EventFlags;
+        connector.StyleEx          = entity.StyleEx;
+        connector.Pdata4           = entity.PData4;
+        connector.Pdata5           = entity.PData5;
+        connector.SourceRole       = entity.ClientRole;
+        connector.DestRole         = entity.SupplierRole;
+        connector.SourceCard       = entity.ClientCardinality;
+        connector.DestCard         = entity.SupplierCardinality;
         return connector;
     }
 
@@ -428,6 +468,26 @@ internal static class EFPullPutPush
             Stereotype       = connector.Stereotype,
             Name             = connector.Name,
             Notes            = connector.Notes,
+            SubType          = connector.Subtype,
+            PtStartX         = connector.StartPointX,
+            PtStartY         = connector.StartPointY,
+            PtEndX           = connector.EndPointX,
+            PtEndY           = connector.EndPointY,
+            SeqNo            = connector.SequenceNo,
+            RouteStyle       = connector.RouteStyle,
+            LineColor        = connector.Color,
+            IsLeaf           = connector.IsLeaf ? 1 : 0,
+            IsRoot           = connector.IsRoot ? 1 : 0,
+            IsSpec           = connector.IsSpec ? 1 : 0,
+            StateFlags       = connector.StateFlags,
+            EventFlags       = connector.EventFlags,
+            StyleEx          = connector.StyleEx,
+            Pdata4           = connector.PData4,
+            Pdata5           = connector.PData5,
+            SourceRole       = connector.ClientRole,
+            DestRole         = connector.SupplierRole,
+            SourceCard       = connector.ClientCardinality,
+            DestCard         = connector.SupplierCardinality,
         };
     }
 
