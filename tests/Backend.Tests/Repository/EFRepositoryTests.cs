@@ -264,6 +264,7 @@ public class EFRepositoryTests
         var o2 = await m.Diagram.AddObjectAsync(m.C2, 2, new Rectangle(200, 20, 100, 50), "");
         var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
         await m.Diagram.AddLinkAsync(conn, false, "EDGE=2;", "Mode=3;", "150:-40;");
+        var back = await m.C2.ConnectElementAsync(m.C1, "Dependency");
         Assert.Equal(2, (await m.Diagram.GetDiagramObjectsAsync()).Count());
 
         var repo = m.Fresh();
@@ -272,12 +273,15 @@ public class EFRepositoryTests
         Assert.Equal([(10, -20, 110, -70, "BCol=1;"), (200, -20, 300, -70, "")], objects.Select(o => (o.Left, o.Top, o.Right, o.Bottom, o.Style)));
         Assert.Equal(2, objects.Select(o => o.InstanceGuid).Distinct().Count());
         Assert.Equal(o2.InstanceGuid, objects[1].InstanceGuid);
-        var (connector, link) = Assert.Single(await diagram.GetDiagramLinksAsync());
+        var pairs = (await diagram.GetDiagramLinksAsync()).OrderBy(p => p.Connector.Id).ToList();
+        Assert.Equal([(conn.Id, true), (back.Id, false)], pairs.Select(p => (p.Connector.Id, p.DiagramLink != null)));
+        var (connector, link) = pairs[0];
         Assert.Equal((conn.Id, "EDGE=2;", "150:-40;"), (connector.Id, link.Geometry, link.Path));
         Assert.Equal(10, (await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, diagram))!.Left);
         Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, await m.B.InsertDiagramAsync("E", "Logical")));
         Assert.Equal(diagram.Id, Assert.Single(await (await repo.GetElementAsync(m.C2.Id))!.GetDiagramObjects()).DiagramID);
-        Assert.Equal("Mode=3;", Assert.Single(await repo.GetWrappedEntArchDiagramLinks(diagram)).Style);
+        var wrapped = (await repo.GetWrappedEntArchDiagramLinks(diagram)).OrderBy(l => l.ConnectorID).ToList();
+        Assert.Equal(("Mode=3;", objects[1].InstanceGuid, objects[0].InstanceGuid), (wrapped[0].Style, wrapped[1].SourceInstanceUID, wrapped[1].TargetInstanceUID));
         Assert.Equal(diagram.Id, Assert.Single(await connector.GetDiagramLinksAsync()).DiagramID);
 
         objects[0].Left = 30;

@@ -484,13 +484,16 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
 
         #region EntArchDiagram
 
-        // Pairs every link on the diagram with its connector. It is a join on ConnectorId, so
-        // links whose connector row is missing are left out. The connector is pulled first because
-        // the link is pulled against it.
+        // Pairs each connector whose two ends are both on the diagram, or that has a link on it,
+        // with its link, or with null where the diagram stores none. Links whose connector row is
+        // missing are left out. The connector is pulled first because the link is pulled against it.
         public async Task<List<(EntArchConnector connector, EntArchDiagramLink? diagramLink)>> JoinDiagramLinkToConnectorAsync(EntArchDiagram diagram)
         {
-            var q = from link in _dbContext.DiagramLinks where link.DiagramId == diagram.Id
-                join connector in _dbContext.Connectors on link.ConnectorId equals connector.ConnectorId
+            var objects = _dbContext.DiagramObjects.Where(o => o.DiagramId == diagram.Id).Select(o => o.ObjectId);
+            var q = from connector in _dbContext.Connectors
+                join l in _dbContext.DiagramLinks.Where(l => l.DiagramId == diagram.Id) on connector.ConnectorId equals l.ConnectorId into links
+                from link in links.DefaultIfEmpty()
+                where link != null || (objects.Contains(connector.Start_ObjectID) && objects.Contains(connector.End_ObjectID))
                 select new { Connector = connector, DiagramLink = link };
 
             // Materialised before the mapping, because Pull cannot be translated into SQL.
