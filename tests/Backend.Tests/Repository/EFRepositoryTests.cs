@@ -106,7 +106,7 @@ public class EFRepositoryTests
     {
         using var m = await ModelAsync();
         var x = await m.C1.InsertAttributeAsync("x", "int", defaultValue: "1");
-        var y = await m.C1.InsertAttributeAsync("y", "string");
+        var y = await m.C1.InsertAttributeAsync("y", "string", alias: "why", scope: Visibility.Protected);
         await x.InsertTagAsync("length", "4");
         await x.InsertAttributeConstraintAsync("x > 0", ConstraintType.Invariant);
         var op = await m.C1.InsertOperationAsync("Run", "bool");
@@ -119,7 +119,8 @@ public class EFRepositoryTests
         var c1 = (await m.Fresh().GetElementAsync(m.C1.Id))!;
         var atts = (await c1.GetAttributesAsync()).ToList();
         Assert.Equal(["x", "y"], atts.Select(a => a.Name));
-        Assert.Equal(("int", "1"), (atts[0].Type, atts[0].Default));
+        Assert.Equal(("int", "1", Visibility.Private), (atts[0].Type, atts[0].Default, atts[0].Visibility));
+        Assert.Equal((Visibility.Protected, "why"), (atts[1].Visibility, atts[1].Alias));
         Assert.Equal("4", (await atts[0].GetTagByName("length")).Value);
         Assert.Equal("x > 0", Assert.Single(await atts[0].GetConstraintsAsync()).Name);
         var run = Assert.Single(await c1.GetOperationsAsync());
@@ -132,9 +133,13 @@ public class EFRepositoryTests
         Assert.Equal("done", Assert.Single(await run.GetPostConditionsAsync()).Name);
 
         atts[1].Type = "long";
+        atts[1].Visibility = Visibility.Package;
+        atts[1].IsStatic = true;
+        atts[1].UpperBound = "*";
         Assert.Null(await atts[1].UpdateAsync());
         await atts[0].UpdateTagAsync("length", "8");
-        Assert.Equal("long", (await m.Fresh().GetAttributeAsync(y.Guid))!.Type);
+        var y2 = (await m.Fresh().GetAttributeAsync(y.Guid))!;
+        Assert.Equal(("long", Visibility.Package, true, "*", "why"), (y2.Type, y2.Visibility, y2.IsStatic, y2.UpperBound, y2.Alias));
         Assert.Equal("8", (await (await m.Fresh().GetAttributeAsync(x.Id))!.GetTagByName("length")).Value);
 
         Assert.Null(await atts[0].DeleteAsync());

@@ -87,6 +87,10 @@ internal static class EFPullPutPush
     /// <returns>True if the value is "1".</returns>
     private static bool ValueToBool(this string value) => value is "1";
 
+    /// <param name="value">Database text of a number</param>
+    /// <returns>The number, or null when the text is not one.</returns>
+    private static int? ValueToInt(this string? value) => int.TryParse(value, out var number) ? number : null;
+
 
     // DIAGRAM LINK
     
@@ -274,6 +278,22 @@ internal static class EFPullPutPush
             Containment       = attribute.Containment  ?? string.Empty,
             Default           = attribute.Default      ?? string.Empty,
             TreePos           = attribute.Pos          ?? 0,
+            Visibility        = attribute.Scope        .FromName(),
+            // The host keeps an attribute's alias in the Style column, so both read it.
+            Alias             = attribute.Style        ?? string.Empty,
+            Style             = attribute.Style        ?? string.Empty,
+            StyleEx           = attribute.StyleEx      ?? string.Empty,
+            IsStatic          = attribute.IsStatic     .ValueToBool(),
+            IsCollection      = attribute.IsCollection .ValueToBool(),
+            IsOrdered         = attribute.IsOrdered    .ValueToBool(),
+            IsConst           = attribute.Const        .ValueToBool(),
+            IsDerived         = attribute.Derived == '1',
+            LowerBound        = attribute.LowerBound   ?? string.Empty,
+            UpperBound        = attribute.UpperBound   ?? string.Empty,
+            Length            = attribute.Length       ?.ToString(CultureInfo.InvariantCulture),
+            Precision         = attribute.Precision    ?.ToString(CultureInfo.InvariantCulture),
+            Scale             = attribute.Scale        ?.ToString(CultureInfo.InvariantCulture),
+            ClassifierId      = attribute.Classifier   .ValueToInt() ?? 0,
         };
     }
 
@@ -297,6 +317,21 @@ internal static class EFPullPutPush
         attribute.Containment     = entity.Containment;
         attribute.Default         = entity.Default;
         attribute.Pos             = entity.TreePos;
+        attribute.Scope           = entity.Visibility.ToName();
+        // Alias and Style share the Style column; the alias is what is written.
+        attribute.Style           = entity.Alias;
+        attribute.StyleEx         = entity.StyleEx;
+        attribute.IsStatic        = entity.IsStatic ? 1 : 0;
+        attribute.IsCollection    = entity.IsCollection ? 1 : 0;
+        attribute.IsOrdered       = entity.IsOrdered ? 1 : 0;
+        attribute.Const           = entity.IsConst ? 1 : 0;
+        attribute.Derived         = entity.IsDerived ? '1' : '0';
+        attribute.LowerBound      = entity.LowerBound;
+        attribute.UpperBound      = entity.UpperBound;
+        attribute.Length          = entity.Length.ValueToInt();
+        attribute.Precision       = entity.Precision.ValueToInt();
+        attribute.Scale           = entity.Scale.ValueToInt();
+        attribute.Classifier      = entity.ClassifierId.ToString(CultureInfo.InvariantCulture);
         return attribute;
     }
 
@@ -318,6 +353,20 @@ internal static class EFPullPutPush
             Containment     = attribute.Containment ?? string.Empty,
             Default         = attribute.Default     ?? string.Empty,
             Pos             = attribute.TreePos,
+            Scope           = attribute.Visibility.ToName(),
+            Style           = attribute.Alias,
+            StyleEx         = attribute.StyleEx,
+            IsStatic        = attribute.IsStatic ? 1 : 0,
+            IsCollection    = attribute.IsCollection ? 1 : 0,
+            IsOrdered       = attribute.IsOrdered ? 1 : 0,
+            Const           = attribute.IsConst ? 1 : 0,
+            Derived         = attribute.IsDerived ? '1' : '0',
+            LowerBound      = attribute.LowerBound,
+            UpperBound      = attribute.UpperBound,
+            Length          = attribute.Length.ValueToInt(),
+            Precision       = attribute.Precision.ValueToInt(),
+            Scale           = attribute.Scale.ValueToInt(),
+            Classifier      = attribute.ClassifierId.ToString(CultureInfo.InvariantCulture),
         };
     }
 
