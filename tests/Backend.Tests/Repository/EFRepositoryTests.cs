@@ -194,12 +194,20 @@ public class EFRepositoryTests
         var risk = (await r.GetRisksAsync()).Single();
         risk.Notes = "soon";
         Assert.Null(await risk.UpdateAsync());
+        var issue = (await r.GetIssuesAsync()).Single(i => i.Name == "slow");
+        (issue.Status, issue.Resolver) = ("Complete", "carl");
+        Assert.Null(await issue.UpdateAsync());
+        var test = (await r.GetTestsAsync()).Single();
+        test.RunBy = "dan";
+        Assert.Null(await test.UpdateAsync());
         var color = (await r.GetCustomPropertiesAsync()).First();
         color.Value = "blue";
         Assert.Null(await color.UpdateAsync());
         r = (await m.Fresh().GetElementAsync(c.Id))!;
         Assert.Equal("3", (await r.GetTagByName("tier")).Value);
         Assert.Equal("soon", (await r.GetRisksAsync()).Single().Notes);
+        var slow = (await r.GetIssuesAsync()).Single(i => i.Name == "slow");
+        Assert.Equal(("Complete", "carl", "dan"), (slow.Status, slow.Resolver, (await r.GetTestsAsync()).Single().RunBy));
         Assert.Equal("blue", (await r.GetCustomPropertiesAsync()).First().Value);
 
         foreach (var leaf in new EntArchWhatever[] { (await r.GetTaggedValuesAsync()).First(), (await r.GetIssuesAsync()).First(),

@@ -235,6 +235,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TAttributeTag)entity.Self;
+        taggedValue.ElementId   = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.TagValue    = entity.Value;
@@ -414,6 +415,8 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TAttributeConstraint)entity.Self;
+        constraint.Constraint = entity.Name;
+        constraint.AttName  = entity.AttributeName;
         constraint.Notes    = entity.Notes;
         constraint.Type     = entity.Type;
         return constraint;
@@ -580,6 +583,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TConnectorConstraint)entity.Self;
+        constraint.Constraint       = entity.Name;
         constraint.ConstraintType   = entity.Type;
         constraint.Notes            = entity.Notes;
         return constraint;
@@ -626,6 +630,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TConnectorTag)entity.Self;
+        taggedValue.ConnectorID = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.Value       = entity.Value;
@@ -858,6 +863,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TObjectConstraint)entity.Self;
+        constraint.ObjectID         = entity.ParentId;
         constraint.Constraint       = entity.Name;
         constraint.Notes            = entity.Notes;
         constraint.Weight           = entity.Weight;
@@ -980,6 +986,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var effort = (TObjectEffort)entity.Self;
+        effort.ObjectID     = entity.ParentId;
         effort.Effort       = entity.Name;
         effort.Notes        = entity.Notes;
         effort.EffortType   = entity.Type;
@@ -1029,6 +1036,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var file = (TObjectFiles)entity.Self;
+        file.ObjectID   = entity.ParentId;
         file.FileName   = entity.Name;
         file.Note       = entity.Notes;
         file.Type       = entity.Type;
@@ -1086,13 +1094,21 @@ internal static class EFPullPutPush
     /// <param name="entity">The element entity.</param>
     internal static TObjectProblems Push(this EntArchIssue entity)
     {
-        // Only Name, Notes and Type are written back. The dates, people, priority and status are
-        // kept only on insert.
         if (entity.Self == null) throw new InvalidOperationException();
         var issue = (TObjectProblems)entity.Self;
         issue.Problem           = entity.Name;
         issue.ProblemNotes      = entity.Notes;
         issue.ProblemType       = entity.Type;
+        issue.ObjectID          = entity.ParentId;
+        issue.DateReported      = entity.DateReported.ToDateTime(TimeOnly.MinValue);
+        issue.DateResolved      = entity.DateResolved?.ToDateTime(TimeOnly.MinValue);
+        issue.Priority          = entity.Priority;
+        issue.ReportedBy        = entity.Reporter;
+        issue.ResolvedBy        = entity.Resolver;
+        issue.ResolverNotes     = entity.ResolverNotes;
+        issue.Severity          = entity.Severity;
+        issue.Status            = entity.Status;
+        issue.Version           = entity.Version;
         return issue;
     }
 
@@ -1145,6 +1161,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var metric = (TObjectMetrics)entity.Self;
+        metric.ObjectID     = entity.ParentId;
         metric.Metric       = entity.Name;
         metric.Notes        = entity.Notes;
         metric.MetricType   = entity.Type;
@@ -1198,6 +1215,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var requirement = (TObjectRequires)entity.Self;
+        requirement.ObjectID        = entity.ParentId;
         requirement.Requirement     = entity.Name;
         requirement.Notes           = entity.Notes;
         requirement.ReqType         = entity.Type;
@@ -1261,6 +1279,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var resource = (TObjectResource)entity.Self;
+        resource.ObjectID           = entity.ParentId;
         resource.Resource           = entity.Name;
         resource.Notes              = entity.Notes;
         resource.ActualHours        = entity.ActualHours;
@@ -1322,6 +1341,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var risk = (TObjectRisks)entity.Self;
+        risk.ObjectID   = entity.ParentId;
         risk.Risk       = entity.Name;
         risk.Notes      = entity.Notes;
         risk.RiskType   = entity.Type;
@@ -1370,6 +1390,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var scenario = (TObjectScenarios)entity.Self;
+        scenario.ObjectID       = entity.ParentId;
         scenario.Scenario       = entity.Name;
         scenario.Notes          = entity.Notes;
         scenario.ScenarioType   = entity.Type;
@@ -1418,9 +1439,10 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObjectProperties Push(this EntArchElementTaggedValue entity)
     {
-        // Only Name, Notes and Value are written. The parent and GUID stay as loaded.
+        // The GUID stays as loaded.
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TObjectProperties)entity.Self;
+        taggedValue.ObjectID    = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.Value       = entity.Value;
@@ -1471,13 +1493,20 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObjectTests Push(this EntArchTest entity)
     {
-        // Only Name, Notes and Status are written back. The other test fields are set only on
-        // insert.
         if (entity.Self == null) throw new InvalidOperationException();
         var test = (TObjectTests)entity.Self;
         test.Test   = entity.Name;
         test.Notes  = entity.Notes;
         test.Status = entity.Status;
+        test.TestClass          = entity.Class;
+        test.ObjectID           = entity.ParentId;
+        test.TestType           = entity.Type;
+        test.AcceptanceCriteria = entity.AcceptanceCriteria;
+        test.CheckBy            = entity.CheckedBy;
+        test.DateRun            = entity.DateRun;
+        test.InputData          = entity.Input;
+        test.Results            = entity.TestResults;
+        test.RunBy              = entity.RunBy;
         return test;
     }
 
@@ -1643,6 +1672,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var operationPost = (TOperationPosts)entity.Self;
+        operationPost.OperationId   = entity.ParentId;
         operationPost.PostCondition = entity.Name;
         operationPost.Notes         = entity.Notes;
         operationPost.Type          = entity.Type;
@@ -1688,6 +1718,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var operationPre = (TOperationPres)entity.Self;
+        operationPre.OperationId    = entity.ParentId;
         operationPre.PreCondition   = entity.Name;
         operationPre.Notes          = entity.Notes;
         operationPre.Type           = entity.Type;
@@ -1733,9 +1764,10 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TOperationTag Push(this EntArchOperationTaggedValue entity)
     {
-        // TagValue holds the entity's Value. The parent and GUID stay as loaded.
+        // TagValue holds the entity's Value. The GUID stays as loaded.
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TOperationTag)entity.Self;
+        taggedValue.ElementID   = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.TagValue    = entity.Value;
@@ -1855,6 +1887,8 @@ internal static class EFPullPutPush
         if (taggedValue.Self == null) throw new InvalidOperationException();
 
         var taggedValueDb = (TTaggedValue)taggedValue.Self;
+        taggedValueDb.ElementID = taggedValue.ParGuid;
+        taggedValueDb.BaseClass = taggedValue.Type;
         taggedValueDb.TagValue  = taggedValue.Name;
         taggedValueDb.Notes     = taggedValue.Value;
 
