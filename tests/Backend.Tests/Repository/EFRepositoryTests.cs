@@ -141,6 +141,13 @@ public class EFRepositoryTests
         var y2 = (await m.Fresh().GetAttributeAsync(y.Guid))!;
         Assert.Equal(("long", Visibility.Package, true, "*", "why"), (y2.Type, y2.Visibility, y2.IsStatic, y2.UpperBound, y2.Alias));
         Assert.Equal("8", (await (await m.Fresh().GetAttributeAsync(x.Id))!.GetTagByName("length")).Value);
+        arg.Name = "arg2";
+        var ready = Assert.Single(await run.GetPreConditionsAsync());
+        ready.Name = "set";
+        Assert.Null(await arg.UpdateAsync());
+        Assert.Null(await ready.UpdateAsync());
+        var run2 = (await m.Fresh().GetOperationAsync(run.Id))!;
+        Assert.Equal(("arg2", "set"), (Assert.Single(await run2.GetParametersAsync()).Name, Assert.Single(await run2.GetPreConditionsAsync()).Name));
 
         Assert.Null(await atts[0].DeleteAsync());
         Assert.Null(await run.DeleteAsync());
@@ -200,13 +207,21 @@ public class EFRepositoryTests
         var test = (await r.GetTestsAsync()).Single();
         test.RunBy = "dan";
         Assert.Null(await test.UpdateAsync());
+        foreach (var leaf in new EntArchTreeEntity[] { risk, issue, test, (await r.GetScenariosAsync()).Single(), (await r.GetFilesAsync()).Single(),
+                     (await r.GetEffortsAsync()).Single(), (await r.GetMetricsAsync()).Single(), (await r.GetConstraintsAsync()).Single(), (await r.GetResourcesAsync()).Single() })
+        {
+            leaf.Name += "2";
+            Assert.Null(await leaf.UpdateAsync());
+        }
         var color = (await r.GetCustomPropertiesAsync()).First();
         color.Value = "blue";
         Assert.Null(await color.UpdateAsync());
         r = (await m.Fresh().GetElementAsync(c.Id))!;
         Assert.Equal("3", (await r.GetTagByName("tier")).Value);
-        Assert.Equal("soon", (await r.GetRisksAsync()).Single().Notes);
-        var slow = (await r.GetIssuesAsync()).Single(i => i.Name == "slow");
+        Assert.Equal(("late2", "soon"), ((await r.GetRisksAsync()).Single().Name, (await r.GetRisksAsync()).Single().Notes));
+        Assert.Equal(["t12", "happy2", "http://x2", "design2", "loc2", "unique2", "eve2"], [(await r.GetTestsAsync()).Single().Name!, (await r.GetScenariosAsync()).Single().Name!,
+            (await r.GetFilesAsync()).Single().Name!, (await r.GetEffortsAsync()).Single().Name!, (await r.GetMetricsAsync()).Single().Name!, (await r.GetConstraintsAsync()).Single().Name!, (await r.GetResourcesAsync()).Single().Name!]);
+        var slow = (await r.GetIssuesAsync()).Single(i => i.Name == "slow2");
         Assert.Equal(("Complete", "carl", "dan"), (slow.Status, slow.Resolver, (await r.GetTestsAsync()).Single().RunBy));
         Assert.Equal("blue", (await r.GetCustomPropertiesAsync()).First().Value);
 

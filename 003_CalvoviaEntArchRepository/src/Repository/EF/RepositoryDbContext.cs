@@ -75,11 +75,11 @@ public class RepositoryDbContext : DbContext
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         base.OnModelCreating(modelBuilder);
-        // These entities have no single identifying column, so every key column counts toward
-        // uniqueness. Two rows with the same operation and parameter name, for example, cannot
-        // both be tracked.
+        // Parameters and scenarios are keyed on their GUID, so a new name can be saved in place.
+        // The other entities have no single identifying column, so every key column counts toward
+        // uniqueness, and an update replaces the row (RemoveStoredRow).
         modelBuilder.Entity<DbSets.TOperationParams>()
-                .HasKey(e => new { e.OperationID, e.Name });
+                .HasKey(e => e.ParamGuid);
         modelBuilder.Entity<TOperationPres>()
                 .HasKey(e => new { e.OperationId, e.PreCondition });
         modelBuilder.Entity<TOperationPosts>()
@@ -93,7 +93,7 @@ public class RepositoryDbContext : DbContext
         modelBuilder.Entity<DbSets.TObjectProblems>()
             .HasKey(c => new { c.ObjectID, c.Problem, c.ProblemType });
         modelBuilder.Entity<DbSets.TObjectScenarios>()
-            .HasKey(c => new { c.ObjectID, c.Scenario });
+            .HasKey(c => c.EaGuid);
         modelBuilder.Entity<DbSets.TObjectFiles>()
             .HasKey(c => new { c.ObjectID, c.FileName });
         modelBuilder.Entity<DbSets.TObjectEffort>()

@@ -77,9 +77,9 @@ public partial class EntArchRepoEF
     }
     public async Task<string?> UpdateAsync(EntArchOperationPost entity)
     {
+        RemoveStoredRow(entity);
         var forUpdate = entity.Push();
-        _dbContext.OperationPostConditions.Attach(forUpdate);
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.OperationPostConditions.Add(forUpdate);
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
         return null;
@@ -105,9 +105,9 @@ public partial class EntArchRepoEF
     }
     public async Task<string?> UpdateAsync(EntArchOperationPre entity)
     {
+        RemoveStoredRow(entity);
         var forUpdate = entity.Push();
-        _dbContext.OperationPreConditions.Attach(forUpdate);
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.OperationPreConditions.Add(forUpdate);
         int result = await _dbContext.SaveChangesAsync();
         if (result == 0) return "No changes were made to the database!";
         return null;

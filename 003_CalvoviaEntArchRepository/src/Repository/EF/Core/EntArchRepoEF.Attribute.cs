@@ -130,9 +130,9 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 		}
 
 		public async Task<string?> UpdateAsync(EntArchAttributeConstraint entity) {
+			RemoveStoredRow(entity);
 			var forUpdate = EFPullPutPush.Push(entity);
-			_dbContext.AttributeConstraints.Attach(forUpdate);
-			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+			_dbContext.AttributeConstraints.Add(forUpdate);
 
 			var result = await _dbContext.SaveChangesAsync();
 			return result == 0 ? "No changes were made to the database!" : null;

@@ -161,9 +161,9 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 		}
 
 		public async Task<string?> UpdateAsync(EntArchConnectorConstraint entity) {
+			RemoveStoredRow(entity);
 			var forUpdate = EFPullPutPush.Push(entity);
-			_dbContext.ConnectorConstraints.Attach(forUpdate);
-			_dbContext.Entry(forUpdate).State = EntityState.Modified;
+			_dbContext.ConnectorConstraints.Add(forUpdate);
 
 			var result = await _dbContext.SaveChangesAsync();
 			return result == 0 ? "No changes were made to the database!" : null;

@@ -1,3 +1,4 @@
+using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Entity.Attribute;
 using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
@@ -68,6 +69,17 @@ public partial class EntArchRepoEF :
         _dbContext = dbContext;
     }
 
+    // A leaf whose table keys on its owner and name cannot change that key in place: its stored row
+    // is removed under the old key and the leaf's row is let go, to be added with the pushed values
+    // in the same save.
+    private void RemoveStoredRow(EntArchWhatever entity)
+    {
+        var entry = _dbContext.Entry(entity.Self!);
+        var stored = entry.OriginalValues.ToObject();
+        entry.State = EntityState.Detached;
+        _dbContext.Remove(stored);
+    }
+
     // Put converts the model entity into a new database row; the insert is only sent when
     // SaveChangesAsync runs.
     public async Task<string?> CreateAsync(EntArchRisk entity)
@@ -83,15 +95,14 @@ public partial class EntArchRepoEF :
         return result == 0 ? "No changes were made to the database!" : null;
     }
 
-    // Update attaches a detached copy and marks every column as modified, so all columns are
-    // written from the entity, not only the changed ones. If the context already tracks a row with
-    // the same key, Attach throws.
+    // Update replaces the stored row with one holding every column of the entity, so a new name
+    // is saved too.
     public async Task<string?> UpdateAsync(EntArchRisk entity)
     {
+        RemoveStoredRow(entity);
         var forUpdate = EFPullPutPush.Push(entity);
 
-        _dbContext.ElementRisks.Attach(forUpdate);
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementRisks.Add(forUpdate);
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;
@@ -125,10 +136,10 @@ public partial class EntArchRepoEF :
 
     public async Task<string?> UpdateAsync(EntArchResource entity)
     {
+        RemoveStoredRow(entity);
         var forUpdate = EFPullPutPush.Push(entity);
 
-        _dbContext.ElementResources.Attach(forUpdate);
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementResources.Add(forUpdate);
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;
@@ -160,10 +171,10 @@ public partial class EntArchRepoEF :
 
     public async Task<string?> UpdateAsync(EntArchTest entity)
     {
+        RemoveStoredRow(entity);
         var forUpdate = EFPullPutPush.Push(entity);
 
-        _dbContext.ElementTests.Attach(forUpdate);
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementTests.Add(forUpdate);
 
         var result = await _dbContext.SaveChangesAsync();
         return result == 0 ? "No changes were made to the database!" : null;

@@ -131,14 +131,12 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation, returning an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> UpdateAsync(EntArchIssue entity)
     {
-        // Prepares the entity for update by converting it to the database format and marking it as modified
+        // Prepares the entity for update by converting it to the database format; the stored row
+        // is replaced, as its name and type are its key.
+        RemoveStoredRow(entity);
         TObjectProblems forUpdate = entity.Push();
-        // Attach throws if the context already tracks a problem row with the same key. Callers
-        // must not reuse a context that has loaded this row.
-        _dbContext.ElementProblems.Attach(forUpdate);
-        // The whole row is marked changed, so every column is rewritten from the pushed values,
-        // not only the edited ones.
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        // Every column is written from the pushed values, not only the edited ones.
+        _dbContext.ElementProblems.Add(forUpdate);
 
         // Save the changes to the database
         int result = await _dbContext.SaveChangesAsync();
@@ -342,14 +340,12 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> UpdateAsync(EntArchElementConstraint entity)
     {
-        // Prepare the entity for update by marking it as modified
+        // The row is keyed on parent, text and type, so it is replaced rather than changed.
+        RemoveStoredRow(entity);
         TObjectConstraint forUpdate = entity.Push();
-        // The pushed copy must carry the row's key. Parent, text and type are not enough for
-        // Attach to address the row, even though Delete uses them.
-        _dbContext.ElementConstraints.Attach(forUpdate);
         // Every column is rewritten, including the text and type that DeleteAsync matches on.
         // Changing them here changes which delete call will find this row.
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementConstraints.Add(forUpdate);
 
         // Save changes to the database
         int result = await _dbContext.SaveChangesAsync();
@@ -477,13 +473,11 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> UpdateAsync(EntArchFile entity)
     {
-        // Prepare the entity for update by marking it as modified
+        // The row is keyed on parent and file name, so it is replaced rather than changed.
+        RemoveStoredRow(entity);
         TObjectFiles forUpdate = entity.Push();
-        // Attach needs the pushed copy's key set. Without it, no row is addressed and the update
-        // cannot succeed.
-        _dbContext.ElementFiles.Attach(forUpdate);
         // All columns are overwritten, including FileName, which the delete relies on.
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementFiles.Add(forUpdate);
 
         // Save changes to the database
         int result = await _dbContext.SaveChangesAsync();
@@ -626,13 +620,12 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> UpdateAsync(EntArchEffort entity)
     {
-        // Prepare the entity for update by marking it as modified
+        // The row is keyed on parent and effort name, so it is replaced rather than changed.
+        RemoveStoredRow(entity);
         TObjectEffort forUpdate = entity.Push();
-        // Attach throws if this key is already tracked in the context.
-        _dbContext.ElementEfforts.Attach(forUpdate);
         // The whole row is rewritten, and a renamed effort will only be found by a delete that
         // uses the new name.
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementEfforts.Add(forUpdate);
 
         // Save changes to the database
         int result = await _dbContext.SaveChangesAsync();
@@ -694,13 +687,12 @@ public partial class EntArchRepoEF
     /// <returns>Task representing the asynchronous operation. Returns an error message if the operation fails, or null if it succeeds.</returns>
     public async Task<string?> UpdateAsync(EntArchMetric entity)
     {
-        // Prepare the entity for update by marking it as modified
+        // The row is keyed on parent and metric name, so it is replaced rather than changed.
+        RemoveStoredRow(entity);
         TObjectMetrics forUpdate = entity.Push();
-        // Attach throws if the same key is already tracked in this context.
-        _dbContext.ElementMetrics.Attach(forUpdate);
         // Every column is rewritten from the pushed values, including the metric name used for
         // deletion.
-        _dbContext.Entry(forUpdate).State = EntityState.Modified;
+        _dbContext.ElementMetrics.Add(forUpdate);
 
         // Save changes to the database
         int result = await _dbContext.SaveChangesAsync();
