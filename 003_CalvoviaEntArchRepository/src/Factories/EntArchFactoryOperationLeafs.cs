@@ -48,15 +48,20 @@ namespace Calvovia.EntArch.Repository.Factories
 
 
         /// <summary>
-        /// The parameter type is free text, and no position is assigned to the parameter here.
+        /// The parameter type is free text; the parameter goes after the existing ones, as a new
+        /// attribute does.
         /// </summary>
         public static async Task<EntArchParameter> InsertParameterAsync(this EntArchOperation parent, string name, string type, string notes = "")
         {
+            var currentParameters = await parent.GetParametersAsync(false);
+            var maxTpos = currentParameters.Any() ? currentParameters.Max(x => x.TreePos) : -1;
+
             EntArchParameter operationParameter = new EntArchParameter()
             {
                 Name = name,
                 Type = type,
-                Notes = notes
+                Notes = notes,
+                TreePos = ++maxTpos
             };
 
             // A non-null message from InsertAsync becomes an InvalidOperationException.

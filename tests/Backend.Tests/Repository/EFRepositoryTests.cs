@@ -6,6 +6,7 @@ using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Extensions;
 using Calvovia.EntArch.Repository.Extensions.Element;
@@ -466,13 +467,16 @@ public class EFRepositoryTests
     {
         using var m = await ModelAsync();
         // Without stored positions the names' numbers would decide: x1, x2, x3.
+        EntArchOperation? first = null;
         foreach (var name in new[] { "x3", "x1", "x2" })
         {
             await m.C1.InsertAttributeAsync(name);
-            await m.C1.InsertOperationAsync(name + "()");
+            var op = await m.C1.InsertOperationAsync(name + "()");
+            await (first ??= op).InsertParameterAsync(name, "int");
         }
         var c1 = (await m.Fresh().GetElementAsync(m.C1.Id))!;
         Assert.Equal(["x3", "x1", "x2"], (await c1.GetAttributesAsync()).Select(a => a.Name));
         Assert.Equal(["x3()", "x1()", "x2()"], (await c1.GetOperationsAsync()).Select(o => o.Name));
+        Assert.Equal(["x3", "x1", "x2"], (await (await c1.GetOperationsAsync()).First().GetParametersAsync()).Select(p => p.Name));
     }
 }
