@@ -86,6 +86,8 @@ public class EFRepositoryTests
         var repo = m.Fresh();
         var a = await repo.GetPackageAsync(m.A.Guid);
         Assert.Equal(("A2", "folder"), (a!.Name, a.Stereotype));
+        var aRow = await a.GetAssociatedElementAsync();
+        Assert.Equal(("A2", m.Root.Id), (aRow.Name, aRow.PackageId));
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
         Assert.Equal(("C1x", "st2"), (c1.Name, c1.Stereotype));
         Assert.Equal("Inner", Assert.Single(await c1.GetElementsAsync()).Name);

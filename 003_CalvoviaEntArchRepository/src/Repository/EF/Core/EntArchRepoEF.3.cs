@@ -218,6 +218,7 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
             // These two values are set explicitly after the element has been put, because the
             // package id they depend on exists only after the first save.
             putElement.Pdata1 = entity.AssociatedElement.PDATA1;
+            putElement.PackageID = entity.AssociatedElement.PackageId;
 
             // insert the element into the database
             _dbContext.Elements.Add(putElement);
@@ -243,7 +244,7 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
         // not as an exception.
         public async Task<string?> UpdateAsync(EntArchPackage entity)
         {
-            // the element row is loaded first, so its Type, Stereotype and Alias are written too
+            // the element row is loaded first, so its Name, Type, Stereotype and Alias are written too
             await entity.GetAssociatedElementAsync();
             // push the data back
             var forUpdate = EFPullPutPush.Push(entity);

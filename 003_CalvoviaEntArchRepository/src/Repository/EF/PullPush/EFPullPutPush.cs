@@ -2032,6 +2032,7 @@ internal static class EFPullPutPush
         var objPackage = entity.AssociatedElement?.Self as TObject;
         if (objPackage != null)
         {
+            objPackage.Name        = entity.Name;
             objPackage.Type        = entity.Type;
             objPackage.Stereotype  = entity.Stereotype;
             objPackage.Alias       = entity.Alias;
