@@ -338,6 +338,8 @@ public class EFRepositoryTests
         await m.C2.InsertElementAsync("Inner", "Class");
         var clone = (EntArchElement)m.C2.Clone();
         Assert.Equal((0, null, null), (clone.Id, clone.Guid, clone.Repository));
+        var deep = await (await m.C1.InsertElementAsync("Part", "Class")).InsertElementAsync("Deep", "Class");
+        var partDiagram = await m.C1.InsertDiagramAsync("PD", "Logical");
 
         Assert.Null(await m.C1.MoveIntoAsync(m.B));
         var (text, copy) = await m.Repo.CopyIntoAsync(m.C2, m.B);
@@ -353,6 +355,7 @@ public class EFRepositoryTests
         Assert.Equal(["C1", "C2"], (await b.GetElementsAsync()).Select(e => e.Name));
         Assert.Equal(["A", "B"], (await b.GetPackagesAsync()).Select(p => p.Name));
         Assert.Equal(["A"], (await (await b.GetPackagesAsync()).Last().GetPackagesAsync()).Select(p => p.Name));
+        Assert.Equal(["B", "B"], new[] { (await repo.GetElementAsync(deep.Id))!.Package.Name!, (await repo.GetDiagramAsync(partDiagram.Id))!.Package.Name! });
         var c2 = (await repo.GetElementAsync(copy.Guid))!;
         Assert.NotEqual(m.C2.Guid, c2.Guid);
         Assert.Equal("x", Assert.Single(await c2.GetAttributesAsync()).Name);

@@ -121,18 +121,29 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core {
 		}
 
 		/// <summary>
-		/// The element leaves its parent element and sits directly in the target package.
+		/// The element leaves its parent element and sits directly in the target package; the
+		/// elements and diagrams it owns, at any depth, move into that package with it.
 		/// </summary>
 		public async Task<string> MoveIntoAsync(EntArchElement element, EntArchPackage targetPackage) {
 			var row = (TObject)element.Self!;
 			row.PackageID = targetPackage.Id;
 			row.ParentId = 0;
+			await MoveOwnedAsync(element, targetPackage.Id);
 
 			var result = await _dbContext.SaveChangesAsync();
 			if (result == 0)
 				return "No changes were made to the database!";
 			element.Parent = targetPackage;
 			return null;
+		}
+
+		private async Task MoveOwnedAsync(EntArchElement element, int packageId) {
+			foreach (var diagram in await element.GetDiagramsAsync(false))
+				((TDiagram)diagram.Self!).PackageID = packageId;
+			foreach (var child in await element.GetElementsAsync(false)) {
+				((TObject)child.Self!).PackageID = packageId;
+				await MoveOwnedAsync(child, packageId);
+			}
 		}
 
 		#endregion
