@@ -12,7 +12,8 @@ public static class MdgHelpers
 	/// </summary>
 	public static void XmlToCs(string xmlFileName, string csDirName)
 	{
-		//load file
+		//load file (the host writes its MDG exports in windows-1252)
+		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 		XElement? xroot = XDocument.Load(xmlFileName)?.Root;
 
 		if (xroot == null) return;

@@ -180,6 +180,7 @@ public sealed class CanvasTests : IDisposable
             entry.Write(Encoding.Unicode.GetBytes("shape main { ellipse(0,0,100,100); }"));
         var mdg = Path.Combine(dir, "mdg.xml");
         File.WriteAllText(mdg, $"""
+            <?xml version="1.0" encoding="windows-1252"?>
             <MDG.Technology><UMLProfiles><UMLProfile><Content><Stereotypes>
             <Stereotype name="Gateway" metatype="Gateway"><Image type="EAShapeScript 1.0">{Convert.ToBase64String(zip.ToArray())}</Image></Stereotype>
             <Stereotype name="Plain" metatype="Plain"/>
