@@ -7,6 +7,7 @@ using Calvovia.EntArch.Canvas.Gdi;
 using Calvovia.EntArch.Canvas.Helpers;
 using Calvovia.EntArch.Canvas.MDG;
 using Calvovia.EntArch.Canvas.Svg;
+using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
@@ -22,7 +23,7 @@ public sealed class CanvasTests : IDisposable
     public void Dispose() => db.Dispose();
 
     /// <summary>
-    /// Stores the elements on a new diagram that shows all members, 150 apart in a row, connects
+    /// Stores the elements on a new diagram (it shows all members), 150 apart in a row, connects
     /// them by (from, to, connector type), and reads the diagram back through a new repository.
     /// </summary>
     private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links,
@@ -32,8 +33,7 @@ public sealed class CanvasTests : IDisposable
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
         Assert.Null(await repo.CreateAsync(model));
         var package = await model.InsertPackageAsync("P");
-        var diagram = new EntArchDiagram(null, null) { Name = "D", Type = diagramType, ShowPublic = true, ShowPrivate = true };
-        Assert.Null(await package.InsertAsync(diagram));
+        var diagram = await package.InsertDiagramAsync("D", diagramType);
         for (var i = 0; i < elements.Length; i++)
         {
             Assert.Null(await package.InsertAsync(elements[i]));
@@ -70,6 +70,7 @@ public sealed class CanvasTests : IDisposable
         // Members are read when the class is drawn.
         await elements[0].InsertAttributeAsync("number", "int");
         await elements[0].InsertOperationAsync("Total", "decimal");
+        await elements[0].InsertOperationAsync("Check", "bool", Visibility.Protected);
 
         var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
         var svg = Svg(diagram);
@@ -81,6 +82,7 @@ public sealed class CanvasTests : IDisposable
         Assert.DoesNotContain(">End</text>", svg);
         Assert.Contains(">number: int</text>", svg);
         Assert.Contains(">Total(): decimal</text>", svg);
+        Assert.Contains(">Check(): bool</text>", svg);
         Assert.Equal(5, LinkPaths(svg));
         Assert.Equal(elements.Length, canvas.Zones().Count);
         Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);

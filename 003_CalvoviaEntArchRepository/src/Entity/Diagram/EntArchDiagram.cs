@@ -31,9 +31,9 @@ public class EntArchDiagram : EntArchBranchEntity, ICloneable
     public int Scale { get; set; } = 100;
     public bool ShowDetails { get; set; }
     public bool ShowPackageContents { get; set; }
-    public bool ShowPrivate { get; set; }
-    public bool ShowProtected { get; set; }
-    public bool ShowPublic { get; set; }
+    public bool ShowPrivate { get; set; } = true;
+    public bool ShowProtected { get; set; } = true;
+    public bool ShowPublic { get; set; } = true;
     public string StyleEx { get; set; } = "";
     public string? Swimlanes { get; set; } = null;
     public string? Version { get; set; } = null;
