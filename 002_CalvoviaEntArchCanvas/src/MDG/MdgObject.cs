@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using Calvovia.EntArch.Canvas.EntArch.Wrappers;
 using Calvovia.EntArch.Canvas.Drawer;
 using Calvovia.EntArch.Canvas.Shape;
@@ -99,6 +100,7 @@ public class MdgObject : ShapeScript
 
 	public void defsize(int width, int height)
 	{
+		_DefSize = new Size(width, height);
 		ShapeDefSize(width, height);
 	}
 
@@ -138,6 +140,7 @@ public class MdgObject : ShapeScript
 
 	public void fillpath()
 	{
+		ShapeFillPath();
 	}
 
 	public void moveto(int x, int y)
@@ -157,7 +160,7 @@ public class MdgObject : ShapeScript
 
 	public void strokepath()
 	{
-		StrokePath();
+		ShapeAndStrokePath();
 	}
 
 	public void setfillcolor(Color color)
@@ -167,6 +170,7 @@ public class MdgObject : ShapeScript
 
 	public void setfillcolor(int r, int g, int b)
 	{
+		ShapeSetFillColor(Color.FromArgb(r, g, b));
 	}
 
 	public void setpencolor(Color color)
@@ -176,6 +180,8 @@ public class MdgObject : ShapeScript
 
 	public void polygon(int a, int b, int c, int d, int e)
 	{
+		// Centre (a, b), c sides, the first corner d degrees from the east, radius e.
+		ShapePolygon(a, b, c, d, e);
 	}
 
 	public void PolyBezierTo(int a, int b, int c, int d, int e, int f)
@@ -198,6 +204,7 @@ public class MdgObject : ShapeScript
 
 	public void arc(int a, int b, int c, int d, int e, int f, int g, int h)
 	{
+		ShapeArc(a, b, c, d, e, f, g, h);
 	}
 
 	public void setorigin(string dir, int x, int y)
@@ -219,8 +226,13 @@ public class MdgObject : ShapeScript
 		ShapePrintLine(msg);
 	}
 
+	/// <summary>
+	/// Recorded like the other capitalised steps, so the text is drawn over the outline, in the
+	/// area its canvas is given.
+	/// </summary>
 	public void Printwrapped(string msg)
 	{
+		ShapeCanvas!.CanvasDraws.Add(new CanvasDrawPrintWrapped(msg));
 	}
 
 	public void DrawComposedDiagram()
@@ -238,8 +250,16 @@ public class MdgObject : ShapeScript
 		ShapeCanvas = save;
 	}
 
+	/// <summary>
+	/// Runs the shape method of that name, drawing in x by y percent of this shape from its origin.
+	/// </summary>
 	public void addsubshape(string shape, int x, int y)
 	{
+		var save = _DefSize;
+		var size = _ShrinkDefSize(new Size(x, y));
+		defsize(size.Width, size.Height);
+		GetType().GetMethod(shape, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.Invoke(this, null);
+		defsize(save.Width, save.Height);
 	}
 
 	public void addsubshape(string shape, int x, int y, int w, int h)
@@ -350,6 +370,12 @@ public class MdgObject : ShapeScript
 				// ReSharper disable once PatternIsRedundant
 				case CanvasDrawRectangle CD:
 					rectangle(CD.Left, CD.Top, CD.Right - CD.Left, CD.Bottom - CD.Top);
+					break;
+				case CanvasDrawPrintWrapped print:
+					// The wrapped lines start at the top of this canvas's area, aligned as it is.
+					Row = canvasArea.Top - Contour.Top;
+					HorizAlign = shapeCanvas.HorizontalAlign == ShapeHorizontalAlign.Left ? EntArch.Types.HorizontalAlign.Left : EntArch.Types.HorizontalAlign.Center;
+					RenderPrintWrapped(print.Text.Replace("#NAME#", ((EntArchTreeEntity)DiagramObject.Element).Name));
 					break;
 				// ReSharper disable once PatternIsRedundant
 				case CanvasDrawRoundRect CD:

@@ -42,5 +42,6 @@ namespace Calvovia.EntArch.Canvas.Shape
     /// Coordinates are integers, in the same units as the drawer's points.
     /// </summary>
     public record CanvasDrawMoveTo(int X, int Y) : CanvasDraw;
+    public record CanvasDrawPrintWrapped(string Text) : CanvasDraw;
     
 }

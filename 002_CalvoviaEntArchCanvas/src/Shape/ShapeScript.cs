@@ -233,10 +233,33 @@ public class ShapeScript(
     }
 
     /// <summary>
-    /// Script command for stroking the current shape path; performs no drawing.
+    /// Fills the current path without stroking it.
+    /// </summary>
+    public void ShapeFillPath()
+    {
+        Drawer.Path(ShapePath, new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            Stroke = ShapePenColor,
+            StrokeOpacity = 0,
+        });
+    }
+
+    /// <summary>
+    /// Script command for stroking the current shape path, left unfilled.
     /// </summary>
     public void ShapeAndStrokePath()
     {
+        Drawer.Path(ShapePath, new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            FillOpacity = 0,
+            Stroke = ShapePenColor,
+            StrokeOpacity = 100,
+            StrokeWidth = ShapePenWidth,
+            StrokeLineCap = "round",
+            StrokeLineJoin = "bevel",
+        });
     }
 
     /// <summary>
@@ -374,6 +397,52 @@ public class ShapeScript(
         // The bounding box is positioned from Origin plus the scaled (x, y).
         Drawer.Ellipse(
             new Rectangle((Point)(Origin + ShrinkDefSize(new Size(x, y))), ShrinkDefSize(new Size(width - x, height - y))),
+            new StyleGroup
+            {
+                Fill = ShapeFillColor,
+                Stroke = ShapePenColor,
+                StrokeOpacity = 100,
+                StrokeWidth = ShapePenWidth,
+            });
+    }
+
+    /// <summary>
+    /// Draws the arc of the ellipse bounded by (left, top) and (right, bottom), counterclockwise
+    /// from its ray through (x1, y1) to its ray through (x2, y2), as a line of 24 segments.
+    /// </summary>
+    public void ShapeArc(int left, int top, int right, int bottom, int x1, int y1, int x2, int y2)
+    {
+        Size lt = Origin + ShrinkDefSize(left, top), rb = Origin + ShrinkDefSize(right, bottom);
+        Size s = Origin + ShrinkDefSize(x1, y1), e = Origin + ShrinkDefSize(x2, y2);
+        double cx = (lt.Width + rb.Width) / 2.0, cy = (lt.Height + rb.Height) / 2.0;
+        double a = (rb.Width - lt.Width) / 2.0, b = (rb.Height - lt.Height) / 2.0;
+        double from = Math.Atan2((s.Height - cy) / b, (s.Width - cx) / a);
+        double to = Math.Atan2((e.Height - cy) / b, (e.Width - cx) / a);
+        // The y axis points down, so counterclockwise on the page is a falling angle.
+        if (to >= from) to -= 2 * Math.PI;
+        Drawer.Path(Enumerable.Range(0, 25).Select(i => from + (to - from) * i / 24)
+            .Select(t => new Point((int)Math.Round(cx + a * Math.Cos(t)), (int)Math.Round(cy + b * Math.Sin(t)))).ToArray(),
+        new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            Stroke = ShapePenColor,
+            FillOpacity = 0,
+            StrokeOpacity = 100,
+            StrokeWidth = ShapePenWidth,
+            StrokeLineCap = "round",
+            StrokeLineJoin = "bevel",
+        });
+    }
+
+    /// <summary>
+    /// Draws a regular polygon of the given sides around (cx, cy), its first corner at rotation
+    /// degrees counterclockwise from the east; radius is in percent of the default size.
+    /// </summary>
+    public void ShapePolygon(int cx, int cy, int sides, int rotation, int radius)
+    {
+        Size c = Origin + ShrinkDefSize(cx, cy), r = ShrinkDefSize(radius, radius);
+        Drawer.Polygon(Enumerable.Range(0, sides).Select(i => (rotation + 360.0 * i / sides) * Math.PI / 180)
+            .Select(t => new Point((int)Math.Round(c.Width + r.Width * Math.Cos(t)), (int)Math.Round(c.Height - r.Height * Math.Sin(t)))).ToArray(),
             new StyleGroup
             {
                 Fill = ShapeFillColor,

@@ -137,9 +137,18 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C3_bpmn_shapes_render_twice_alike()
     {
-        var diagram = await StoreAsync("BPMN",
-            [E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay")],
-            [(0, 3, "ControlFlow")]);
+        EntArchElement[] elements =
+        [
+            E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay"),
+            E("Decision", "Wait", "Gateway"),
+        ];
+        var diagram = await StoreAsync("BPMN", elements, [(0, 3, "ControlFlow")]);
+        await elements[0].InsertTagAsync("gatewayType", "Exclusive");
+        await elements[0].InsertTagAsync("markerVisible", "True");
+        await elements[3].InsertTagAsync("loopCharacteristics", "Standard");
+        await elements[4].InsertTagAsync("gatewayType", "Event");
+        await elements[4].InsertTagAsync("eventGatewayType", "Exclusive");
+        await elements[4].InsertTagAsync("instantiate", "true");
         var drawer = new SvgDrawer();
         var canvas = new DiagramCanvas(diagram, drawer, new Theme());
 
@@ -153,8 +162,14 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">Ledger</text>", first);
         // The data object's page: a closed path of five lines.
         Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){5} Z", first);
-        // The activity's rounded outline.
+        // The activity's rounded outline, its name, its loop arc (24 segments) and filled arrowhead.
         Assert.Contains("rx=\"5.00\"", first);
+        Assert.Contains(">Pay</text>", first);
+        Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){24}""", first);
+        Assert.Single(Regex.Matches(first, @"stroke-opacity:0\.00;[^>]*>\s*<path d=""M"));
+        // The exclusive gateway's X (two strokes 5 wide) and the event gateway's pentagon.
+        Assert.Equal(2, Regex.Matches(first, "stroke-width:5;").Count);
+        Assert.Matches(@"<polygon points=""(\d+ \d+ ){5}\d+ \d+""", first);
     }
 
     [Fact]
