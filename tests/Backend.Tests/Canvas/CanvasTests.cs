@@ -173,18 +173,25 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
-    public async Task C4_gdi_drawer_draws_outlines_on_a_bitmap()
+    public async Task C4_gdi_drawer_draws_on_a_bitmap()
     {
-        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
-        using var bitmap = new Bitmap(300, 100);
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line"), E("Note", "Remember"), E("Actor", "Clerk")],
+            [(0, 1, "Association")]);
+        using var bitmap = new Bitmap(650, 150);
         using var graphics = Graphics.FromImage(bitmap);
         graphics.Clear(Color.White);
 
         new DiagramCanvas(diagram, new GdiDrawer(graphics), new Theme()).Render();
+        var theme = new Theme();
 
-        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 10).ToArgb());
-        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
-        Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(70, 50).ToArgb());
+        // Outlines and the link in their theme colours, classes and the actor's head filled.
+        Assert.Equal(theme.ElementLine.ToArgb(), bitmap.GetPixel(70, 10).ToArgb());
+        Assert.Equal(theme.ElementLine.ToArgb(), bitmap.GetPixel(160, 70).ToArgb());
+        Assert.Equal(theme.ConnectorLines.ToArgb(), bitmap.GetPixel(145, 50).ToArgb());
+        Assert.Equal(theme.Class.ToArgb(), bitmap.GetPixel(70, 70).ToArgb());
+        Assert.Equal(theme.ElementFill.ToArgb(), bitmap.GetPixel(520, 27).ToArgb());
+        // The class name's letters below the top border.
+        Assert.Contains(Enumerable.Range(50, 50).SelectMany(x => Enumerable.Range(12, 12).Select(y => bitmap.GetPixel(x, y))), c => c.R < 160);
     }
 
     [Fact]
