@@ -3,6 +3,7 @@ using System.Text;
 using Calvovia.EntArch.Repository.CSharp;
 using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Entity._Extensions;
+using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
@@ -105,7 +106,7 @@ public class EFRepositoryTests
     {
         using var m = await ModelAsync();
         var x = await m.C1.InsertAttributeAsync("x", "int", defaultValue: "1");
-        var y = await m.C1.InsertAttributeAsync("y", "string");
+        var y = await m.C1.InsertAttributeAsync("y", "string", alias: "why", scope: Visibility.Protected);
         await x.InsertTagAsync("length", "4");
         await x.InsertAttributeConstraintAsync("x > 0", ConstraintType.Invariant);
         var op = await m.C1.InsertOperationAsync("Run", "bool");
@@ -118,7 +119,8 @@ public class EFRepositoryTests
         var c1 = (await m.Fresh().GetElementAsync(m.C1.Id))!;
         var atts = (await c1.GetAttributesAsync()).ToList();
         Assert.Equal(["x", "y"], atts.Select(a => a.Name));
-        Assert.Equal(("int", "1"), (atts[0].Type, atts[0].Default));
+        Assert.Equal(("int", "1", Visibility.Private), (atts[0].Type, atts[0].Default, atts[0].Visibility));
+        Assert.Equal((Visibility.Protected, "why"), (atts[1].Visibility, atts[1].Alias));
         Assert.Equal("4", (await atts[0].GetTagByName("length")).Value);
         Assert.Equal("x > 0", Assert.Single(await atts[0].GetConstraintsAsync()).Name);
         var run = Assert.Single(await c1.GetOperationsAsync());
@@ -131,9 +133,13 @@ public class EFRepositoryTests
         Assert.Equal("done", Assert.Single(await run.GetPostConditionsAsync()).Name);
 
         atts[1].Type = "long";
+        atts[1].Visibility = Visibility.Package;
+        atts[1].IsStatic = true;
+        atts[1].UpperBound = "*";
         Assert.Null(await atts[1].UpdateAsync());
         await atts[0].UpdateTagAsync("length", "8");
-        Assert.Equal("long", (await m.Fresh().GetAttributeAsync(y.Guid))!.Type);
+        var y2 = (await m.Fresh().GetAttributeAsync(y.Guid))!;
+        Assert.Equal(("long", Visibility.Package, true, "*", "why"), (y2.Type, y2.Visibility, y2.IsStatic, y2.UpperBound, y2.Alias));
         Assert.Equal("8", (await (await m.Fresh().GetAttributeAsync(x.Id))!.GetTagByName("length")).Value);
 
         Assert.Null(await atts[0].DeleteAsync());
@@ -188,12 +194,20 @@ public class EFRepositoryTests
         var risk = (await r.GetRisksAsync()).Single();
         risk.Notes = "soon";
         Assert.Null(await risk.UpdateAsync());
+        var issue = (await r.GetIssuesAsync()).Single(i => i.Name == "slow");
+        (issue.Status, issue.Resolver) = ("Complete", "carl");
+        Assert.Null(await issue.UpdateAsync());
+        var test = (await r.GetTestsAsync()).Single();
+        test.RunBy = "dan";
+        Assert.Null(await test.UpdateAsync());
         var color = (await r.GetCustomPropertiesAsync()).First();
         color.Value = "blue";
         Assert.Null(await color.UpdateAsync());
         r = (await m.Fresh().GetElementAsync(c.Id))!;
         Assert.Equal("3", (await r.GetTagByName("tier")).Value);
         Assert.Equal("soon", (await r.GetRisksAsync()).Single().Notes);
+        var slow = (await r.GetIssuesAsync()).Single(i => i.Name == "slow");
+        Assert.Equal(("Complete", "carl", "dan"), (slow.Status, slow.Resolver, (await r.GetTestsAsync()).Single().RunBy));
         Assert.Equal("blue", (await r.GetCustomPropertiesAsync()).First().Value);
 
         foreach (var leaf in new EntArchWhatever[] { (await r.GetTaggedValuesAsync()).First(), (await r.GetIssuesAsync()).First(),
@@ -219,6 +233,8 @@ public class EFRepositoryTests
         await c3.ConnectElementAsync(m.C1, "Generalization");
         await serving.InsertTagAsync("rate", "1");
         await serving.InsertConstraintAsync("always");
+        var message = new EntArchConnector { Type = "Sequence", StartPointY = 80, EndPointX = 5, SequenceNo = 1, ClientRole = "r" };
+        Assert.Null(await message.ConnectAsync(obj, c3));
 
         var repo = m.Fresh();
         var c1 = (await repo.GetElementAsync(m.C1.Id))!;
@@ -236,13 +252,17 @@ public class EFRepositoryTests
         Assert.Equal(["C1"], decorated.Supported.Select(e => e.Name));
         Assert.Equal(["C1"], decorated.Output.Select(e => e.Name));
         Assert.Equal("o :C2", await (await repo.GetElementAsync(obj.Id))!.GetNameWithClassifier());
+        var msg = (await repo.GetConnectorAsync(message.Id))!;
+        Assert.Equal((80, 5, 1, "r"), (msg.StartPointY, msg.EndPointX, msg.SequenceNo, msg.ClientRole));
 
         conn.Name = "serves2";
+        conn.StartPointY = 120;
+        conn.Subtype = "Strong";
         Assert.Null(await conn.UpdateAsync());
         await conn.UpdateTagAsync("rate", "2");
         repo = m.Fresh();
         var fresh = (await repo.GetConnectorAsync(serving.Id))!;
-        Assert.Equal(("serves2", "2"), (fresh.Name, (await fresh.GetTagByName("rate")).Value));
+        Assert.Equal(("serves2", "2", 120, "Strong"), (fresh.Name, (await fresh.GetTagByName("rate")).Value, fresh.StartPointY, fresh.Subtype));
         Assert.Null(await repo.DeleteAsync((await fresh.GetConstraintsAsync()).Single()));
         Assert.Null(await fresh.DeleteAsync());
         Assert.Null(await m.Fresh().GetConnectorAsync(serving.Id));
@@ -257,6 +277,7 @@ public class EFRepositoryTests
         var o2 = await m.Diagram.AddObjectAsync(m.C2, 2, new Rectangle(200, 20, 100, 50), "");
         var conn = await m.C1.ConnectElementAsync(m.C2, "Association");
         await m.Diagram.AddLinkAsync(conn, false, "EDGE=2;", "Mode=3;", "150:-40;");
+        var back = await m.C2.ConnectElementAsync(m.C1, "Dependency");
         Assert.Equal(2, (await m.Diagram.GetDiagramObjectsAsync()).Count());
 
         var repo = m.Fresh();
@@ -265,12 +286,15 @@ public class EFRepositoryTests
         Assert.Equal([(10, -20, 110, -70, "BCol=1;"), (200, -20, 300, -70, "")], objects.Select(o => (o.Left, o.Top, o.Right, o.Bottom, o.Style)));
         Assert.Equal(2, objects.Select(o => o.InstanceGuid).Distinct().Count());
         Assert.Equal(o2.InstanceGuid, objects[1].InstanceGuid);
-        var (connector, link) = Assert.Single(await diagram.GetDiagramLinksAsync());
+        var pairs = (await diagram.GetDiagramLinksAsync()).OrderBy(p => p.Connector.Id).ToList();
+        Assert.Equal([(conn.Id, true), (back.Id, false)], pairs.Select(p => (p.Connector.Id, p.DiagramLink != null)));
+        var (connector, link) = pairs[0];
         Assert.Equal((conn.Id, "EDGE=2;", "150:-40;"), (connector.Id, link.Geometry, link.Path));
         Assert.Equal(10, (await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, diagram))!.Left);
         Assert.Null(await repo.TryGetDiagramObjectOnDiagramAsync(m.C1, await m.B.InsertDiagramAsync("E", "Logical")));
         Assert.Equal(diagram.Id, Assert.Single(await (await repo.GetElementAsync(m.C2.Id))!.GetDiagramObjects()).DiagramID);
-        Assert.Equal("Mode=3;", Assert.Single(await repo.GetWrappedEntArchDiagramLinks(diagram)).Style);
+        var wrapped = (await repo.GetWrappedEntArchDiagramLinks(diagram)).OrderBy(l => l.ConnectorID).ToList();
+        Assert.Equal(("Mode=3;", objects[1].InstanceGuid, objects[0].InstanceGuid), (wrapped[0].Style, wrapped[1].SourceInstanceUID, wrapped[1].TargetInstanceUID));
         Assert.Equal(diagram.Id, Assert.Single(await connector.GetDiagramLinksAsync()).DiagramID);
 
         objects[0].Left = 30;

@@ -87,6 +87,10 @@ internal static class EFPullPutPush
     /// <returns>True if the value is "1".</returns>
     private static bool ValueToBool(this string value) => value is "1";
 
+    /// <param name="value">Database text of a number</param>
+    /// <returns>The number, or null when the text is not one.</returns>
+    private static int? ValueToInt(this string? value) => int.TryParse(value, out var number) ? number : null;
+
 
     // DIAGRAM LINK
     
@@ -231,6 +235,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TAttributeTag)entity.Self;
+        taggedValue.ElementId   = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.TagValue    = entity.Value;
@@ -274,6 +279,22 @@ internal static class EFPullPutPush
             Containment       = attribute.Containment  ?? string.Empty,
             Default           = attribute.Default      ?? string.Empty,
             TreePos           = attribute.Pos          ?? 0,
+            Visibility        = attribute.Scope        .FromName(),
+            // The host keeps an attribute's alias in the Style column, so both read it.
+            Alias             = attribute.Style        ?? string.Empty,
+            Style             = attribute.Style        ?? string.Empty,
+            StyleEx           = attribute.StyleEx      ?? string.Empty,
+            IsStatic          = attribute.IsStatic     .ValueToBool(),
+            IsCollection      = attribute.IsCollection .ValueToBool(),
+            IsOrdered         = attribute.IsOrdered    .ValueToBool(),
+            IsConst           = attribute.Const        .ValueToBool(),
+            IsDerived         = attribute.Derived == '1',
+            LowerBound        = attribute.LowerBound   ?? string.Empty,
+            UpperBound        = attribute.UpperBound   ?? string.Empty,
+            Length            = attribute.Length       ?.ToString(CultureInfo.InvariantCulture),
+            Precision         = attribute.Precision    ?.ToString(CultureInfo.InvariantCulture),
+            Scale             = attribute.Scale        ?.ToString(CultureInfo.InvariantCulture),
+            ClassifierId      = attribute.Classifier   .ValueToInt() ?? 0,
         };
     }
 
@@ -297,6 +318,21 @@ internal static class EFPullPutPush
         attribute.Containment     = entity.Containment;
         attribute.Default         = entity.Default;
         attribute.Pos             = entity.TreePos;
+        attribute.Scope           = entity.Visibility.ToName();
+        // Alias and Style share the Style column; the alias is what is written.
+        attribute.Style           = entity.Alias;
+        attribute.StyleEx         = entity.StyleEx;
+        attribute.IsStatic        = entity.IsStatic ? 1 : 0;
+        attribute.IsCollection    = entity.IsCollection ? 1 : 0;
+        attribute.IsOrdered       = entity.IsOrdered ? 1 : 0;
+        attribute.Const           = entity.IsConst ? 1 : 0;
+        attribute.Derived         = entity.IsDerived ? '1' : '0';
+        attribute.LowerBound      = entity.LowerBound;
+        attribute.UpperBound      = entity.UpperBound;
+        attribute.Length          = entity.Length.ValueToInt();
+        attribute.Precision       = entity.Precision.ValueToInt();
+        attribute.Scale           = entity.Scale.ValueToInt();
+        attribute.Classifier      = entity.ClassifierId.ToString(CultureInfo.InvariantCulture);
         return attribute;
     }
 
@@ -318,6 +354,20 @@ internal static class EFPullPutPush
             Containment     = attribute.Containment ?? string.Empty,
             Default         = attribute.Default     ?? string.Empty,
             Pos             = attribute.TreePos,
+            Scope           = attribute.Visibility.ToName(),
+            Style           = attribute.Alias,
+            StyleEx         = attribute.StyleEx,
+            IsStatic        = attribute.IsStatic ? 1 : 0,
+            IsCollection    = attribute.IsCollection ? 1 : 0,
+            IsOrdered       = attribute.IsOrdered ? 1 : 0,
+            Const           = attribute.IsConst ? 1 : 0,
+            Derived         = attribute.IsDerived ? '1' : '0',
+            LowerBound      = attribute.LowerBound,
+            UpperBound      = attribute.UpperBound,
+            Length          = attribute.Length.ValueToInt(),
+            Precision       = attribute.Precision.ValueToInt(),
+            Scale           = attribute.Scale.ValueToInt(),
+            Classifier      = attribute.ClassifierId.ToString(CultureInfo.InvariantCulture),
         };
     }
 
@@ -365,6 +415,8 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TAttributeConstraint)entity.Self;
+        constraint.Constraint = entity.Name;
+        constraint.AttName  = entity.AttributeName;
         constraint.Notes    = entity.Notes;
         constraint.Type     = entity.Type;
         return constraint;
@@ -392,6 +444,26 @@ internal static class EFPullPutPush
             Stereotype  = connector.Stereotype ?? "",
             Name        = connector.Name ?? "",
             Notes       = connector.Notes ?? "",
+            Subtype     = connector.SubType,
+            StartPointX = connector.PtStartX ?? 0,
+            StartPointY = connector.PtStartY ?? 0,
+            EndPointX   = connector.PtEndX ?? 0,
+            EndPointY   = connector.PtEndY ?? 0,
+            SequenceNo  = connector.SeqNo ?? 0,
+            RouteStyle  = connector.RouteStyle ?? 0,
+            Color       = connector.LineColor ?? 0,
+            IsLeaf      = connector.IsLeaf.ValueToBool(),
+            IsRoot      = connector.IsRoot.ValueToBool(),
+            IsSpec      = connector.IsSpec.ValueToBool(),
+            StateFlags  = connector.StateFlags,
+            EventFlags  = connector.EventFlags,
+            StyleEx     = connector.StyleEx,
+            PData4      = connector.Pdata4,
+            PData5      = connector.Pdata5,
+            ClientRole  = connector.SourceRole,
+            SupplierRole = connector.DestRole,
+            ClientCardinality = connector.SourceCard,
+            SupplierCardinality = connector.DestCard,
         };
     }
 
@@ -410,6 +482,26 @@ internal static class EFPullPutPush
         connector.Stereotype       = entity.Stereotype;
         connector.Name             = entity.Name;
         connector.Notes            = entity.Notes;
+        connector.SubType          = entity.Subtype;
+        connector.PtStartX         = entity.StartPointX;
+        connector.PtStartY         = entity.StartPointY;
+        connector.PtEndX           = entity.EndPointX;
+        connector.PtEndY           = entity.EndPointY;
+        connector.SeqNo            = entity.SequenceNo;
+        connector.RouteStyle       = entity.RouteStyle;
+        connector.LineColor        = entity.Color;
+        connector.IsLeaf           = entity.IsLeaf ? 1 : 0;
+        connector.IsRoot           = entity.IsRoot ? 1 : 0;
+        connector.IsSpec           = entity.IsSpec ? 1 : 0;
+        connector.StateFlags       = entity.StateFlags;
+        connector.EventFlags       = entity.EventFlags;
+        connector.StyleEx          = entity.StyleEx;
+        connector.Pdata4           = entity.PData4;
+        connector.Pdata5           = entity.PData5;
+        connector.SourceRole       = entity.ClientRole;
+        connector.DestRole         = entity.SupplierRole;
+        connector.SourceCard       = entity.ClientCardinality;
+        connector.DestCard         = entity.SupplierCardinality;
         return connector;
     }
 
@@ -428,6 +520,26 @@ internal static class EFPullPutPush
             Stereotype       = connector.Stereotype,
             Name             = connector.Name,
             Notes            = connector.Notes,
+            SubType          = connector.Subtype,
+            PtStartX         = connector.StartPointX,
+            PtStartY         = connector.StartPointY,
+            PtEndX           = connector.EndPointX,
+            PtEndY           = connector.EndPointY,
+            SeqNo            = connector.SequenceNo,
+            RouteStyle       = connector.RouteStyle,
+            LineColor        = connector.Color,
+            IsLeaf           = connector.IsLeaf ? 1 : 0,
+            IsRoot           = connector.IsRoot ? 1 : 0,
+            IsSpec           = connector.IsSpec ? 1 : 0,
+            StateFlags       = connector.StateFlags,
+            EventFlags       = connector.EventFlags,
+            StyleEx          = connector.StyleEx,
+            Pdata4           = connector.PData4,
+            Pdata5           = connector.PData5,
+            SourceRole       = connector.ClientRole,
+            DestRole         = connector.SupplierRole,
+            SourceCard       = connector.ClientCardinality,
+            DestCard         = connector.SupplierCardinality,
         };
     }
 
@@ -471,6 +583,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TConnectorConstraint)entity.Self;
+        constraint.Constraint       = entity.Name;
         constraint.ConstraintType   = entity.Type;
         constraint.Notes            = entity.Notes;
         return constraint;
@@ -517,6 +630,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TConnectorTag)entity.Self;
+        taggedValue.ConnectorID = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.Value       = entity.Value;
@@ -749,6 +863,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var constraint = (TObjectConstraint)entity.Self;
+        constraint.ObjectID         = entity.ParentId;
         constraint.Constraint       = entity.Name;
         constraint.Notes            = entity.Notes;
         constraint.Weight           = entity.Weight;
@@ -871,6 +986,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var effort = (TObjectEffort)entity.Self;
+        effort.ObjectID     = entity.ParentId;
         effort.Effort       = entity.Name;
         effort.Notes        = entity.Notes;
         effort.EffortType   = entity.Type;
@@ -920,6 +1036,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var file = (TObjectFiles)entity.Self;
+        file.ObjectID   = entity.ParentId;
         file.FileName   = entity.Name;
         file.Note       = entity.Notes;
         file.Type       = entity.Type;
@@ -977,13 +1094,21 @@ internal static class EFPullPutPush
     /// <param name="entity">The element entity.</param>
     internal static TObjectProblems Push(this EntArchIssue entity)
     {
-        // Only Name, Notes and Type are written back. The dates, people, priority and status are
-        // kept only on insert.
         if (entity.Self == null) throw new InvalidOperationException();
         var issue = (TObjectProblems)entity.Self;
         issue.Problem           = entity.Name;
         issue.ProblemNotes      = entity.Notes;
         issue.ProblemType       = entity.Type;
+        issue.ObjectID          = entity.ParentId;
+        issue.DateReported      = entity.DateReported.ToDateTime(TimeOnly.MinValue);
+        issue.DateResolved      = entity.DateResolved?.ToDateTime(TimeOnly.MinValue);
+        issue.Priority          = entity.Priority;
+        issue.ReportedBy        = entity.Reporter;
+        issue.ResolvedBy        = entity.Resolver;
+        issue.ResolverNotes     = entity.ResolverNotes;
+        issue.Severity          = entity.Severity;
+        issue.Status            = entity.Status;
+        issue.Version           = entity.Version;
         return issue;
     }
 
@@ -1036,6 +1161,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var metric = (TObjectMetrics)entity.Self;
+        metric.ObjectID     = entity.ParentId;
         metric.Metric       = entity.Name;
         metric.Notes        = entity.Notes;
         metric.MetricType   = entity.Type;
@@ -1089,6 +1215,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var requirement = (TObjectRequires)entity.Self;
+        requirement.ObjectID        = entity.ParentId;
         requirement.Requirement     = entity.Name;
         requirement.Notes           = entity.Notes;
         requirement.ReqType         = entity.Type;
@@ -1152,6 +1279,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var resource = (TObjectResource)entity.Self;
+        resource.ObjectID           = entity.ParentId;
         resource.Resource           = entity.Name;
         resource.Notes              = entity.Notes;
         resource.ActualHours        = entity.ActualHours;
@@ -1213,6 +1341,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var risk = (TObjectRisks)entity.Self;
+        risk.ObjectID   = entity.ParentId;
         risk.Risk       = entity.Name;
         risk.Notes      = entity.Notes;
         risk.RiskType   = entity.Type;
@@ -1261,6 +1390,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var scenario = (TObjectScenarios)entity.Self;
+        scenario.ObjectID       = entity.ParentId;
         scenario.Scenario       = entity.Name;
         scenario.Notes          = entity.Notes;
         scenario.ScenarioType   = entity.Type;
@@ -1309,9 +1439,10 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObjectProperties Push(this EntArchElementTaggedValue entity)
     {
-        // Only Name, Notes and Value are written. The parent and GUID stay as loaded.
+        // The GUID stays as loaded.
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TObjectProperties)entity.Self;
+        taggedValue.ObjectID    = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.Value       = entity.Value;
@@ -1362,13 +1493,20 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TObjectTests Push(this EntArchTest entity)
     {
-        // Only Name, Notes and Status are written back. The other test fields are set only on
-        // insert.
         if (entity.Self == null) throw new InvalidOperationException();
         var test = (TObjectTests)entity.Self;
         test.Test   = entity.Name;
         test.Notes  = entity.Notes;
         test.Status = entity.Status;
+        test.TestClass          = entity.Class;
+        test.ObjectID           = entity.ParentId;
+        test.TestType           = entity.Type;
+        test.AcceptanceCriteria = entity.AcceptanceCriteria;
+        test.CheckBy            = entity.CheckedBy;
+        test.DateRun            = entity.DateRun;
+        test.InputData          = entity.Input;
+        test.Results            = entity.TestResults;
+        test.RunBy              = entity.RunBy;
         return test;
     }
 
@@ -1534,6 +1672,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var operationPost = (TOperationPosts)entity.Self;
+        operationPost.OperationId   = entity.ParentId;
         operationPost.PostCondition = entity.Name;
         operationPost.Notes         = entity.Notes;
         operationPost.Type          = entity.Type;
@@ -1579,6 +1718,7 @@ internal static class EFPullPutPush
     {
         if (entity.Self == null) throw new InvalidOperationException();
         var operationPre = (TOperationPres)entity.Self;
+        operationPre.OperationId    = entity.ParentId;
         operationPre.PreCondition   = entity.Name;
         operationPre.Notes          = entity.Notes;
         operationPre.Type           = entity.Type;
@@ -1624,9 +1764,10 @@ internal static class EFPullPutPush
     /// </summary>
     internal static TOperationTag Push(this EntArchOperationTaggedValue entity)
     {
-        // TagValue holds the entity's Value. The parent and GUID stay as loaded.
+        // TagValue holds the entity's Value. The GUID stays as loaded.
         if (entity.Self == null) throw new InvalidOperationException();
         var taggedValue = (TOperationTag)entity.Self;
+        taggedValue.ElementID   = entity.ParentId;
         taggedValue.Property    = entity.Name;
         taggedValue.Notes       = entity.Notes;
         taggedValue.TagValue    = entity.Value;
@@ -1746,6 +1887,8 @@ internal static class EFPullPutPush
         if (taggedValue.Self == null) throw new InvalidOperationException();
 
         var taggedValueDb = (TTaggedValue)taggedValue.Self;
+        taggedValueDb.ElementID = taggedValue.ParGuid;
+        taggedValueDb.BaseClass = taggedValue.Type;
         taggedValueDb.TagValue  = taggedValue.Name;
         taggedValueDb.Notes     = taggedValue.Value;
 
