@@ -71,6 +71,9 @@ public sealed class CanvasTests : IDisposable
         await elements[0].InsertAttributeAsync("number", "int");
         await elements[0].InsertOperationAsync("Total", "decimal");
         await elements[0].InsertOperationAsync("Check", "bool", Visibility.Protected);
+        // A connector the diagram stores no link for, and Payable shown a second time.
+        await elements[4].ConnectElementAsync(elements[6], "Association");
+        await diagram.AddObjectAsync(elements[8], 9, new Rectangle(10 + 150 * 8, 10, 120, 80), "");
 
         var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
         var svg = Svg(diagram);
@@ -83,8 +86,10 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">number: int</text>", svg);
         Assert.Contains(">Total(): decimal</text>", svg);
         Assert.Contains(">Check(): bool</text>", svg);
-        Assert.Equal(5, LinkPaths(svg));
-        Assert.Equal(elements.Length, canvas.Zones().Count);
+        Assert.Equal(6, LinkPaths(svg));
+        // The connector without a link: straight from Checkout's centre to Open's (shift 25, 30).
+        Assert.Contains("d=\"M 695 80 L 995 80\"", svg);
+        Assert.Equal(elements.Length + 1, canvas.Zones().Count);
         Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);
         Assert.True(canvas.ContainsElement(elements[8]));
     }

@@ -27,18 +27,18 @@ public abstract class DiagramLinkCanvas
     {
         connector = diagramConnectorLink.Item1;
         diagramLink = diagramConnectorLink.Item2;
-        // With a diagram link, Single throws unless exactly one object matches each end. Without
-        // one, the ids are taken from the connector with start and end swapped, and a missing
-        // object leaves the field null.
+        // An element shown twice on the diagram gives the first of its objects. With a diagram
+        // link, First throws when no object matches an end. Without one, the ids are taken from
+        // the connector, and a missing object leaves the field null.
         if (diagramLink != null)
         {
-            startObject = objectsCanvas.Single(x => x.DiagramObject.ElementID == diagramLink.Connector.StartId);
-            endObject = objectsCanvas.Single(x => x.DiagramObject.ElementID == diagramLink.Connector.EndId);
+            startObject = objectsCanvas.First(x => x.DiagramObject.ElementID == diagramLink.Connector.StartId);
+            endObject = objectsCanvas.First(x => x.DiagramObject.ElementID == diagramLink.Connector.EndId);
         }
         else
         {
-            startObject = objectsCanvas.SingleOrDefault(x => x.DiagramObject.ElementID == connector.EndId)!;
-            endObject = objectsCanvas.SingleOrDefault(x => x.DiagramObject.ElementID == connector.StartId)!;
+            startObject = objectsCanvas.FirstOrDefault(x => x.DiagramObject.ElementID == connector.StartId)!;
+            endObject = objectsCanvas.FirstOrDefault(x => x.DiagramObject.ElementID == connector.EndId)!;
         }
         Drawer = drawer;
         Theme = theme;
@@ -52,9 +52,9 @@ public abstract class DiagramLinkCanvas
 
     protected virtual List<Point> CalculatePath()
     {
-        // Only CustomLine uses stored geometry. Every other style is a straight segment between the
-        // two object centres. diagramLink must be non-null here.
-        return diagramLink.LineStyle switch
+        // Only CustomLine uses stored geometry. Every other style, and a connector without a
+        // stored link, is a straight segment between the two object centres.
+        return diagramLink?.LineStyle switch
         {
             LineStyle.Direct => [startObject.Middle, endObject.Middle],
             LineStyle.AutoRouting => [startObject.Middle, endObject.Middle],
