@@ -124,17 +124,35 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C2_interaction_diagram_renders_lifelines_and_messages()
     {
-        var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
-            [(0, 1, "Sequence"), (1, 2, "Sequence")]);
+        EntArchElement[] elements = [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")];
+        var diagram = await StoreAsync("Sequence", elements, [(0, 1, "Sequence"), (1, 2, "Sequence")]);
         // The model tables keep no diagram meta type; the host would give this one.
         diagram.MetaType = "Interaction";
+        // Each message at its own height: the two calls on the diagram, then two returns that the
+        // diagram stores no link for.
+        var calls = (await elements[1].GetConnectorsAsync()).OrderBy(c => c.Id).ToList();
+        foreach (var (message, y) in new[] { (calls[0], 64), (calls[1], 70),
+                     (await elements[2].ConnectElementAsync(elements[1], "Sequence"), 76), (await elements[1].ConnectElementAsync(elements[0], "Sequence"), 82) })
+        {
+            message.StartPointY = y;
+            message.IsReturn = y > 70;
+            Assert.Null(await message.UpdateAsync());
+        }
 
         var svg = Svg(diagram);
 
         Assert.Contains(">User</text>", svg);
         Assert.Contains(">Shop</text>", svg);
         Assert.Contains(">Bank</text>", svg);
-        Assert.Equal(2, LinkPaths(svg));
+        Assert.Equal(4, LinkPaths(svg));
+        // Lifeline centres at x 95, 245 and 395 (shifted by 25, 30), messages at y + 30.
+        foreach (var path in new[] { "M 95 94 L 245 94", "M 245 100 L 395 100", "M 395 106 L 245 106", "M 245 112 L 95 112" })
+            Assert.Contains($"d=\"{path}\"", svg);
+        // Three dashed lifelines, and an activation bar on each from its call to its return.
+        Assert.Equal(3, Regex.Matches(svg, "stroke-dasharray=\"6,3\"").Count);
+        foreach (var bar in new[] { "x=\"90.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"", "x=\"240.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"",
+                     "x=\"390.00\" y=\"100.00\" width=\"10.00\" height=\"21.00\"" })
+            Assert.Contains(bar, svg);
         // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
         Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);
     }

@@ -203,10 +203,18 @@ public class DiagramCanvas
     public List<(Rectangle Contour, EntArchElement? Element)> Zones()
         => objectsCanvas.Select(x => x.Zone).ToList();
 
+    /// <summary>
+    /// Each sequence link is a message, drawn at its own height over the lifelines and activation
+    /// bars; the other links are drawn as on any diagram.
+    /// </summary>
     private void RenderInteraction()
     {
         foreach (DiagramObjectCanvas objectCanvas in objectsCanvas) objectCanvas.Render();
-        foreach (DiagramLinkCanvas linkCanvas in linksCanvas) linkCanvas.Render();
+        List<DiagramRelCanvas> rels = linksCanvas.OfType<CanvasLinkSequence>()
+            .Select(x => new DiagramRelCanvas(x.connector, x.startObject, x.endObject, Drawer, Theme)).ToList();
+        Bodies(objectsCanvas, rels);
+        foreach (DiagramRelCanvas rel in rels) rel.Render();
+        foreach (DiagramLinkCanvas linkCanvas in linksCanvas.Where(x => x is not CanvasLinkSequence)) linkCanvas.Render();
     }
     
     /// <summary>

@@ -1,14 +1,15 @@
 using System.Collections.Generic;
 using System.Drawing;
 using Calvovia.EntArch.Canvas.Drawer;
+using Calvovia.EntArch.Canvas.Svg;
 using Calvovia.EntArch.Repository.Entity.Connector;
 
 namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
 {
     /// <summary>
-    /// Base class for a connector drawn between two object canvases. Subclasses supply the drawing.
+    /// A sequence message between two lifelines, drawn at its own height.
     /// </summary>
-    public abstract class DiagramRelCanvas
+    public class DiagramRelCanvas
     {
         public readonly DiagramObjectCanvas startObject, endObject;
         public readonly EntArchConnector connector;
@@ -26,16 +27,19 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
             Theme = theme;
         }
 
-        public abstract void Render();
+        public virtual void Render()
+        {
+            Drawer.Path(Path, new StyleGroup() { FillOpacity = 0, Stroke = Theme.ConnectorLines, StrokeOpacity = 100, StrokeWidth = 1 });
+        }
 
         public Point[] Path => CalculatePath().ToArray();
 
         /// <summary>
-        /// The default path is empty. Subclasses override this to give the points of the route.
+        /// A straight line at the connector's StartPointY between the centres of the two lifelines.
         /// </summary>
         protected virtual List<Point> CalculatePath()
         {
-            List<Point> res = [];
+            List<Point> res = [new Point(startObject.Middle.X, connector.StartPointY), new Point(endObject.Middle.X, connector.StartPointY)];
             return res;
         }
 
