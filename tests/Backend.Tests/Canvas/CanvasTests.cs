@@ -7,6 +7,7 @@ using Calvovia.EntArch.Canvas.Gdi;
 using Calvovia.EntArch.Canvas.Helpers;
 using Calvovia.EntArch.Canvas.MDG;
 using Calvovia.EntArch.Canvas.Svg;
+using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
 using Calvovia.EntArch.Repository.Entity.Package;
@@ -22,7 +23,7 @@ public sealed class CanvasTests : IDisposable
     public void Dispose() => db.Dispose();
 
     /// <summary>
-    /// Stores the elements on a new diagram that shows all members, 150 apart in a row, connects
+    /// Stores the elements on a new diagram (it shows all members), 150 apart in a row, connects
     /// them by (from, to, connector type), and reads the diagram back through a new repository.
     /// </summary>
     private async Task<EntArchDiagram> StoreAsync(string diagramType, EntArchElement[] elements, (int From, int To, string Type)[] links,
@@ -32,8 +33,7 @@ public sealed class CanvasTests : IDisposable
         var model = new EntArchPackage(repo, null) { Name = "Model", Type = "Package" };
         Assert.Null(await repo.CreateAsync(model));
         var package = await model.InsertPackageAsync("P");
-        var diagram = new EntArchDiagram(null, null) { Name = "D", Type = diagramType, ShowPublic = true, ShowPrivate = true };
-        Assert.Null(await package.InsertAsync(diagram));
+        var diagram = await package.InsertDiagramAsync("D", diagramType);
         for (var i = 0; i < elements.Length; i++)
         {
             Assert.Null(await package.InsertAsync(elements[i]));
@@ -70,6 +70,10 @@ public sealed class CanvasTests : IDisposable
         // Members are read when the class is drawn.
         await elements[0].InsertAttributeAsync("number", "int");
         await elements[0].InsertOperationAsync("Total", "decimal");
+        await elements[0].InsertOperationAsync("Check", "bool", Visibility.Protected);
+        // A connector the diagram stores no link for, and Payable shown a second time.
+        await elements[4].ConnectElementAsync(elements[6], "Association");
+        await diagram.AddObjectAsync(elements[8], 9, new Rectangle(10 + 150 * 8, 10, 120, 80), "");
 
         var canvas = new DiagramCanvas(diagram, new SvgDrawer(), new Theme());
         var svg = Svg(diagram);
@@ -81,8 +85,11 @@ public sealed class CanvasTests : IDisposable
         Assert.DoesNotContain(">End</text>", svg);
         Assert.Contains(">number: int</text>", svg);
         Assert.Contains(">Total(): decimal</text>", svg);
-        Assert.Equal(5, LinkPaths(svg));
-        Assert.Equal(elements.Length, canvas.Zones().Count);
+        Assert.Contains(">Check(): bool</text>", svg);
+        Assert.Equal(6, LinkPaths(svg));
+        // The connector without a link: straight from Checkout's centre to Open's (shift 25, 30).
+        Assert.Contains("d=\"M 695 80 L 995 80\"", svg);
+        Assert.Equal(elements.Length + 1, canvas.Zones().Count);
         Assert.Equal(new Rectangle(10, 10, 150 * 8 + 120, 80), canvas.Contour);
         Assert.True(canvas.ContainsElement(elements[8]));
     }
@@ -117,17 +124,35 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C2_interaction_diagram_renders_lifelines_and_messages()
     {
-        var diagram = await StoreAsync("Sequence", [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")],
-            [(0, 1, "Sequence"), (1, 2, "Sequence")]);
+        EntArchElement[] elements = [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")];
+        var diagram = await StoreAsync("Sequence", elements, [(0, 1, "Sequence"), (1, 2, "Sequence")]);
         // The model tables keep no diagram meta type; the host would give this one.
         diagram.MetaType = "Interaction";
+        // Each message at its own height: the two calls on the diagram, then two returns that the
+        // diagram stores no link for.
+        var calls = (await elements[1].GetConnectorsAsync()).OrderBy(c => c.Id).ToList();
+        foreach (var (message, y) in new[] { (calls[0], 64), (calls[1], 70),
+                     (await elements[2].ConnectElementAsync(elements[1], "Sequence"), 76), (await elements[1].ConnectElementAsync(elements[0], "Sequence"), 82) })
+        {
+            message.StartPointY = y;
+            message.IsReturn = y > 70;
+            Assert.Null(await message.UpdateAsync());
+        }
 
         var svg = Svg(diagram);
 
         Assert.Contains(">User</text>", svg);
         Assert.Contains(">Shop</text>", svg);
         Assert.Contains(">Bank</text>", svg);
-        Assert.Equal(2, LinkPaths(svg));
+        Assert.Equal(4, LinkPaths(svg));
+        // Lifeline centres at x 95, 245 and 395 (shifted by 25, 30), messages at y + 30.
+        foreach (var path in new[] { "M 95 94 L 245 94", "M 245 100 L 395 100", "M 395 106 L 245 106", "M 245 112 L 95 112" })
+            Assert.Contains($"d=\"{path}\"", svg);
+        // Three dashed lifelines, and an activation bar on each from its call to its return.
+        Assert.Equal(3, Regex.Matches(svg, "stroke-dasharray=\"6,3\"").Count);
+        foreach (var bar in new[] { "x=\"90.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"", "x=\"240.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"",
+                     "x=\"390.00\" y=\"100.00\" width=\"10.00\" height=\"21.00\"" })
+            Assert.Contains(bar, svg);
         // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
         Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);
     }
@@ -135,9 +160,18 @@ public sealed class CanvasTests : IDisposable
     [Fact]
     public async Task C3_bpmn_shapes_render_twice_alike()
     {
-        var diagram = await StoreAsync("BPMN",
-            [E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay")],
-            [(0, 3, "ControlFlow")]);
+        EntArchElement[] elements =
+        [
+            E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay"),
+            E("Decision", "Wait", "Gateway"),
+        ];
+        var diagram = await StoreAsync("BPMN", elements, [(0, 3, "ControlFlow")]);
+        await elements[0].InsertTagAsync("gatewayType", "Exclusive");
+        await elements[0].InsertTagAsync("markerVisible", "True");
+        await elements[3].InsertTagAsync("loopCharacteristics", "Standard");
+        await elements[4].InsertTagAsync("gatewayType", "Event");
+        await elements[4].InsertTagAsync("eventGatewayType", "Exclusive");
+        await elements[4].InsertTagAsync("instantiate", "true");
         var drawer = new SvgDrawer();
         var canvas = new DiagramCanvas(diagram, drawer, new Theme());
 
@@ -151,23 +185,36 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">Ledger</text>", first);
         // The data object's page: a closed path of five lines.
         Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){5} Z", first);
-        // The activity's rounded outline.
+        // The activity's rounded outline, its name, its loop arc (24 segments) and filled arrowhead.
         Assert.Contains("rx=\"5.00\"", first);
+        Assert.Contains(">Pay</text>", first);
+        Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){24}""", first);
+        Assert.Single(Regex.Matches(first, @"stroke-opacity:0\.00;[^>]*>\s*<path d=""M"));
+        // The exclusive gateway's X (two strokes 5 wide) and the event gateway's pentagon.
+        Assert.Equal(2, Regex.Matches(first, "stroke-width:5;").Count);
+        Assert.Matches(@"<polygon points=""(\d+ \d+ ){5}\d+ \d+""", first);
     }
 
     [Fact]
-    public async Task C4_gdi_drawer_draws_outlines_on_a_bitmap()
+    public async Task C4_gdi_drawer_draws_on_a_bitmap()
     {
-        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
-        using var bitmap = new Bitmap(300, 100);
+        var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line"), E("Note", "Remember"), E("Actor", "Clerk")],
+            [(0, 1, "Association")]);
+        using var bitmap = new Bitmap(650, 150);
         using var graphics = Graphics.FromImage(bitmap);
         graphics.Clear(Color.White);
 
         new DiagramCanvas(diagram, new GdiDrawer(graphics), new Theme()).Render();
+        var theme = new Theme();
 
-        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(70, 10).ToArgb());
-        Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
-        Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(70, 50).ToArgb());
+        // Outlines and the link in their theme colours, classes and the actor's head filled.
+        Assert.Equal(theme.ElementLine.ToArgb(), bitmap.GetPixel(70, 10).ToArgb());
+        Assert.Equal(theme.ElementLine.ToArgb(), bitmap.GetPixel(160, 70).ToArgb());
+        Assert.Equal(theme.ConnectorLines.ToArgb(), bitmap.GetPixel(145, 50).ToArgb());
+        Assert.Equal(theme.Class.ToArgb(), bitmap.GetPixel(70, 70).ToArgb());
+        Assert.Equal(theme.ElementFill.ToArgb(), bitmap.GetPixel(520, 27).ToArgb());
+        // The class name's letters below the top border.
+        Assert.Contains(Enumerable.Range(50, 50).SelectMany(x => Enumerable.Range(12, 12).Select(y => bitmap.GetPixel(x, y))), c => c.R < 160);
     }
 
     [Fact]
@@ -180,6 +227,7 @@ public sealed class CanvasTests : IDisposable
             entry.Write(Encoding.Unicode.GetBytes("shape main { ellipse(0,0,100,100); }"));
         var mdg = Path.Combine(dir, "mdg.xml");
         File.WriteAllText(mdg, $"""
+            <?xml version="1.0" encoding="windows-1252"?>
             <MDG.Technology><UMLProfiles><UMLProfile><Content><Stereotypes>
             <Stereotype name="Gateway" metatype="Gateway"><Image type="EAShapeScript 1.0">{Convert.ToBase64String(zip.ToArray())}</Image></Stereotype>
             <Stereotype name="Plain" metatype="Plain"/>
