@@ -329,10 +329,12 @@ public static class Cloner
         }
 
         _ = cpy.GetDiagramLinksAsync().Result;
-        // Each pair holds the connector shown and its link. Only the link is copied here, and the
-        // connector is remapped later through the "cnc" pairs.
+        // Each pair holds the connector shown and its link (null where none is stored, so nothing
+        // to copy). Only the link is copied here, and the connector is remapped later through the
+        // "cnc" pairs.
         foreach (var (org, link) in original.GetDiagramLinksAsync().Result)
         {
+            if (link == null) continue;
             _logger?.LogDebug("DiagramLinkClone {dialnk}", (org, link).ToString());
             var clnLink = (EntArchDiagramLink)link.Clone();
             sibling(link, clnLink);

@@ -16,7 +16,7 @@ namespace Backend.Tests.Reconciliation;
 
 public class ReconciliationTests
 {
-    /// <summary>Src holds Sub (with S), A (attribute x with a tag and a constraint, operation run with a tag and parameter p with a tag, tag owner) and B, A→B, a diagram of both; Dst is empty.</summary>
+    /// <summary>Src holds Sub (with S), A (attribute x with a tag and a constraint, operation run with a tag and parameter p with a tag, tag owner) and B, A→B, B→A (no diagram link), a diagram of both; Dst is empty.</summary>
     private static async Task<(EntArchPackage src, EntArchPackage dst)> ModelAsync(PgDatabase db)
     {
         var repo = new EntArchRepoEF(db.NewContext());
@@ -34,6 +34,7 @@ public class ReconciliationTests
         await (await run.InsertParameterAsync("p", "int")).InsertTagAsync("unit", "ms");
         await a.InsertTagAsync("owner", "me");
         var ab = await a.ConnectElementAsync(b, "Association");
+        await b.ConnectElementAsync(a, "Dependency");
         var d = await src.InsertDiagramAsync("D", "Logical");
         await d.AddObjectAsync(a, 1, new Rectangle(10, 10, 100, 50), "");
         await d.AddObjectAsync(b, 2, new Rectangle(200, 10, 100, 50), "");
@@ -85,7 +86,7 @@ public class ReconciliationTests
         var diagram = (await target.GetDiagramsAsync()).Single();
         Assert.Equal(src.GetDiagramsAsync().Result.Single().Guid, diagram.Version);
         Assert.Equal([a.Id, b.Id], (await diagram.GetDiagramObjectsAsync()).Select(o => o.ElementID).Order());
-        Assert.Equal(connectors.Single(c => c.Type == "Association").Id, (await diagram.GetDiagramLinksAsync()).Single().DiagramLink.ConnectorID);
+        Assert.Equal(connectors.Single(c => c.Type == "Association").Id, (await diagram.GetDiagramLinksAsync()).Single(l => l.DiagramLink != null).DiagramLink.ConnectorID);
     }
 
     [Fact]
@@ -219,6 +220,6 @@ public class ReconciliationTests
         var again = await ((EntArchPackage)src.Parent!).InsertPackageAsync("Again");
         Clone(src, again);
         var a = (await again.GetElementsAsync()).Single(e => e.Name == "A");
-        Assert.Equal(["Association", "Dependency"], (await a.GetConnectorsAsync()).Select(c => c.Type).Order());
+        Assert.Equal(["Association", "Dependency", "Dependency"], (await a.GetConnectorsAsync()).Select(c => c.Type).Order());
     }
 }

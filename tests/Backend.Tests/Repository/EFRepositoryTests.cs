@@ -14,7 +14,6 @@ using Calvovia.EntArch.Repository.Extensions.Repository;
 using Calvovia.EntArch.Repository.Factories;
 using Calvovia.EntArch.Repository.Interfaces.Own;
 using Calvovia.EntArch.Repository.Repository.EF.Core;
-using Calvovia.EntArch.Repository.Structure;
 using Calvovia.EntArch.Repository.Tree;
 
 namespace Backend.Tests.Repository;
