@@ -115,8 +115,8 @@ public static class Siblinks {
 		foreach (EntArchElement orgElm in package.GetElementsAsync(false).Result) {
 			// An element added to the copy has no «Cloned» link to an original, so it adds no
 			// siblinks and compares as an Insert item.
-			if (orgElm.GetConnectorsAsync(false).Result.Any(x => x.Type == "Dependency" && x.Stereotype == "Cloned" && x.StartId == orgElm.Id))
-				siblinks.AddRange(ElementSiblinks(orgElm));
+			if (ClonedConnector(orgElm) is { } clnConnector)
+				siblinks.AddRange(ConnectorSiblinks(clnConnector));
 		}
 		foreach (EntArchDiagram orgDgr in package.GetDiagramsAsync(false).Result) {
 			siblinks.AddRange(DiagramSiblinks(orgDgr));
@@ -131,13 +131,20 @@ public static class Siblinks {
 	/// <param name="target">Klonovaný element</param>
 	/// <returns>List all siblinks</returns>
 	/// <exception cref="ArgumentException"></exception>
-	public static List<Siblink> ElementSiblinks(EntArchElement target) {
-		// SingleOrDefault throws if the element has more than one outgoing Cloned dependency, and
-		// having none raises ArgumentException.
-		var clnConnector = target.GetConnectorsAsync(false).Result
+	public static List<Siblink> ElementSiblinks(EntArchElement target) =>
+		ConnectorSiblinks(ClonedConnector(target) ?? throw new ArgumentException("Element namá vazbu na originál"));
+
+	/// <summary>
+	/// The element's outgoing Cloned dependency, or null; SingleOrDefault throws if it has more
+	/// than one.
+	/// </summary>
+	private static EntArchConnector? ClonedConnector(EntArchElement target) =>
+		target.GetConnectorsAsync(false).Result
 			.Where(x => x.Type == "Dependency" && x.Stereotype == "Cloned")
 			.Where(x => x.StartId == target.Id)
-			.SingleOrDefault() ?? throw new ArgumentException("Element namá vazbu na originál");
+			.SingleOrDefault();
+
+	private static List<Siblink> ConnectorSiblinks(EntArchConnector clnConnector) {
 		List<Siblink> siblinks = [];
 		// Notes are written with AppendLine, so splitting on Environment.NewLine only works if
 		// reading happens on a platform with the same line ending.
