@@ -128,14 +128,14 @@ public sealed class CanvasTests : IDisposable
         var diagram = await StoreAsync("Sequence", elements, [(0, 1, "Sequence"), (1, 2, "Sequence")]);
         // The model tables keep no diagram meta type; the host would give this one.
         diagram.MetaType = "Interaction";
-        // Each message at its own height: the two calls on the diagram, then two returns that the
-        // diagram stores no link for.
+        // Each message at its own height: the two calls on the diagram, then a self-call and two
+        // returns that the diagram stores no link for.
         var calls = (await elements[1].GetConnectorsAsync()).OrderBy(c => c.Id).ToList();
-        foreach (var (message, y) in new[] { (calls[0], 64), (calls[1], 70),
+        foreach (var (message, y) in new[] { (calls[0], 64), (calls[1], 70), (await elements[1].ConnectElementAsync(elements[1], "Sequence"), 73),
                      (await elements[2].ConnectElementAsync(elements[1], "Sequence"), 76), (await elements[1].ConnectElementAsync(elements[0], "Sequence"), 82) })
         {
             message.StartPointY = y;
-            message.IsReturn = y > 70;
+            message.IsReturn = y > 73;
             Assert.Null(await message.UpdateAsync());
         }
 
@@ -144,14 +144,15 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">User</text>", svg);
         Assert.Contains(">Shop</text>", svg);
         Assert.Contains(">Bank</text>", svg);
-        Assert.Equal(4, LinkPaths(svg));
+        Assert.Equal(5, LinkPaths(svg));
         // Lifeline centres at x 95, 245 and 395 (shifted by 25, 30), messages at y + 30.
         foreach (var path in new[] { "M 95 94 L 245 94", "M 245 100 L 395 100", "M 395 106 L 245 106", "M 245 112 L 95 112" })
             Assert.Contains($"d=\"{path}\"", svg);
-        // Three dashed lifelines, and an activation bar on each from its call to its return.
+        // Three dashed lifelines, and an activation bar on each from its call to its return; the
+        // self-call adds one on Shop down to Shop's return.
         Assert.Equal(3, Regex.Matches(svg, "stroke-dasharray=\"6,3\"").Count);
         foreach (var bar in new[] { "x=\"90.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"", "x=\"240.00\" y=\"94.00\" width=\"10.00\" height=\"33.00\"",
-                     "x=\"390.00\" y=\"100.00\" width=\"10.00\" height=\"21.00\"" })
+                     "x=\"390.00\" y=\"100.00\" width=\"10.00\" height=\"21.00\"", "x=\"240.00\" y=\"103.00\" width=\"10.00\" height=\"24.00\"" })
             Assert.Contains(bar, svg);
         // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
         Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);

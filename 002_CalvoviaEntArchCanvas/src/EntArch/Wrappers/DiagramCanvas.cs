@@ -259,14 +259,15 @@ public class DiagramCanvas
     }
     
     /// <summary>
-    /// Recursively follows messages sent by rel's target. When a child is a return, its bar runs
-    /// from rel's start Y to the first later return sent by that target in rels order. The result
-    /// is the last return Y found, or 0 if none.
+    /// Recursively follows the messages that rel's target sends after rel (a greater start Y), so a
+    /// self-call or a call back ends. When a child is a return, its bar runs from rel's start Y to
+    /// the first later return sent by that target in rels order. The result is the last return Y
+    /// found, or 0 if none.
     /// </summary>
     private int RenderActivation(IDrawer drawer, Theme theme, DiagramRelCanvas rel, List<DiagramRelCanvas> rels)
     {
         int returnY = 0;
-        var children = rels.Where(x => x.startObject == rel.endObject)
+        var children = rels.Where(x => x.startObject == rel.endObject && x.connector.StartPointY > rel.connector.StartPointY)
             .OrderBy(x => x.connector.StartPointY).ToList();
         bool takeNext;
         foreach (var ch in children)
