@@ -69,13 +69,20 @@ public class MdgObject : ShapeScript
 		return hasproperty(tag, def);
 	}
 
+	/// <summary>
+	/// While a ShapeCanvas is recorded, style, arc and curve steps are recorded too, so they act in
+	/// their order on replay; otherwise they act at once.
+	/// </summary>
 	public void setlinestyle(string linestyle)
 	{
+		if (ShapeCanvas != null) ShapeCanvas.CanvasDraws.Add(new CanvasDrawSetLineStyle(linestyle));
+		else ShapeSetLineStyle(linestyle);
 	}
 
 	public void setpenwidth(int width)
 	{
-		ShapeSetPenWidth(width);
+		if (ShapeCanvas != null) ShapeCanvas.CanvasDraws.Add(new CanvasDrawSetPenWidth(width));
+		else ShapeSetPenWidth(width);
 	}
 
 	public void SetPenWidth(int width)
@@ -165,12 +172,13 @@ public class MdgObject : ShapeScript
 
 	public void setfillcolor(Color color)
 	{
-		ShapeSetFillColor(color);
+		if (ShapeCanvas != null) ShapeCanvas.CanvasDraws.Add(new CanvasDrawSetFillColor(color));
+		else ShapeSetFillColor(color);
 	}
 
 	public void setfillcolor(int r, int g, int b)
 	{
-		ShapeSetFillColor(Color.FromArgb(r, g, b));
+		setfillcolor(Color.FromArgb(r, g, b));
 	}
 
 	public void setpencolor(Color color)
@@ -186,6 +194,8 @@ public class MdgObject : ShapeScript
 
 	public void PolyBezierTo(int a, int b, int c, int d, int e, int f)
 	{
+		if (ShapeCanvas != null) ShapeCanvas.CanvasDraws.Add(new CanvasDrawBezierTo(a, b, c, d, e, f));
+		else ShapeBezierTo(a, b, c, d, e, f);
 	}
 
 	public void polybezierto(int a, int b, int c, int d, int e, int f)
@@ -204,7 +214,8 @@ public class MdgObject : ShapeScript
 
 	public void arc(int a, int b, int c, int d, int e, int f, int g, int h)
 	{
-		ShapeArc(a, b, c, d, e, f, g, h);
+		if (ShapeCanvas != null) ShapeCanvas.CanvasDraws.Add(new CanvasDrawArc(a, b, c, d, e, f, g, h));
+		else ShapeArc(a, b, c, d, e, f, g, h);
 	}
 
 	public void setorigin(string dir, int x, int y)
@@ -381,6 +392,21 @@ public class MdgObject : ShapeScript
 				case CanvasDrawRoundRect CD:
 					// The recorded corner sizes are halved before they reach roundrect.
 					roundrect(CD.Left, CD.Top, CD.Right - CD.Left, CD.Bottom - CD.Top, CD.A / 2, CD.B / 2);
+					break;
+				case CanvasDrawSetFillColor fill:
+					ShapeSetFillColor(fill.Color);
+					break;
+				case CanvasDrawSetPenWidth pen:
+					ShapeSetPenWidth(pen.Width);
+					break;
+				case CanvasDrawSetLineStyle line:
+					ShapeSetLineStyle(line.LineStyle);
+					break;
+				case CanvasDrawArc CD:
+					ShapeArc(CD.Left, CD.Top, CD.Right, CD.Bottom, CD.X1, CD.Y1, CD.X2, CD.Y2);
+					break;
+				case CanvasDrawBezierTo CD:
+					ShapeBezierTo(CD.Cx, CD.Cy, CD.Dx, CD.Dy, CD.X, CD.Y);
 					break;
 				default:
 					// Any draw step without a case here stops rendering of the whole shape.

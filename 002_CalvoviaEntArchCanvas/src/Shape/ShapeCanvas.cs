@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 
 namespace Calvovia.EntArch.Canvas.Shape
 {
@@ -43,5 +44,13 @@ namespace Calvovia.EntArch.Canvas.Shape
     /// </summary>
     public record CanvasDrawMoveTo(int X, int Y) : CanvasDraw;
     public record CanvasDrawPrintWrapped(string Text) : CanvasDraw;
+    /// <summary>
+    /// Style steps apply to the steps replayed after them; arc and Bezier take script coordinates.
+    /// </summary>
+    public record CanvasDrawSetFillColor(Color Color) : CanvasDraw;
+    public record CanvasDrawSetPenWidth(int Width) : CanvasDraw;
+    public record CanvasDrawSetLineStyle(string LineStyle) : CanvasDraw;
+    public record CanvasDrawArc(int Left, int Top, int Right, int Bottom, int X1, int Y1, int X2, int Y2) : CanvasDraw;
+    public record CanvasDrawBezierTo(int Cx, int Cy, int Dx, int Dy, int X, int Y) : CanvasDraw;
     
 }

@@ -44,6 +44,10 @@ public class ShapeScript(
     private Color ShapeFillColor = Color.White;
     private Color ShapePenColor = Color.Black;
     private int ShapePenWidth = 1;
+    /// <summary>
+    /// Dash array of the strokes, "" (solid) until ShapeSetLineStyle("dot").
+    /// </summary>
+    private string ShapeLineDash = "";
 
     /// <summary>
     /// Path commands as a letter plus points: M and L hold one point, C holds two control points
@@ -57,10 +61,12 @@ public class ShapeScript(
 
     public override void Render()
     {
-        // Colours go back to the element's user colours on every render, so a previous script
-        // run's colour changes do not carry over.
+        // Colours, pen width and line style go back to the element's on every render, so a
+        // previous script run's changes do not carry over.
         base.Render();
         Origin = new Size(Contour.Location);
+        ShapeSetPenWidth(1);
+        ShapeSetLineStyle("");
         ShapeSetPenColor(ShapeGetUserBorderColor());
         ShapeSetFillColor(ShapeGetUserFillColor());
     }
@@ -127,6 +133,14 @@ public class ShapeScript(
     public void ShapeSetPenWidth(int width)
     {
         ShapePenWidth = width;
+    }
+
+    /// <summary>
+    /// Sets the line style of the strokes drawn after it: "dot" dots them, any other style is solid.
+    /// </summary>
+    public void ShapeSetLineStyle(string lineStyle)
+    {
+        ShapeLineDash = lineStyle == "dot" ? "2,2" : "";
     }
 
     /// <summary>
@@ -227,6 +241,7 @@ public class ShapeScript(
             Stroke = ShapePenColor,
             StrokeOpacity = 100,
             StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
             StrokeLineCap = "round",
             StrokeLineJoin = "bevel",
         });
@@ -257,6 +272,7 @@ public class ShapeScript(
             Stroke = ShapePenColor,
             StrokeOpacity = 100,
             StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
             StrokeLineCap = "round",
             StrokeLineJoin = "bevel",
         });
@@ -302,6 +318,7 @@ public class ShapeScript(
             Stroke = ShapePenColor,
             StrokeOpacity = 100,
             StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
             StrokeLineCap = "round",
             StrokeLineJoin = "bevel",
         });
@@ -324,7 +341,8 @@ public class ShapeScript(
         if (InPath)
         {
             // Control points are scaled against DefSize and offset by Origin in the same way as
-            // the end point.
+            // the end point. A path that starts with a curve starts at the current position.
+            if (ShapePath.Count == 0) ShapePath.Add(('M', [(Point)Actual]));
             ShapePath.Add(('C', [
                 (Point)(Origin + ShrinkDefSize(new Size(cx, cy))),
             (Point)(Origin + ShrinkDefSize(new Size(dx, dy))),
@@ -346,6 +364,7 @@ public class ShapeScript(
             FillOpacity = 0,
             StrokeOpacity = 100,
             StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
             StrokeLineCap = "round",
             StrokeLineJoin = "bevel",
         });
@@ -378,6 +397,7 @@ public class ShapeScript(
                 Stroke = ShapePenColor,
                 StrokeOpacity = 100,
                 StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
             });
     }
 
@@ -403,6 +423,7 @@ public class ShapeScript(
                 Stroke = ShapePenColor,
                 StrokeOpacity = 100,
                 StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
             });
     }
 
@@ -429,6 +450,7 @@ public class ShapeScript(
             FillOpacity = 0,
             StrokeOpacity = 100,
             StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
             StrokeLineCap = "round",
             StrokeLineJoin = "bevel",
         });
@@ -449,6 +471,7 @@ public class ShapeScript(
                 Stroke = ShapePenColor,
                 StrokeOpacity = 100,
                 StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
             });
     }
 

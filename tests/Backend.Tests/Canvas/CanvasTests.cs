@@ -164,7 +164,7 @@ public sealed class CanvasTests : IDisposable
         EntArchElement[] elements =
         [
             E("Decision", "Route", "Gateway"), E("Artifact", "Invoice", "DataObject"), E("Artifact", "Ledger", "DataStore"), E("Activity", "Pay"),
-            E("Decision", "Wait", "Gateway"),
+            E("Decision", "Wait", "Gateway"), E("Activity", "Batch"),
         ];
         var diagram = await StoreAsync("BPMN", elements, [(0, 3, "ControlFlow")]);
         await elements[0].InsertTagAsync("gatewayType", "Exclusive");
@@ -173,6 +173,8 @@ public sealed class CanvasTests : IDisposable
         await elements[4].InsertTagAsync("gatewayType", "Event");
         await elements[4].InsertTagAsync("eventGatewayType", "Exclusive");
         await elements[4].InsertTagAsync("instantiate", "true");
+        await elements[5].InsertTagAsync("loopCharacteristics", "MultiInstance");
+        await elements[5].InsertTagAsync("adHoc", "true");
         var drawer = new SvgDrawer();
         var canvas = new DiagramCanvas(diagram, drawer, new Theme());
 
@@ -186,8 +188,10 @@ public sealed class CanvasTests : IDisposable
         Assert.Contains(">Ledger</text>", first);
         // The data object's page: a closed path of five lines.
         Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){5} Z", first);
-        // The activity's rounded outline, its name, its loop arc (24 segments) and filled arrowhead.
-        Assert.Contains("rx=\"5.00\"", first);
+        // The activities' rounded outlines keep the user fill under the multi-instance bars; the
+        // name, the loop arc (24 segments) and filled arrowhead, the ad-hoc tilde (a curve 3 wide).
+        Assert.Equal(2, Regex.Matches(first, $"fill:{ColorTranslator.ToHtml(new Theme().ElementFill)}; fill-opacity:1.00;[^>]*>\\s*<rect[^>]* rx=\"5.00\"").Count);
+        Assert.Matches(@"stroke-width:3;[^>]*>\s*<path d=""M -?\d+ -?\d+ C( -?\d+){6}", first);
         Assert.Contains(">Pay</text>", first);
         Assert.Matches(@"d=""M -?\d+ -?\d+( L -?\d+ -?\d+){24}""", first);
         Assert.Single(Regex.Matches(first, @"stroke-opacity:0\.00;[^>]*>\s*<path d=""M"));
