@@ -318,10 +318,13 @@ public class EFRepositoryTests
         link.Geometry = "EDGE=4;";
         Assert.Null(await objects[0].UpdateAsync());
         Assert.Null(await link.UpdateAsync());
+        diagram = (await m.Fresh().GetDiagramAsync(m.Diagram.Id))!;
+        Assert.Equal("EDGE=4;", (await diagram.GetDiagramLinksAsync()).Single(p => p.DiagramLink != null).DiagramLink.Geometry);
+        // With C2's object gone, its connectors leave the diagram's links, the stored link too.
         Assert.Null(await objects[1].DeleteAsync());
         diagram = (await m.Fresh().GetDiagramAsync(m.Diagram.Id))!;
         Assert.Equal(30, Assert.Single(await diagram.GetDiagramObjectsAsync()).Left);
-        Assert.Equal("EDGE=4;", Assert.Single(await diagram.GetDiagramLinksAsync()).DiagramLink.Geometry);
+        Assert.Empty(await diagram.GetDiagramLinksAsync());
 
         Assert.Null(await diagram.DeleteAsync());
         Assert.Contains("<n>0</n>", m.Repo.SQLQuery("select (select count(*) from t_diagramobjects) + (select count(*) from t_diagramlinks) as n"));

@@ -485,16 +485,17 @@ namespace Calvovia.EntArch.Repository.Repository.EF.Core
 
         #region EntArchDiagram
 
-        // Pairs each connector whose two ends are both on the diagram, or that has a link on it,
-        // with its link, or with null where the diagram stores none. Links whose connector row is
-        // missing are left out. The connector is pulled first because the link is pulled against it.
+        // Pairs each connector whose two ends are both on the diagram with its link, or with null
+        // where the diagram stores none. Links whose connector row is missing, or whose end object
+        // is gone from the diagram, are left out. The connector is pulled first because the link
+        // is pulled against it.
         public async Task<List<(EntArchConnector connector, EntArchDiagramLink? diagramLink)>> JoinDiagramLinkToConnectorAsync(EntArchDiagram diagram)
         {
             var objects = _dbContext.DiagramObjects.Where(o => o.DiagramId == diagram.Id).Select(o => o.ObjectId);
             var q = from connector in _dbContext.Connectors
                 join l in _dbContext.DiagramLinks.Where(l => l.DiagramId == diagram.Id) on connector.ConnectorId equals l.ConnectorId into links
                 from link in links.DefaultIfEmpty()
-                where link != null || (objects.Contains(connector.Start_ObjectID) && objects.Contains(connector.End_ObjectID))
+                where objects.Contains(connector.Start_ObjectID) && objects.Contains(connector.End_ObjectID)
                 select new { Connector = connector, DiagramLink = link };
 
             // Materialised before the mapping, because Pull cannot be translated into SQL.

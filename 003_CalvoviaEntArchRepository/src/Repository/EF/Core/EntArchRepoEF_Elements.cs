@@ -66,16 +66,9 @@ public partial class EntArchRepoEF
             if (result is not null) errors.AppendLine(result);
         }
 
-        // Only the link half of each pair is used; the connector is discarded and is not deleted
-        // here.
-        foreach ((EntArchConnector _, EntArchDiagramLink DiagramLink) in await entity.GetDiagramLinksAsync())
-        {
-            // A pair may carry no link, for example a connector that is not drawn on this diagram.
-            // There is nothing to delete in that case, and it is not reported as an error.
-            if (DiagramLink is null) continue;
-            var result = await DeleteAsync(DiagramLink);
-            if (result is not null) errors.AppendLine(result);
-        }
+        // Every link row of the diagram goes, also one whose end object is gone, which the
+        // diagram's links no longer give; the connectors are not deleted here.
+        await _dbContext.DiagramLinks.Where(x => x.DiagramId == entity.Id).ExecuteDeleteAsync();
 
         // ExecuteDeleteAsync sends the DELETE at once and bypasses the change tracker. No
         // SaveChangesAsync is needed, and any tracked Diagram instance with this key stays in the
