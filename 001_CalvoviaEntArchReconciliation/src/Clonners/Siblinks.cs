@@ -119,7 +119,10 @@ public static class Siblinks {
 				siblinks.AddRange(ConnectorSiblinks(clnConnector));
 		}
 		foreach (EntArchDiagram orgDgr in package.GetDiagramsAsync(false).Result) {
-			siblinks.AddRange(DiagramSiblinks(orgDgr));
+			// A diagram added to the copy has no original's Guid in Version, so, like an element,
+			// it adds no siblinks and compares as an Insert item.
+			if (Guid.TryParse(orgDgr.Version, out _))
+				siblinks.AddRange(DiagramSiblinks(orgDgr));
 		}
 
 		return siblinks;

@@ -169,13 +169,17 @@ public class ReconciliationTests
         Assert.Equal(["Packages", "Elements", "Diagrams"], tree.Single().Children.Where(n => n.Kind == ReconsNodeKind.Node).Select(n => n.Label));
         await copy.InsertElementAsync("C", "Class");
         var diagram = (await copy.GetDiagramsAsync()).Single();
+        await copy.InsertDiagramAsync("Shift plan", "Logical");
         diagram.Name = "D2";
         await diagram.UpdateAsync();
         tree = Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) });
         var c = tree.Single().Children.Single(n => n.Label == "Elements").Children.Single(n => n.Clone?.Name == "C");
         Assert.Equal((ReconsNodeStatus.Insert, null), (c.Status, c.Original));
-        var d = tree.Single().Children.Single(n => n.Label == "Diagrams").Children.Single();
+        var diagrams = tree.Single().Children.Single(n => n.Label == "Diagrams").Children;
+        var d = diagrams.Single(n => n.Clone?.Name == "D2");
         Assert.Equal((ReconsNodeStatus.Diff, "Name"), (d.Status, d.Children.Single(n => n.Status == ReconsNodeStatus.Diff).Label));
+        var added = diagrams.Single(n => n.Clone?.Name == "Shift plan");
+        Assert.Equal((ReconsNodeStatus.Insert, null), (added.Status, added.Original));
     }
 
     [Fact]
