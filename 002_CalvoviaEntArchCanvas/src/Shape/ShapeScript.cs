@@ -50,34 +50,6 @@ public class ShapeScript(
     private string ShapeLineDash = "";
 
     /// <summary>
-    /// An unfilled stroke in the current pen: paths, curves and arcs.
-    /// </summary>
-    private StyleGroup StrokeStyle => new()
-    {
-        Fill = ShapeFillColor,
-        FillOpacity = 0,
-        Stroke = ShapePenColor,
-        StrokeOpacity = 100,
-        StrokeWidth = ShapePenWidth,
-        StrokeDasharray = ShapeLineDash,
-        StrokeLineCap = "round",
-        StrokeLineJoin = "bevel",
-    };
-
-    /// <summary>
-    /// A shape filled with the current fill and outlined in the current pen: rectangles,
-    /// ellipses and polygons.
-    /// </summary>
-    private StyleGroup OutlinedStyle => new()
-    {
-        Fill = ShapeFillColor,
-        Stroke = ShapePenColor,
-        StrokeOpacity = 100,
-        StrokeWidth = ShapePenWidth,
-        StrokeDasharray = ShapeLineDash,
-    };
-
-    /// <summary>
     /// Path commands as a letter plus points: M and L hold one point, C holds two control points
     /// and an end point, and Z holds none.
     /// </summary>
@@ -293,7 +265,17 @@ public class ShapeScript(
     /// </summary>
     public void ShapeAndStrokePath()
     {
-        Drawer.Path(ShapePath, StrokeStyle);
+        Drawer.Path(ShapePath, new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            FillOpacity = 0,
+            Stroke = ShapePenColor,
+            StrokeOpacity = 100,
+            StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
+            StrokeLineCap = "round",
+            StrokeLineJoin = "bevel",
+        });
     }
 
     /// <summary>
@@ -375,7 +357,17 @@ public class ShapeScript(
                 (Point)(Origin + ShrinkDefSize(new Size(dx, dy))),
                 (Point)(p),
             ],
-        StrokeStyle);
+        new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            Stroke = ShapePenColor,
+            FillOpacity = 0,
+            StrokeOpacity = 100,
+            StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
+            StrokeLineCap = "round",
+            StrokeLineJoin = "bevel",
+        });
         Actual = p;
     }
 
@@ -399,7 +391,14 @@ public class ShapeScript(
         Drawer.Rect(
             new Rectangle((Point)(Origin + ShrinkDefSize(new Size(x, y))), ShrinkDefSize(new Size(width, height))),
             a,
-            OutlinedStyle);
+            new StyleGroup
+            {
+                Fill = ShapeFillColor,
+                Stroke = ShapePenColor,
+                StrokeOpacity = 100,
+                StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
+            });
     }
 
     /// <summary>
@@ -418,7 +417,14 @@ public class ShapeScript(
         // The bounding box is positioned from Origin plus the scaled (x, y).
         Drawer.Ellipse(
             new Rectangle((Point)(Origin + ShrinkDefSize(new Size(x, y))), ShrinkDefSize(new Size(width - x, height - y))),
-            OutlinedStyle);
+            new StyleGroup
+            {
+                Fill = ShapeFillColor,
+                Stroke = ShapePenColor,
+                StrokeOpacity = 100,
+                StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
+            });
     }
 
     /// <summary>
@@ -437,7 +443,17 @@ public class ShapeScript(
         if (to >= from) to -= 2 * Math.PI;
         Drawer.Path(Enumerable.Range(0, 25).Select(i => from + (to - from) * i / 24)
             .Select(t => new Point((int)Math.Round(cx + a * Math.Cos(t)), (int)Math.Round(cy + b * Math.Sin(t)))).ToArray(),
-        StrokeStyle);
+        new StyleGroup
+        {
+            Fill = ShapeFillColor,
+            Stroke = ShapePenColor,
+            FillOpacity = 0,
+            StrokeOpacity = 100,
+            StrokeWidth = ShapePenWidth,
+            StrokeDasharray = ShapeLineDash,
+            StrokeLineCap = "round",
+            StrokeLineJoin = "bevel",
+        });
     }
 
     /// <summary>
@@ -449,7 +465,14 @@ public class ShapeScript(
         Size c = Origin + ShrinkDefSize(cx, cy), r = ShrinkDefSize(radius, radius);
         Drawer.Polygon(Enumerable.Range(0, sides).Select(i => (rotation + 360.0 * i / sides) * Math.PI / 180)
             .Select(t => new Point((int)Math.Round(c.Width + r.Width * Math.Cos(t)), (int)Math.Round(c.Height - r.Height * Math.Sin(t)))).ToArray(),
-            OutlinedStyle);
+            new StyleGroup
+            {
+                Fill = ShapeFillColor,
+                Stroke = ShapePenColor,
+                StrokeOpacity = 100,
+                StrokeWidth = ShapePenWidth,
+                StrokeDasharray = ShapeLineDash,
+            });
     }
 
     /// <summary>
