@@ -3,13 +3,17 @@ using System.Xml.Linq;
 using Calvovia.EntArch.Canvas.EntArch.Wrappers;
 using Calvovia.EntArch.Canvas.Svg;
 using Calvovia.EntArch.Repository.Entity._Extensions;
+using Calvovia.EntArch.Repository.Entity.Attribute;
+using Calvovia.EntArch.Repository.Entity.Connector;
 using Calvovia.EntArch.Repository.Entity.Element;
+using Calvovia.EntArch.Repository.Entity.Operation;
 using Calvovia.EntArch.Repository.Entity.Package;
 using Calvovia.EntArch.Repository.Extensions;
 using Calvovia.EntArch.Repository.Extensions.Repository;
 using Calvovia.EntArch.Repository.Factories;
 using Calvovia.EntArch.Repository.Repository.Dcom;
 using Calvovia.EntArch.Repository.Repository.EF.Core;
+using Calvovia.EntArch.Repository.Repository.Empty;
 
 namespace Backend.Tests.Dcom;
 
@@ -187,6 +191,27 @@ public class DcomRepositoryTests
         await Assert.ThrowsAsync<ArgumentException>(() => repo.GetDiagramAsync(diagram.Guid));
         Assert.Equal([model.Id], (await repo.SkeletonPackagesAsync()).Select(x => x.Id));
         Assert.Empty(await repo.SkeletonElementsAsync());
+    }
+
+    [Fact]
+    public async Task Tags_on_an_attribute_connector_or_operation_of_another_repository_land_on_it_by_id()
+    {
+        var repo = new EntArchRepoDcom("", "", "");
+        var sales = await (await repo.GetModelsAsync()).Single().InsertPackageAsync("Sales");
+        var customer = await sales.InsertElementAsync("Customer", "Class");
+        var name = await customer.InsertAttributeAsync("name");
+        var places = await customer.ConnectElementAsync(customer, "Association");
+        var rename = await customer.InsertOperationAsync("rename");
+        var other = new EntArchRepoEmpty();
+
+        Assert.Null(await repo.CreateAsync(new EntArchAttributeTaggedValue { Name = "length", Parent = new EntArchAttribute(other) { Id = name.Id } }));
+        Assert.Null(await repo.CreateAsync(new EntArchConnectorTaggedValue { Name = "kind", Parent = new EntArchConnector(other) { Id = places.Id } }));
+        Assert.Null(await repo.CreateAsync(new EntArchOperationTaggedValue { Name = "pure", Parent = new EntArchOperation(other) { Id = rename.Id } }));
+        Assert.Equal(["length", "kind", "pure"], new[]
+        {
+            (await name.GetTaggedValuesAsync()).Select(x => x.Name), (await places.GetTaggedValuesAsync()).Select(x => x.Name),
+            (await rename.GetTaggedValuesAsync()).Select(x => x.Name)
+        }.SelectMany(x => x));
     }
 
     [Fact]

@@ -1660,9 +1660,9 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         private object ParentDcom(EntArchWhatever parentOfTaggedValue) => parentOfTaggedValue switch
         {
             EntArchElement element => (element.Repository is EntArchRepoDcom ? (Element)element.Self : (Element)GetElement(element.Id).Self),
-            EntArchAttribute attribute => (attribute.Repository is EntArchRepoDcom ? (Attribute)attribute.Self : (Element)GetElement(attribute.Id).Self),
-            EntArchConnector connector => (connector.Repository is EntArchRepoDcom ? (Connector)connector.Self : (Element)GetElement(connector.Id).Self),
-            EntArchOperation operation => (operation.Repository is EntArchRepoDcom ? (Method)operation.Self : (Element)GetElement(operation.Id).Self),
+            EntArchAttribute attribute => (attribute.Repository is EntArchRepoDcom ? (Attribute)attribute.Self : (Attribute)GetAttribute(attribute.Id).Self),
+            EntArchConnector connector => (connector.Repository is EntArchRepoDcom ? (Connector)connector.Self : (Connector)GetConnector(connector.Id).Self),
+            EntArchOperation operation => (operation.Repository is EntArchRepoDcom ? (Method)operation.Self : (Method)GetOperation(operation.Id).Self),
             EntArchParameter parameter => (parameter.Repository is EntArchRepoDcom ? (Parameter)parameter.Self : throw new InvalidOperationException("Parameter error")),
             _ => throw new ArgumentException($"{parentOfTaggedValue} is invalid!")
         };
