@@ -305,7 +305,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 // The refresh makes the parent collection include the new item for later reads
                 // through the same COM object.
                 attributes.Refresh();
-                return null;
+                return attribute.Self == dcomAttribute ? null : a.GetLastError();
             }
 
             return "DcomError";
@@ -1197,7 +1197,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                             element.PackageId = dcomElement.PackageID;
                         }
                         elementOrItsParent.Elements.Refresh();
-                        return null;
+                        return element.Self == dcomElement ? null : dcomElement.GetLastError();
                     }
 
                     return "DcomError";
@@ -1217,7 +1217,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                             element.PackageId = dcomElement.PackageID;
                         }
                         packageOrItsParent.Elements.Refresh();
-                        return null;
+                        return element.Self == dcomElement ? null : dcomElement.GetLastError();
                     }
 
                     return "DcomError";
@@ -1784,32 +1784,27 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 case TaggedValue t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case ConnectorTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case AttributeTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case MethodTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case ParamTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 default:
                     throw new ArgumentException($"{taggedValue.Self} is invalid for Tag name {taggedValue.Name}!");
