@@ -49,9 +49,9 @@ namespace Calvovia.EntArch.Repository.Repository.Sql
         IReadElementLeafs, IReadOperationLeafs, IReadAttributeLeafs, IReadConnectorLeafs, IReadOperationParameterLeafs, IReadDiagramsLeafs,
         IEntArchRepoSkeleton
     {
-        // Static, so constructing a second instance replaces the repository used by every existing
-        // instance.
-        private static EA.Repository Repository { get; set; } = null!;
+        // Per instance, so constructing a second instance leaves the repository of every existing
+        // instance as it was.
+        private EA.Repository Repository { get; set; } = null!;
 
         // Shared placeholder parents for cached rows. The cache loads rows before their real
         // parent objects exist, so these objects are passed in place of a parent, and lookups
@@ -68,9 +68,7 @@ namespace Calvovia.EntArch.Repository.Repository.Sql
         private IEnumerable<EntArchAttributeTaggedValue>? _AttributeTaggedValue = null;
         private IEnumerable<EntArchAttributeConstraint>? _AttributeConstraint = null;
         private IEnumerable<EntArchParameter>? _OperationParameter = null;
-        // Starts as an empty sequence rather than null, so GetTaggedValuesAsync(EntArchParameter)
-        // always takes the cached branch, even when no package was cached.
-        private IEnumerable<EntArchParameterTaggedValue> _OperationParameterTaggedValues = Enumerable.Empty<EntArchParameterTaggedValue>();
+        private IEnumerable<EntArchParameterTaggedValue>? _OperationParameterTaggedValues = null;
         private IEnumerable<EntArchOperationPre> _OperationPreCondition = null;
         private IEnumerable<EntArchOperationPost> _OperationPostCondition = null;
         private IEnumerable<EntArchOperationTaggedValue> _OperationTaggedValue = null;
@@ -94,8 +92,8 @@ namespace Calvovia.EntArch.Repository.Repository.Sql
         {
             Repository = repository;
 
-            // With no guid every cache field stays null (the parameter tagged values stay empty),
-            // so each Get method falls back to one SQL query per parent object.
+            // With no guid every cache field stays null, so each Get method falls back to one SQL
+            // query per parent object.
             if (packageGuid == null) return;
 
             // An empty or unknown guid gives package_id 0, and SqlByPackage then adds no filter,

@@ -208,7 +208,7 @@ namespace Calvovia.EntArch.Repository.Repository.Sql
                 ParentId = xmlObject.ValueToInt(0),//operationID
                 ClassifierId = xmlObject.ValueToString(9),//classifier
                 Default = xmlObject.ValueToString(3),//Default
-                IsConst = xmlObject.ValueToBool(0),//isConst
+                IsConst = xmlObject.ValueToBool(6),//isConst
                 Kind = xmlObject.ValueToString(8),//Kind
                 Name = xmlObject.ValueToString(1),//Name
                 Notes = xmlObject.ValueToString(4),//notes
@@ -452,7 +452,7 @@ namespace Calvovia.EntArch.Repository.Repository.Sql
                 Stability = xmlObject.ValueToString(6),//stability
                 Status = xmlObject.ValueToString(4),//status
                 Type = xmlObject.ValueToString(3),//type
-                ParentId = xmlObject.ValueToInt(0),//objectID
+                ParentId = xmlObject.ValueToInt(1),//objectID
             };
         #endregion
 
