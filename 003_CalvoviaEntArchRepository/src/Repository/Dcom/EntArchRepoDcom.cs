@@ -305,7 +305,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 // The refresh makes the parent collection include the new item for later reads
                 // through the same COM object.
                 attributes.Refresh();
-                return null;
+                return attribute.Self == dcomAttribute ? null : a.GetLastError();
             }
 
             return "DcomError";
@@ -1197,7 +1197,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                             element.PackageId = dcomElement.PackageID;
                         }
                         elementOrItsParent.Elements.Refresh();
-                        return null;
+                        return element.Self == dcomElement ? null : dcomElement.GetLastError();
                     }
 
                     return "DcomError";
@@ -1217,7 +1217,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                             element.PackageId = dcomElement.PackageID;
                         }
                         packageOrItsParent.Elements.Refresh();
-                        return null;
+                        return element.Self == dcomElement ? null : dcomElement.GetLastError();
                     }
 
                     return "DcomError";
@@ -1660,9 +1660,9 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         private object ParentDcom(EntArchWhatever parentOfTaggedValue) => parentOfTaggedValue switch
         {
             EntArchElement element => (element.Repository is EntArchRepoDcom ? (Element)element.Self : (Element)GetElement(element.Id).Self),
-            EntArchAttribute attribute => (attribute.Repository is EntArchRepoDcom ? (Attribute)attribute.Self : (Element)GetElement(attribute.Id).Self),
-            EntArchConnector connector => (connector.Repository is EntArchRepoDcom ? (Connector)connector.Self : (Element)GetElement(connector.Id).Self),
-            EntArchOperation operation => (operation.Repository is EntArchRepoDcom ? (Method)operation.Self : (Element)GetElement(operation.Id).Self),
+            EntArchAttribute attribute => (attribute.Repository is EntArchRepoDcom ? (Attribute)attribute.Self : (Attribute)GetAttribute(attribute.Id).Self),
+            EntArchConnector connector => (connector.Repository is EntArchRepoDcom ? (Connector)connector.Self : (Connector)GetConnector(connector.Id).Self),
+            EntArchOperation operation => (operation.Repository is EntArchRepoDcom ? (Method)operation.Self : (Method)GetOperation(operation.Id).Self),
             EntArchParameter parameter => (parameter.Repository is EntArchRepoDcom ? (Parameter)parameter.Self : throw new InvalidOperationException("Parameter error")),
             _ => throw new ArgumentException($"{parentOfTaggedValue} is invalid!")
         };
@@ -1784,32 +1784,27 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
                 case TaggedValue t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case ConnectorTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case AttributeTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case MethodTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 case ParamTag t:
                 {
                     DcomPushPull.Push(taggedValue, t);
-                    t.Update();
-                    return null;
+                    return t.Update() ? null : t.GetLastError();
                 }
                 default:
                     throw new ArgumentException($"{taggedValue.Self} is invalid for Tag name {taggedValue.Name}!");
