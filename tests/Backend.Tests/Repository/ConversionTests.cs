@@ -73,6 +73,8 @@ public class ConversionTests
         // A property without values does not take over the values of the one before it.
         var noValues = "@PROP=@NAME=A@ENDNAME;@TYPE=T@ENDTYPE;@VALU=x@ENDVALU;@ENDPROP;@PROP=@NAME=B@ENDNAME;@TYPE=T@ENDTYPE;@ENDPROP;";
         Assert.Empty(noValues.ToElementCustomProperies()[1].Values);
+        // A missing description reads as no properties.
+        Assert.Empty(((string?)null).ToElementCustomProperies());
     }
 
     [Fact]

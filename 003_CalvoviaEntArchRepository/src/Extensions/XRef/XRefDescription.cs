@@ -11,7 +11,7 @@ public static class XRefDescription
     {
         var props = new List<XRefElementCustomProperty>();
 
-        var elems = description.Split(';', System.StringSplitOptions.RemoveEmptyEntries);
+        var elems = (description ?? string.Empty).Split(';', System.StringSplitOptions.RemoveEmptyEntries);
 
         XRefElementCustomProperty? current = null;
         List<string> values = null;
