@@ -1,6 +1,8 @@
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Operation;
@@ -133,7 +135,9 @@ public static class CSharpExtensions
             bool b => b.ToString().ToLower(),
             Enum e => $"{e.GetType().Name}.{e}",
             DateTime dt => $"DateTime.Parse(\"{dt:O}\")",
-            _ => value.ToString() ?? "null"
+            decimal m => $"{m.ToString(CultureInfo.InvariantCulture)}m",
+            float f => $"{f.ToString(CultureInfo.InvariantCulture)}f",
+            _ => Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null"
         };
     
     
@@ -160,9 +164,9 @@ public static class CSharpExtensions
         // This name maps to the existing root package of the target repository instead of a newly
         // declared variable.
         if (entity.Name == "RootMockPackage") return "repository.RootPackage";
-        // Only spaces, dots and hyphens are replaced; any other character that is not valid in an
-        // identifier goes through unchanged.
-        return $"Name_{entity.Name.Replace(" ", "_").Replace(".", "_").Replace("-", "_")}_ID_{entity.Id}";
+        // Every character that is not valid in an identifier (spaces, dots, hyphens, brackets...)
+        // becomes an underscore.
+        return $"Name_{Regex.Replace(entity.Name, @"\W", "_")}_ID_{entity.Id}";
     }
 
     private static string GetFormattedName(this EntArchDiagramEntity entity) =>

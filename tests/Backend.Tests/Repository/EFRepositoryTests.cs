@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using Calvovia.EntArch.Repository.CSharp;
 using Calvovia.EntArch.Repository.Entity;
@@ -395,6 +396,13 @@ public class EFRepositoryTests
         // Each `new T()` the code writes has a constructor that takes no arguments (else CS1729).
         Assert.All(System.Text.RegularExpressions.Regex.Matches(code, @"new (\w+)\(\)").Select(n => n.Groups[1].Value), t => Assert.Contains(
             typeof(EntArchDiagram).Assembly.GetTypes().Where(x => x.Name == t).SelectMany(x => x.GetConstructors()), c => c.GetParameters().All(p => p.IsOptional)));
+        // Names become identifiers, and numbers are C# literals in any culture (Swedish writes U+2212 for minus).
+        Assert.StartsWith("var Name_Order__v2__ID_0 = new", new EntArchElement { Name = "Order (v2)" }.ToCSharp());
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+        var objectCode = new EntArchDiagramObject(m.Diagram, m.C1) { Top = -20 }.ToCSharp();
+        CultureInfo.CurrentCulture = culture;
+        Assert.Contains("Top = -20,", objectCode);
 
         Assert.Equal(3, (await repo.SkeletonPackagesAsync()).Count);
         Assert.Equal(5, (await repo.SkeletonElementsAsync()).Count);
