@@ -15,7 +15,7 @@ namespace Calvovia.EntArch.Repository.Validations
         {
             if(value is EntArchLeafEntity entity)
             {
-                if(entity.Parent is null) throw new ArgumentNullException($"Parent is null of {entity}");
+                if(entity.Parent is null) throw new ArgumentNullException(nameof(entity.Parent), $"Parent is null of {entity}");
             }
             return true;
         }
