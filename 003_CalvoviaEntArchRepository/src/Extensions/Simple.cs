@@ -29,9 +29,8 @@ internal static class Positionables
     private static int NaturalSortKey(string name)
     {
         var match = Regex.Match(name, @"\d+");
-        // Names without digits sort after all numbered names. A digit run too large for int makes
-        // int.Parse throw.
-        return match.Success ? int.Parse(match.Value) : int.MaxValue;
+        // Names without digits, or with a digit run too large for int, sort after all numbered names.
+        return match.Success && int.TryParse(match.Value, out var number) ? number : int.MaxValue;
     }
 }
 
