@@ -741,7 +741,12 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         => await TryAddAsync(_cachePackages, entity);
 
     public async Task<string> UpdateAsync(EntArchPackage entity)
-        => await TryUpdateAsync(_cachePackages, entity);
+    {
+        var result = await TryUpdateAsync(_cachePackages, entity);
+        // A model is also cached apart from the packages, so GetModelsAsync yields the updated one.
+        if (result is null && _cacheModels.ContainsKey(entity.Guid)) _cacheModels[entity.Guid] = entity;
+        return result;
+    }
 
     public async Task<string> DeleteAsync(EntArchPackage entity)
         => await TryRemoveAsync(_cachePackages, entity);
