@@ -1077,7 +1077,7 @@ internal static class EFPullPutPush
             Version        = issue.Version       ?? string.Empty,
             Type           = issue.ProblemType   ?? string.Empty,
             DateReported   = DateOnly.FromDateTime(issue.DateReported ?? DateTime.MinValue),
-            DateResolved   = DateOnly.FromDateTime(issue.DateResolved ?? DateTime.MinValue),
+            DateResolved   = issue.DateResolved is { } resolved ? DateOnly.FromDateTime(resolved) : null,
             Priority       = issue.Priority      ?? string.Empty,
             Resolver       = issue.ResolvedBy    ?? string.Empty,
             Reporter       = issue.ReportedBy    ?? string.Empty,
