@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Net;
+using System.Text.Json;
 using Calvovia.EntArch.Repository.Entity;
 using Calvovia.EntArch.Repository.Entity.Diagram;
 using Calvovia.EntArch.Repository.Entity.Element;
@@ -268,7 +269,7 @@ namespace Calvovia.EntArch.Reconciliation
             string json = "";
             foreach (var node in nodes)
             {
-                json = json + "{\"" + node.Label + "\" : \"" + node?.ToString() + "\"" +
+                json = json + "{\"" + JsonEncodedText.Encode(node.Label) + "\" : \"" + JsonEncodedText.Encode(node?.ToString()) + "\"" +
                     ((node.Children != null) ? (", \"nodes\" : [" + node.Children?.ToJson() + "]") : "") +
                         "},";
             }

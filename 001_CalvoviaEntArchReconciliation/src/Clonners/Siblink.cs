@@ -65,7 +65,7 @@ public class Siblink
     public const string KindElementPartitionWrapper = "epr";
     public const string KindElementRequirementWrapper = "erq";
     public const string KindElementResourceWrapper = "ers";
-    public const string KindElementRiskWrapper = "ers";
+    public const string KindElementRiskWrapper = "erk";
     public const string KindElementScenarioStepWrapper = "ess";
     public const string KindElementScenarioWrapper = "esc";
     public const string KindElementTemplateParameterWrapper = "etp";
