@@ -250,9 +250,9 @@ public class Comparator
 
         foreach(var cle in clone)
         {
-            // On the clone side the connector is read the same way. The original is found by
-            // EndId, the opposite end from the lookup above.
-            var pair = cle.Element.GetConnectorsAsync(false).Result.SingleOrDefault(x => x.Type == "Dependency" && x.Stereotype == "Cloned");
+            // On the clone side the connector is the one starting at the clone's element. The
+            // original is found by EndId, the opposite end from the lookup above.
+            var pair = cle.Element.GetConnectorsAsync(false).Result.SingleOrDefault(x => x.Type == "Dependency" && x.Stereotype == "Cloned" && x.StartId == cle.ElementID);
             if(pair == null)
             {
                 diag.Add(new ReconsDiagramNode
@@ -334,17 +334,17 @@ public class Comparator
     }
 
     /// <summary>
-    /// Every line of the connector notes, split on Environment.NewLine, becomes one tuple. A notes
-    /// text written with a different line ending stays one line.
+    /// Every non-empty line of the connector notes, split on Environment.NewLine, becomes one
+    /// tuple. A notes text written with a different line ending stays one line.
     /// </summary>
     private static List<(string, string, string)> ParseElementClonedInformation(string notes) =>
-        notes.Split([Environment.NewLine],StringSplitOptions.None).Select(x => ParseLineClonedInformation(x)).ToList();
+        notes.Split([Environment.NewLine],StringSplitOptions.RemoveEmptyEntries).Select(x => ParseLineClonedInformation(x)).ToList();
 
     private static (string, string, string) ParseLineClonedInformation(string line)
     {
         // Each line must contain at least two ';' separators, or indexing throws
-        // IndexOutOfRangeException. This applies to an empty or trailing line too. Fields after
-        // the third are ignored, so "a;b;c;d" gives ("a", "b", "c").
+        // IndexOutOfRangeException; the caller drops the empty trailing line of the notes. Fields
+        // after the third are ignored, so "a;b;c;d" gives ("a", "b", "c").
         var res = line.Split(';');
 
         return (res[0], res[1], res[2]);
@@ -363,9 +363,9 @@ public class Comparator
 
         
         // Unlike packages and diagrams, an element adds no tuple of its own. Its entries come only
-        // from the notes of its single "Cloned" connector. SingleOrDefault throws if there are two
-        // such connectors, and an element without one adds nothing.
-        var connector = element.GetConnectorsAsync(false).Result.SingleOrDefault(c => c.Stereotype == "Cloned");
+        // from the notes of its single outgoing "Cloned" connector. SingleOrDefault throws if there
+        // are two such connectors, and an element without one adds nothing.
+        var connector = element.GetConnectorsAsync(false).Result.SingleOrDefault(c => c.Stereotype == "Cloned" && c.StartId == element.Id);
         if (connector != null)
         {
             collection.AddRange(ParseElementClonedInformation(connector.Notes));
@@ -428,16 +428,18 @@ public class Comparator
                     _ => throw new Exception("Unknown type"),
                 }
             ];
+            // An original deleted since the copy was made is not found, so the clone compares as Insert.
+            orginals.RemoveAll(x => x == null);
 
             // The label is empty because this wrapper is discarded below. First() takes the
-            // collection node, which always exists because the originals list has one entry.
+            // collection node, which always exists because the clones list has one entry.
             list.Add(
                 CompareTree(orginals, clones, "", 
                 (clone, originals) => GetOriginalSibling(clone, originals, sib),
                 (org, clones) => GetCloneSibling(org, clones, sib)).First());
         }
-        // Unwraps each collection node to its first child, which is the item node of the original,
-        // so callers get one item per branch.
+        // Unwraps each collection node to its first child, which is the item node of the original
+        // (of the clone alone when the original is gone), so callers get one item per branch.
         var comparedBranches = list.Select(x => x.Children.First()).ToList();
         return comparedBranches;
 

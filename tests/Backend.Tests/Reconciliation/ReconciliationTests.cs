@@ -83,6 +83,7 @@ public class ReconciliationTests
         var orgA = (await src.GetElementsAsync()).Single(e => e.Name == "A");
         Assert.Equal((a.Id, orgA.Id), (cloned.StartId, cloned.EndId));
         Assert.StartsWith($"elm;{orgA.Guid};{a.Guid}", cloned.Notes);
+        Assert.Contains(("elm", orgA.Guid, a.Guid), Comparator.GetElementSiblings(a));
         var diagram = (await target.GetDiagramsAsync()).Single();
         Assert.Equal(src.GetDiagramsAsync().Result.Single().Guid, diagram.Version);
         Assert.Equal([a.Id, b.Id], (await diagram.GetDiagramObjectsAsync()).Select(o => o.ElementID).Order());
@@ -130,6 +131,7 @@ public class ReconciliationTests
         var (src, dst) = await ModelAsync(db);
         Clone(src, dst);
         Clone(src, await ((EntArchPackage)src.Parent!).InsertPackageAsync("Again"));
+        Clone(dst, await ((EntArchPackage)src.Parent!).InsertPackageAsync("Copy of copy"));
         var fresh = new EntArchRepoEF(db.NewContext());
         var orig = (await (await fresh.GetPackageAsync(src.Guid))!.GetDiagramsAsync()).Single();
         var clone = (await (await fresh.GetPackageAsync(dst.Guid))!.GetDiagramsAsync()).Single();
@@ -180,6 +182,8 @@ public class ReconciliationTests
         Assert.Equal((ReconsNodeStatus.Diff, "Name"), (d.Status, d.Children.Single(n => n.Status == ReconsNodeStatus.Diff).Label));
         var added = diagrams.Single(n => n.Clone?.Name == "Shift plan");
         Assert.Equal((ReconsNodeStatus.Insert, null), (added.Status, added.Original));
+        await src.DeleteAsync();
+        Assert.Equal(ReconsNodeStatus.Insert, Comparator.BuildCompareTree(new() { [copy] = Siblinks.SiblinksFromConnector(copy) }).Single().Status);
     }
 
     [Fact]
