@@ -117,9 +117,9 @@ namespace Calvovia.EntArch.Canvas.Gdi
         }
 
         /// <summary>
-        /// The half ellipses SvgDrawer draws: MiddleRight the left half one pixel right, BottomCenter
-        /// the upper half one pixel down; TopCenter and MiddleLeft start and end at one point and
-        /// draw nothing.
+        /// The half ellipses SvgDrawer draws: TopCenter the lower half one pixel up, MiddleLeft the
+        /// right half one pixel left, MiddleRight the left half one pixel right, BottomCenter the
+        /// upper half one pixel down.
         /// </summary>
         public void Arc(Rectangle rect, ContentAlignment arc, StyleGroup styleGroup)
         {
@@ -127,8 +127,11 @@ namespace Calvovia.EntArch.Canvas.Gdi
             switch (arc)
             {
                 case ContentAlignment.TopCenter:
+                    path.AddArc(rect with { Y = rect.Y - 1 }, 0, 180);
+                    break;
                 case ContentAlignment.MiddleLeft:
-                    return;
+                    path.AddArc(rect with { X = rect.X - 1 }, 270, 180);
+                    break;
                 case ContentAlignment.MiddleRight:
                     path.AddArc(rect with { X = rect.X + 1 }, 90, 180);
                     break;

@@ -174,7 +174,9 @@ namespace Calvovia.EntArch.Canvas.Svg
 
         /// <summary>
         /// Only these four alignments are handled, and any other value throws ArgumentException.
-        /// The radii are half of the rectangle's width and height.
+        /// The radii are half of the rectangle's width and height. The half ellipse opens away from
+        /// the edge: TopCenter the lower half one pixel up, MiddleLeft the right half one pixel left,
+        /// MiddleRight the left half one pixel right, BottomCenter the upper half one pixel down.
         /// </summary>
         public void Arc(Rectangle rect, ContentAlignment arc, StyleGroup groupStyle)
         {
@@ -183,14 +185,12 @@ namespace Calvovia.EntArch.Canvas.Svg
             switch (arc)
             {
                 case ContentAlignment.TopCenter:
-                    start = new Point(rect.Right, rect.Top + rect.Height / 2);
-                    // When start and finish are the same point, the SVG arc is zero-length and
-                    // draws nothing.
-                    finish = start;
+                    start = new Point(rect.Left, rect.Top + rect.Height / 2 - 1);
+                    finish = start + new Size(rect.Width, 0);
                     break;
                 case ContentAlignment.MiddleLeft:
-                    start = new Point(rect.Right, rect.Top + rect.Height / 2);
-                    finish = start;
+                    start = new Point(rect.Left + rect.Width / 2 - 1, rect.Bottom);
+                    finish = start - new Size(0, rect.Height);
                     break;
                 case ContentAlignment.MiddleRight:
                     start = new Point(rect.Left + rect.Width / 2 + 1, rect.Top);

@@ -88,11 +88,16 @@ public class CanvasObjectProvidedInterface(
         Point point1 = Contour.Location;
         Point point2 = Contour.Location;
 
-        // For TopCenter and MiddleRight, the ellipse covers the whole contour and the stick has
-        // zero length.
+        // For MiddleCenter (no port or part found), the ellipse covers the whole contour and the
+        // stick has zero length.
         switch (edge)
         {
             case ContentAlignment.TopCenter:
+                // Top edge: the ball is a square of the contour's width at the top, and the stick
+                // runs down from it to one pixel above the bottom.
+                ellipse = new Rectangle(Contour.Location, new Size(Contour.Width, Contour.Width));
+                point1 = Contour.Location + new Size(Contour.Width / 2, Contour.Width);
+                point2 = Contour.Location + new Size(Contour.Width / 2, Contour.Height - 1);
                 break;
             case ContentAlignment.MiddleLeft:
                 // Left edge: the ball is a square of the contour's height at the left, and the
@@ -102,6 +107,13 @@ public class CanvasObjectProvidedInterface(
                 point2 = Contour.Location + new Size(Contour.Width - 1, Contour.Height / 2);
                 break;
             case ContentAlignment.MiddleRight:
+                // Right edge: the ball is a square of the contour's height at the right, and the
+                // stick runs from one pixel inside the left edge to the ball.
+                ellipse = new Rectangle(
+                    Contour.Location + new Size(Contour.Width - Contour.Height, 0),
+                    new Size(Contour.Height, Contour.Height));
+                point1 = Contour.Location + new Size(1, Contour.Height / 2);
+                point2 = Contour.Location + new Size(Contour.Width - Contour.Height, Contour.Height / 2);
                 break;
             case ContentAlignment.BottomCenter:
                 // Bottom edge: the ball is a square of the contour's width at the bottom, and the

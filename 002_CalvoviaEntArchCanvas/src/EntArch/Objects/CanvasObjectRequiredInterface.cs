@@ -27,8 +27,12 @@ public class CanvasObjectRequiredInterface(
 
         switch (edge)
         {
-            // For TopCenter the arc spans the whole contour and the stick has zero length.
+            // For MiddleCenter (no port or part found) the arc spans the whole contour and the
+            // stick has zero length.
             case ContentAlignment.TopCenter:
+                arc = new Rectangle(Contour.Location, new Size(Contour.Width, Contour.Width));
+                point1 = Contour.Location + new Size(Contour.Width / 2, Contour.Width);
+                point2 = Contour.Location + new Size(Contour.Width / 2, Contour.Height - 1);
                 break;
             case ContentAlignment.MiddleLeft:
                 arc = new Rectangle(Contour.Location, new Size(Contour.Height, Contour.Height));
