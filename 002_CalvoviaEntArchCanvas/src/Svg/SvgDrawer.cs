@@ -113,11 +113,10 @@ namespace Calvovia.EntArch.Canvas.Svg
             $"x=\"{rect.Left.ToString("F2", CultureInfo.InvariantCulture)}\" y=\"{rect.Top.ToString("F2", CultureInfo.InvariantCulture)}\" width=\"{rect.Width.ToString("F2", CultureInfo.InvariantCulture)}\" height=\"{rect.Height.ToString("F2", CultureInfo.InvariantCulture)}\"" + (round == 0 ? "" : $" rx=\"{round.ToString("F2", CultureInfo.InvariantCulture)}\"");
         /// <summary>
         /// The centre uses integer division, so odd sums are truncated, e.g. left 0 and right 5
-        /// gives cx 2. A non-zero rounding adds a second rx attribute after the one already
-        /// computed.
+        /// gives cx 2. An ellipse has no corners, so the rounding is not used (as in GdiDrawer).
         /// </summary>
         internal static string RectangleToEllipse(Rectangle rect, int round = 0) =>
-            $"cx=\"{((rect.Right + rect.Left) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" cy=\"{((rect.Top + rect.Bottom) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" rx=\"{(rect.Width / 2f).ToString("F2", CultureInfo.InvariantCulture)}\" ry=\"{(rect.Height / 2f).ToString("F2", CultureInfo.InvariantCulture)}\"" + (round == 0 ? "" : $" rx=\"{round.ToString("F2", CultureInfo.InvariantCulture)}\"");
+            $"cx=\"{((rect.Right + rect.Left) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" cy=\"{((rect.Top + rect.Bottom) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" rx=\"{(rect.Width / 2f).ToString("F2", CultureInfo.InvariantCulture)}\" ry=\"{(rect.Height / 2f).ToString("F2", CultureInfo.InvariantCulture)}\"";
         
         
         public void Rect(Rectangle rect, int round, StyleGroup groupStyle)
@@ -258,16 +257,15 @@ namespace Calvovia.EntArch.Canvas.Svg
         }
 
         /// <summary>
-        /// Points equal to the first point are skipped wherever they occur, not only at index 0. An
-        /// empty array throws.
+        /// The first point is the start and every later point follows the C, even one equal to the
+        /// start. An empty array throws.
         /// </summary>
         public void Bezier(Point[] points, StyleGroup groupStyle)
         {
             var p = points[0] - shift;
             var bezierStr = $"M {p.X} {p.Y} C";
-            foreach (var point in points)
+            foreach (var point in points.Skip(1))
             {
-                if (point == points[0]) continue;
                 var bezierPoint = point - shift;
                 bezierStr += $" {bezierPoint.X} {bezierPoint.Y}";
             }
