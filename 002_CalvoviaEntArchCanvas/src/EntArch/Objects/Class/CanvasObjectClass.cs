@@ -367,12 +367,12 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
         {
             var objOperations = obj.Element.GetOperationsAsync().Result.Where(IsOperationShow);
             var objBaseClasses = obj.Element.GetBaseClassesAsync().Result;
-            var objAttributesOfBaseClasses = objBaseClasses.SelectMany(x => x.GetAttributesAsync().Result.Where(IsAttributeShow));
+            var objOperationsOfBaseClasses = objBaseClasses.SelectMany(x => x.GetOperationsAsync().Result.Where(IsOperationShow));
 
 
-            // This decides whether the operations separator is drawn, using the same base-class
-            // attribute check as RenderAttributes.
-            if (objOperations.Any() || objAttributesOfBaseClasses.Any())
+            // This decides whether the operations separator is drawn, checking the base classes'
+            // operations as RenderAttributes checks their attributes.
+            if (objOperations.Any() || objOperationsOfBaseClasses.Any())
             {
                 drawer.Path(new[] { Contour.Location + new Size(0, Row), Contour.Location + new Size(0, Row) + new Size(Contour.Width, 0) },
                             new StyleGroup() { Fill = Color.Black, Stroke = theme.ElementLine, StrokeOpacity = 100, StrokeWidth = 1 });
@@ -496,7 +496,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
             if (elm.IsSpec) list.Add("specification");
             // Details are joined with a comma and no space, e.g. root, leaf and multiplicity
             // "0..1" give "root,leaf,0..1".
-            if (elm.Multiplicity != "") list.Add(elm.Multiplicity);
+            if (!string.IsNullOrEmpty(elm.Multiplicity)) list.Add(elm.Multiplicity);
 
             string result = string.Join(',', list);
             return result;
