@@ -23,9 +23,10 @@ public static class EntArchEntityExtensions
     {
         using Bitmap bitmap = new Bitmap(1, 1);
         using Graphics graphics = Graphics.FromImage(bitmap);
+        using Font font = new Font("Calibri", 10, FontStyle.Regular, GraphicsUnit.Pixel);
         // The text is measured in 10px Calibri on a 1x1 bitmap, which exists only to supply a
-        // Graphics. The Font created here is not disposed.
-        SizeF textSize = graphics.MeasureString(text, new Font("Calibri", 10, FontStyle.Regular, GraphicsUnit.Pixel));
+        // Graphics.
+        SizeF textSize = graphics.MeasureString(text, font);
 
         // This scales and offsets the measured width. For example, 106.5 becomes 106.5 / 1.055 - 3
         // ≈ 97.9, which truncates to 97.

@@ -228,9 +228,9 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
             if (wrap)
             {
                 texts.Clear();
-                // Width is the contour minus the left and right margins. Height is measured from
-                // Row, so earlier lines shrink the room left.
-                var limit = new Size(Contour.Right - Contour.Left - Margin.Left - Margin.Right, Contour.Bottom - Margin.Bottom - Row);
+                // Width is the contour minus the left and right margins. Height is the contour's
+                // height less the bottom margin and Row, so earlier lines shrink the room left.
+                var limit = new Size(Contour.Right - Contour.Left - Margin.Left - Margin.Right, Contour.Height - Margin.Bottom - Row);
                 var splitted = text.Split(' ');
                 var temp = "";
                 var tempH = 0;
@@ -239,7 +239,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
                     // When a word would overflow the line, the finished line is stored first. A
                     // single word longer than the limit still goes on its own line and is not
                     // split.
-                    if ((temp + item).TextLength() > limit.Width)
+                    if (temp != "" && (temp + item).TextLength() > limit.Width)
                     {
                         temp = temp.TrimEnd(' ');
                         texts.Add(temp);
@@ -365,7 +365,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
             // Draws a horizontal rule at the current Row, inset by the margins on both sides.
             Drawer.Path([
                 Contour.Location + new Size(Margin.Left, Row),
-                Contour.Location + new Size(-Margin.Left - Margin.Right, Row) + new Size(Contour.Width, 0)
+                Contour.Location + new Size(-Margin.Right, Row) + new Size(Contour.Width, 0)
             ], new()
             {
                 Fill = Color.Black,
