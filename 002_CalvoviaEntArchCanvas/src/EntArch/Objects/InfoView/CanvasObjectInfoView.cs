@@ -54,10 +54,9 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.InfoView
 
                 if (props.HasFlag(InfoViewPropertiesEnum.Status)) RenderPrintLine(DiagramObject.Element.Status);
                 string line2 = "";
-                if (props.HasFlag(InfoViewPropertiesEnum.Phase) && !string.IsNullOrWhiteSpace(DiagramObject.Element.Phase)) line2 += "Version: " + DiagramObject.Element.Phase + " ";
-                // The "Version" label shows Phase and the "Phase" label shows Version. Each
-                // appears only when its value is not blank.
-                if (props.HasFlag(InfoViewPropertiesEnum.Version) && !string.IsNullOrWhiteSpace(DiagramObject.Element.Version)) line2 += "Phase: " + DiagramObject.Element.Version;
+                if (props.HasFlag(InfoViewPropertiesEnum.Phase) && !string.IsNullOrWhiteSpace(DiagramObject.Element.Phase)) line2 += "Phase: " + DiagramObject.Element.Phase + " ";
+                // Phase and Version each appear only when their value is not blank.
+                if (props.HasFlag(InfoViewPropertiesEnum.Version) && !string.IsNullOrWhiteSpace(DiagramObject.Element.Version)) line2 += "Version: " + DiagramObject.Element.Version;
                 if (!string.IsNullOrWhiteSpace(line2)) RenderPrintLine(line2);
 
                 if (props.HasFlag(InfoViewPropertiesEnum.Author)) RenderPrintLine("Author: " + DiagramObject.Element.Author);
