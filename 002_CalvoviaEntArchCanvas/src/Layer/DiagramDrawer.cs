@@ -16,7 +16,7 @@ public static class DiagramDrawer
     /// <summary>
     /// Returns the bounding box of all diagram objects. Top and Bottom are negated, so y grows
     /// downward. Example: an object with Top -10 and Bottom -60 spans y 10 to 60. If the diagram
-    /// has no objects, the MinValue and MaxValue sentinels remain and the width overflows.
+    /// has no objects, the region is empty.
     /// </summary>
     public static Rectangle CalculateRegion(EntArchDiagram diagram)
     {
@@ -33,6 +33,8 @@ public static class DiagramDrawer
             maxx = Math.Max(maxx, elem.Right);
             maxy = Math.Max(maxy, elem.Bottom * -1);
         }
+
+        if (minx > maxx) return Rectangle.Empty;
 
         return new Rectangle(minx, miny, maxx - minx, maxy - miny);
     }

@@ -138,8 +138,7 @@ public class DiagramCanvas
     
     /// <summary>
     /// Bounding box of all object and link contours. With no objects and no links, the extremes are
-    /// never replaced and Width is int.MinValue - int.MaxValue, which wraps to 1 in unchecked
-    /// arithmetic.
+    /// never replaced and the box is empty.
     /// </summary>
     private Rectangle CalculateControur()
     {
@@ -161,6 +160,7 @@ public class DiagramCanvas
             if (contour.Right > bottomRight.X) bottomRight.X = contour.Right;
             if (contour.Bottom > bottomRight.Y) bottomRight.Y = contour.Bottom;
         }
+        if (topLeft.X > bottomRight.X) return Rectangle.Empty;
         return new Rectangle(topLeft.X, topLeft.Y, bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
     }
 
@@ -261,12 +261,12 @@ public class DiagramCanvas
     /// <summary>
     /// Recursively follows the messages that rel's target sends after rel (a greater start Y), so a
     /// self-call or a call back ends. When a child is a return, its bar runs from rel's start Y to
-    /// the first later return sent by that target in rels order. The result is the last return Y
-    /// found, or 0 if none.
+    /// the first later return sent by that target in rels order, or to the child itself if none
+    /// follows. The result is the last return Y found, or rel's own start Y if none.
     /// </summary>
     private int RenderActivation(IDrawer drawer, Theme theme, DiagramRelCanvas rel, List<DiagramRelCanvas> rels)
     {
-        int returnY = 0;
+        int returnY = rel.connector.StartPointY;
         var children = rels.Where(x => x.startObject == rel.endObject && x.connector.StartPointY > rel.connector.StartPointY)
             .OrderBy(x => x.connector.StartPointY).ToList();
         bool takeNext;
@@ -275,6 +275,7 @@ public class DiagramCanvas
             if (ch.connector.IsReturn)
             {
                 takeNext = false;
+                returnY = ch.connector.StartPointY;
                 // Scans rels only after rel itself, so an earlier return from the same object is
                 // not picked.
                 foreach (var re in rels)
@@ -292,8 +293,7 @@ public class DiagramCanvas
                         if (re == rel) takeNext = true;
                     }
                 }
-                // If no later return is found, returnY keeps its previous value, which may be 0.
-                // The bar height then comes out negative.
+                // If no later return is found, the bar ends at the return child itself.
                 RenderBody(drawer,theme, rel.endObject, rel.connector.StartPointY, returnY);
             }
             else
