@@ -254,10 +254,12 @@ public class MdgObject : ShapeScript
 
 	public void addsubshape(Action shape, string pos)
 	{
-		// Restores the current canvas afterwards, so a sub-shape that changes ShapeCanvas does not
-		// leak that change to the caller.
+		// While a ShapeCanvas is recorded, the sub-shape records into a child canvas at pos, as
+		// AddSubShape; otherwise it draws at once. Restores the current canvas afterwards, so a
+		// sub-shape that changes ShapeCanvas does not leak that change to the caller.
 		var save = ShapeCanvas;
-		shape();
+		if (save != null) AddSubShape(shape, pos);
+		else shape();
 		ShapeCanvas = save;
 	}
 
@@ -483,7 +485,10 @@ public class MdgObject : ShapeScript
 
 				if (shapeCanvas.VerticalAlign == ShapeVerticalAlign.Top) canvasArea.Height = totalHeight;
 				if (shapeCanvas.VerticalAlign == ShapeVerticalAlign.Bottom)
+				{
 					canvasArea.Y = canvasArea.Bottom - totalHeight;
+					canvasArea.Height = totalHeight;
+				}
 				if (shapeCanvas.VerticalAlign == ShapeVerticalAlign.Center)
 				{
 					// Centering can give a negative offset when the content is larger than the
@@ -541,6 +546,7 @@ public class MdgObject : ShapeScript
 		{
 			"center" => ShapeHorizontalAlign.Center,
 			"left" => ShapeHorizontalAlign.Left,
+			"right" => ShapeHorizontalAlign.Right,
 			_ => throw new NotImplementedException()
 		};
 	}
@@ -550,6 +556,8 @@ public class MdgObject : ShapeScript
 		ShapeCanvas!.VerticalAlign = type.ToLower() switch
 		{
 			"center" => ShapeVerticalAlign.Center,
+			"top" => ShapeVerticalAlign.Top,
+			"bottom" => ShapeVerticalAlign.Bottom,
 			_ => throw new NotImplementedException()
 		};
 	}
