@@ -6,6 +6,7 @@ using Calvovia.EntArch.Canvas.EntArch.Wrappers;
 using Calvovia.EntArch.Canvas.Gdi;
 using Calvovia.EntArch.Canvas.Helpers;
 using Calvovia.EntArch.Canvas.MDG;
+using Calvovia.EntArch.Canvas.Shape;
 using Calvovia.EntArch.Canvas.Svg;
 using Calvovia.EntArch.Repository.Entity._Extensions;
 using Calvovia.EntArch.Repository.Entity.Diagram;
@@ -111,14 +112,76 @@ public sealed class CanvasTests : IDisposable
     {
         var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line")], []);
         var order = (await diagram.GetDiagramObjectsAsync()).Single(o => o.Element.Name == "Order");
-        diagram.StyleEx = $"OPTIONS_{order.InstanceGuid}=InfoView={(int)(InfoViewPropertiesEnum.CapitalizeName | InfoViewPropertiesEnum.Type)}:;";
+        // The model tables keep no phase and version; the host would give them.
+        order.Element.Phase = "2.0";
+        order.Element.Version = "1.1";
+        diagram.StyleEx = $"OPTIONS_{order.InstanceGuid}=InfoView={(int)(InfoViewPropertiesEnum.CapitalizeName | InfoViewPropertiesEnum.Type | InfoViewPropertiesEnum.Phase | InfoViewPropertiesEnum.Version)}:;";
 
         var svg = Svg(diagram);
 
         Assert.Contains(">ORDER</text>", svg);
         Assert.Contains(">Class </text>", svg);
+        Assert.Contains(">Phase: 2.0 Version: 1.1</text>", svg);
         Assert.DoesNotContain(">Order</text>", svg);
         Assert.Contains(">Line</text>", svg);
+    }
+
+    [Fact]
+    public async Task Class_shows_the_inherited_operations_of_a_base_without_attributes()
+    {
+        EntArchElement[] elements = [E("Class", "Child"), E("Class", "Base")];
+        var diagram = await StoreAsync("Logical", elements, [(0, 1, "Generalization")]);
+        await elements[1].InsertOperationAsync("Run", "int");
+        diagram.StyleEx = "SIO=1;";
+
+        var svg = Svg(diagram);
+
+        Assert.Contains(">::Base</text>", svg);
+        Assert.Equal(2, Regex.Matches(svg, @">Run\(\): int</text>").Count);
+    }
+
+    [Fact]
+    public async Task Wrapped_name_stops_at_the_bottom_of_a_box_placed_low()
+    {
+        EntArchElement[] elements = [E("Requirement", string.Join(" ", Enumerable.Repeat("word", 24)) + " last")];
+        var diagram = await StoreAsync("Logical", elements, []);
+        // The same element again, far down and with room for three lines only.
+        await diagram.AddObjectAsync(elements[0], 1, new Rectangle(10, 500, 120, 30), "");
+
+        // Only the upper box has room for the line that ends with "last".
+        Assert.Single(Regex.Matches(Svg(diagram), " last</text>"));
+    }
+
+    [Fact]
+    public async Task Interfaces_on_the_edges_of_a_part_draw_ball_or_socket_on_a_stick()
+    {
+        EntArchElement[] elements = [E("Part", "Body")];
+        var diagram = await StoreAsync("Component", elements, []);
+        // Ports on the right, left and top edges of the part (10..130 by 10..90), each with its
+        // interface outside the part.
+        foreach (var (edge, port, type, face) in new[]
+                 {
+                     ("R", new Rectangle(120, 40, 20, 20), "ProvidedInterface", new Rectangle(140, 40, 60, 20)),
+                     ("L", new Rectangle(0, 40, 20, 20), "RequiredInterface", new Rectangle(-60, 40, 60, 20)),
+                     ("T", new Rectangle(60, 0, 20, 20), "RequiredInterface", new Rectangle(60, -60, 20, 60)),
+                 })
+        {
+            var portElement = E("Port", "P" + edge);
+            var faceElement = E(type, "I" + edge);
+            Assert.Null(await elements[0].InsertAsync(portElement));
+            Assert.Null(await portElement.InsertAsync(faceElement));
+            await diagram.AddObjectAsync(portElement, 1, port, "LBL=CX=20:CY=12:OX=0:OY=0;");
+            await diagram.AddObjectAsync(faceElement, 2, face, "LBL=CX=20:CY=12:OX=0:OY=0;");
+        }
+
+        var svg = Svg(diagram);
+
+        // Shifted by (95, 100): the ball at the right end with its stick from the left end, the
+        // sockets at the left end and at the top, opening outwards.
+        Assert.Contains("cx=\"285.00\" cy=\"150.00\" rx=\"10.00\" ry=\"10.00\"", svg);
+        Assert.Contains("d=\"M 236 150 L 275 150\"", svg);
+        Assert.Contains("d=\"M 44 160 A 10 10 0 0 0 44 140\"", svg);
+        Assert.Contains("d=\"M 155 49 A 10 10 0 0 0 175 49\"", svg);
     }
 
     [Fact]
@@ -156,6 +219,29 @@ public sealed class CanvasTests : IDisposable
             Assert.Contains(bar, svg);
         // The actor sees its diagram is an interaction: a head of fixed size (35 / 3).
         Assert.Contains("rx=\"5.00\" ry=\"5.00\"", svg);
+    }
+
+    [Fact]
+    public async Task Interaction_bars_end_at_the_message_without_return_or_at_the_return()
+    {
+        EntArchElement[] elements = [E("Sequence", "A"), E("Sequence", "B"), E("Sequence", "C")];
+        var diagram = await StoreAsync("Sequence", elements, [(0, 2, "Sequence"), (0, 1, "Sequence"), (1, 0, "Sequence")]);
+        diagram.MetaType = "Interaction";
+        // A calls C, which never returns, then B, whose return comes first in x order.
+        var messages = (await elements[0].GetConnectorsAsync()).OrderBy(c => c.Id).ToList();
+        foreach (var (message, x, y) in new[] { (messages[0], 0, 60), (messages[1], 10, 64), (messages[2], 5, 70) })
+        {
+            message.StartPointX = x;
+            message.StartPointY = y;
+            message.IsReturn = y == 70;
+            Assert.Null(await message.UpdateAsync());
+        }
+
+        var svg = Svg(diagram);
+
+        foreach (var bar in new[] { "x=\"90.00\" y=\"90.00\" width=\"10.00\" height=\"15.00\"", "x=\"90.00\" y=\"94.00\" width=\"10.00\" height=\"21.00\"",
+                     "x=\"240.00\" y=\"94.00\" width=\"10.00\" height=\"21.00\"" })
+            Assert.Contains(bar, svg);
     }
 
     [Fact]
@@ -201,6 +287,31 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
+    public async Task Mdg_sub_shape_takes_the_corner_its_canvas_aligns_to()
+    {
+        var diagram = await StoreAsync("BPMN", [E("Activity", "Pay")], []);
+        var drawer = new SvgDrawer();
+        var shape = new MdgObject((await diagram.GetDiagramObjectsAsync()).Single(), drawer, new Theme(), new DiagramCanvas(diagram, drawer, new Theme()))
+        {
+            ShapeCanvas = new ShapeCanvas()
+        };
+        shape.LayoutType("leftright");
+        shape.HorizontalAlign("right");
+        shape.VerticalAlign("bottom");
+        shape.addsubshape(() =>
+        {
+            shape.PreferredWidth(20);
+            shape.PreferredHeight(10);
+            shape.Rectangle(0, 0, 100, 100);
+        }, "");
+
+        shape.CanvasRender(shape.ShapeCanvas, new Rectangle(0, 0, 100, 50));
+
+        // The 20 by 10 sub-shape fills the bottom right corner of the 100 by 50 area.
+        Assert.Contains("x=\"80.00\" y=\"40.00\" width=\"20.00\" height=\"10.00\"", drawer.GetImage());
+    }
+
+    [Fact]
     public async Task C4_gdi_drawer_draws_on_a_bitmap()
     {
         var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line"), E("Note", "Remember"), E("Actor", "Clerk")],
@@ -220,6 +331,20 @@ public sealed class CanvasTests : IDisposable
         Assert.Equal(theme.ElementFill.ToArgb(), bitmap.GetPixel(520, 27).ToArgb());
         // The class name's letters below the top border.
         Assert.Contains(Enumerable.Range(50, 50).SelectMany(x => Enumerable.Range(12, 12).Select(y => bitmap.GetPixel(x, y))), c => c.R < 160);
+    }
+
+    [Fact]
+    public void Svg_drawer_writes_an_ellipse_with_one_rx_and_every_curve_point()
+    {
+        var drawer = new SvgDrawer();
+
+        drawer.Ellipse(new Rectangle(0, 0, 20, 10), 3, new StyleGroup());
+        // The first control point lies on the start point.
+        drawer.Bezier([new(0, 0), new(0, 0), new(10, 10), new(20, 0)], new StyleGroup());
+
+        var svg = drawer.GetImage();
+        Assert.Single(Regex.Matches(svg, " rx="));
+        Assert.Contains("d=\"M 0 0 C 0 0 10 10 20 0\"", svg);
     }
 
     [Fact]
