@@ -113,11 +113,10 @@ namespace Calvovia.EntArch.Canvas.Svg
             $"x=\"{rect.Left.ToString("F2", CultureInfo.InvariantCulture)}\" y=\"{rect.Top.ToString("F2", CultureInfo.InvariantCulture)}\" width=\"{rect.Width.ToString("F2", CultureInfo.InvariantCulture)}\" height=\"{rect.Height.ToString("F2", CultureInfo.InvariantCulture)}\"" + (round == 0 ? "" : $" rx=\"{round.ToString("F2", CultureInfo.InvariantCulture)}\"");
         /// <summary>
         /// The centre uses integer division, so odd sums are truncated, e.g. left 0 and right 5
-        /// gives cx 2. A non-zero rounding adds a second rx attribute after the one already
-        /// computed.
+        /// gives cx 2. An ellipse has no corners, so the rounding is not used (as in GdiDrawer).
         /// </summary>
         internal static string RectangleToEllipse(Rectangle rect, int round = 0) =>
-            $"cx=\"{((rect.Right + rect.Left) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" cy=\"{((rect.Top + rect.Bottom) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" rx=\"{(rect.Width / 2f).ToString("F2", CultureInfo.InvariantCulture)}\" ry=\"{(rect.Height / 2f).ToString("F2", CultureInfo.InvariantCulture)}\"" + (round == 0 ? "" : $" rx=\"{round.ToString("F2", CultureInfo.InvariantCulture)}\"");
+            $"cx=\"{((rect.Right + rect.Left) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" cy=\"{((rect.Top + rect.Bottom) / 2).ToString("F2", CultureInfo.InvariantCulture)}\" rx=\"{(rect.Width / 2f).ToString("F2", CultureInfo.InvariantCulture)}\" ry=\"{(rect.Height / 2f).ToString("F2", CultureInfo.InvariantCulture)}\"";
         
         
         public void Rect(Rectangle rect, int round, StyleGroup groupStyle)
@@ -174,7 +173,9 @@ namespace Calvovia.EntArch.Canvas.Svg
 
         /// <summary>
         /// Only these four alignments are handled, and any other value throws ArgumentException.
-        /// The radii are half of the rectangle's width and height.
+        /// The radii are half of the rectangle's width and height. The half ellipse opens away from
+        /// the edge: TopCenter the lower half one pixel up, MiddleLeft the right half one pixel left,
+        /// MiddleRight the left half one pixel right, BottomCenter the upper half one pixel down.
         /// </summary>
         public void Arc(Rectangle rect, ContentAlignment arc, StyleGroup groupStyle)
         {
@@ -183,14 +184,12 @@ namespace Calvovia.EntArch.Canvas.Svg
             switch (arc)
             {
                 case ContentAlignment.TopCenter:
-                    start = new Point(rect.Right, rect.Top + rect.Height / 2);
-                    // When start and finish are the same point, the SVG arc is zero-length and
-                    // draws nothing.
-                    finish = start;
+                    start = new Point(rect.Left, rect.Top + rect.Height / 2 - 1);
+                    finish = start + new Size(rect.Width, 0);
                     break;
                 case ContentAlignment.MiddleLeft:
-                    start = new Point(rect.Right, rect.Top + rect.Height / 2);
-                    finish = start;
+                    start = new Point(rect.Left + rect.Width / 2 - 1, rect.Bottom);
+                    finish = start - new Size(0, rect.Height);
                     break;
                 case ContentAlignment.MiddleRight:
                     start = new Point(rect.Left + rect.Width / 2 + 1, rect.Top);
@@ -258,16 +257,15 @@ namespace Calvovia.EntArch.Canvas.Svg
         }
 
         /// <summary>
-        /// Points equal to the first point are skipped wherever they occur, not only at index 0. An
-        /// empty array throws.
+        /// The first point is the start and every later point follows the C, even one equal to the
+        /// start. An empty array throws.
         /// </summary>
         public void Bezier(Point[] points, StyleGroup groupStyle)
         {
             var p = points[0] - shift;
             var bezierStr = $"M {p.X} {p.Y} C";
-            foreach (var point in points)
+            foreach (var point in points.Skip(1))
             {
-                if (point == points[0]) continue;
                 var bezierPoint = point - shift;
                 bezierStr += $" {bezierPoint.X} {bezierPoint.Y}";
             }
