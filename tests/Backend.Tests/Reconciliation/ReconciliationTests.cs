@@ -58,7 +58,7 @@ public class ReconciliationTests
     }
 
     [Fact]
-    public async Task X1_clone_a_subtree_with_traceability()
+    public async Task Clone_a_subtree_with_traceability()
     {
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, dst) = await ModelAsync(db);
@@ -91,7 +91,7 @@ public class ReconciliationTests
     }
 
     [Fact]
-    public async Task X2_compare_clones_with_originals_into_a_tree()
+    public async Task Compare_clones_with_originals_into_a_tree()
     {
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, dst) = await ModelAsync(db);
@@ -125,7 +125,7 @@ public class ReconciliationTests
     }
 
     [Fact]
-    public async Task X3_compare_the_objects_of_two_diagrams()
+    public async Task Compare_the_objects_of_two_diagrams()
     {
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, dst) = await ModelAsync(db);
@@ -145,7 +145,7 @@ public class ReconciliationTests
     }
 
     [Fact]
-    public async Task X4_export_a_package_to_xmi()
+    public async Task Export_a_package_to_xmi()
     {
         using var db = new PgDatabase(nameof(ReconciliationTests));
         var (src, _) = await ModelAsync(db);
