@@ -37,11 +37,11 @@ public static class Cloner
         int deep, Action<EntArchWhatever, EntArchWhatever> sibling) =>
             original switch
             {
-                EntArchPackage p => PackageClone(p, kind, deep, sibling),
-                EntArchElement o => ElementClone(o, kind, deep, sibling),
-                EntArchDiagram s => DiagramClone(s, deep, sibling),
-                EntArchAttribute x => AttributeClone(x, deep, sibling),
-                EntArchOperation a => OperationClone(a, kind, deep, sibling),
+                EntArchPackage package => PackageClone(package, kind, deep, sibling),
+                EntArchElement element => ElementClone(element, kind, deep, sibling),
+                EntArchDiagram diagram => DiagramClone(diagram, deep, sibling),
+                EntArchAttribute attribute => AttributeClone(attribute, deep, sibling),
+                EntArchOperation operation => OperationClone(operation, kind, deep, sibling),
                 _ => original
             };
             
@@ -105,11 +105,11 @@ public static class Cloner
         bool include) =>
             clone switch
             {
-                EntArchPackage p => PackageInsert(p, (EntArchPackage)target, include),
-                EntArchElement o => ElementInsert(o, (EntArchPackage)target, include),
-                EntArchDiagram s => DiagramInsert(s, (EntArchPackage)target, include),
-                EntArchAttribute x => AttributeInsert(x, (EntArchElement)target, include),
-                EntArchOperation a => OperationInsert(a, (EntArchElement)target, include),
+                EntArchPackage package => PackageInsert(package, (EntArchPackage)target, include),
+                EntArchElement element => ElementInsert(element, (EntArchPackage)target, include),
+                EntArchDiagram diagram => DiagramInsert(diagram, (EntArchPackage)target, include),
+                EntArchAttribute attribute => AttributeInsert(attribute, (EntArchElement)target, include),
+                EntArchOperation operation => OperationInsert(operation, (EntArchElement)target, include),
                 _ => "wrong entity type"
             };
 
