@@ -458,18 +458,18 @@ public static class Cloner
 
         // This always matches, since target is never null here, so child packages are always
         // inserted.
-        if (target is { } o)
+        if (target is { } packageOwner)
             foreach (var item in clone.GetPackagesAsync().Result)
-                _ = PackageInsert(item, o, true);
+                _ = PackageInsert(item, packageOwner, true);
 
         // Elements and diagrams are inserted only when the target can own them.
-        if (target is IOwnElements o1)
+        if (target is IOwnElements elementOwner)
             foreach (var item in clone.GetElementsAsync().Result)
-                _ = ElementInsert(item, o1, true);
+                _ = ElementInsert(item, elementOwner, true);
 
-        if (target is IOwnDiagrams o3)
+        if (target is IOwnDiagrams diagramOwner)
             foreach (var item in clone.GetDiagramsAsync().Result)
-                _ = DiagramInsert(item, o3, true);
+                _ = DiagramInsert(item, diagramOwner, true);
 
         _logger?.LogInformation("PackageInsert {package} finished", clone.ToString());
         return "";
@@ -500,21 +500,21 @@ public static class Cloner
             _logger?.LogDebug("Element itself is not copied / included");
         }
 
-        if (target is { } o)
+        if (target is { } elementOwner)
             foreach (var item in clone.GetElementsAsync().Result)
-                _ = ElementInsert(item, o, true);
+                _ = ElementInsert(item, elementOwner, true);
 
-        if (target is IOwnDiagrams o1)
+        if (target is IOwnDiagrams diagramOwner)
             foreach (var item in clone.GetDiagramsAsync().Result)
-                _ = DiagramInsert(item, o1, true);
+                _ = DiagramInsert(item, diagramOwner, true);
 
-        if (target is IOwnAttributes o2)
+        if (target is IOwnAttributes attributeOwner)
             foreach (var item in clone.GetAttributesAsync().Result)
-                AttributeInsert(item, o2, true);
+                AttributeInsert(item, attributeOwner, true);
 
-        if (target is IOwnOperations o3)
+        if (target is IOwnOperations operationOwner)
             foreach (var item in clone.GetOperationsAsync().Result)
-                OperationInsert(item, o3, true);
+                OperationInsert(item, operationOwner, true);
 
         _logger?.LogInformation("ElementInsert {element} finished", clone.ToString());
 
@@ -594,9 +594,9 @@ public static class Cloner
         {
             _ = target.GetOperationsAsync().Result;
             target.InsertAsync(clone).Wait();
-            if (clone is IOwnParameters o)
+            if (clone is IOwnParameters parameterOwner)
                 foreach (var item in clone.GetParametersAsync().Result)
-                    ParameterInsert(item, o, true);
+                    ParameterInsert(item, parameterOwner, true);
 
 
             foreach (var item in clone.GetTaggedValuesAsync().Result)
