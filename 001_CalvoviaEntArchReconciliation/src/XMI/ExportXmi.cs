@@ -18,10 +18,10 @@ namespace Calvovia.EntArch.Reconciliation.XMI
             var root = new Package(package);
             // XmlSerializer needs the public parameterless Package constructor, and it writes the
             // list items in the order they were added.
-            var x = new XmlSerializer(typeof(Package));
+            var serializer = new XmlSerializer(typeof(Package));
             using (StringWriter stringWriter = new StringWriter())
             {
-                x.Serialize(stringWriter, root);
+                serializer.Serialize(stringWriter, root);
                 return stringWriter.ToString();
             }
         }
@@ -219,8 +219,7 @@ namespace Calvovia.EntArch.Reconciliation.XMI
         /// </summary>
         public static OwnedElement Instance(EntArchElement element)
         {
-            var o = new Class { Name = element.Name };
-            return o;
+            return new Class { Name = element.Name };
         }
     }
 
