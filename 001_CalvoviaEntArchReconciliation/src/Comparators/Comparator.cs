@@ -289,16 +289,16 @@ public class Comparator
     /// </summary>
     public static ReconsNodeStatus CompareDiagramObject(EntArchDiagramObject original, EntArchDiagramObject clone)
     {
-        var node = ReconsNodeStatus.Same;
+        var status = ReconsNodeStatus.Same;
         if (original.Left != clone.Left)
-            node = ReconsNodeStatus.Diff;
+            status = ReconsNodeStatus.Diff;
         if (original.Top != clone.Top)
-            node = ReconsNodeStatus.Diff;
+            status = ReconsNodeStatus.Diff;
         if (original.Right != clone.Right)
-            node = ReconsNodeStatus.Diff;
+            status = ReconsNodeStatus.Diff;
         if (original.Bottom != clone.Bottom)
-            node = ReconsNodeStatus.Diff;
-        return node;
+            status = ReconsNodeStatus.Diff;
+        return status;
     }
     #endregion
 
