@@ -440,8 +440,7 @@ public class Comparator
         }
         // Unwraps each collection node to its first child, which is the item node of the original
         // (of the clone alone when the original is gone), so callers get one item per branch.
-        var comparedBranches = list.Select(x => x.Children.First()).ToList();
-        return comparedBranches;
+        return list.Select(x => x.Children.First()).ToList();
 
         //finds the original belonging to the given clone
         static EntArchTreeEntity GetOriginalSibling(EntArchTreeEntity clone, IEnumerable<EntArchTreeEntity> originals, List<Siblink> siblinks)
@@ -635,8 +634,7 @@ public class Comparator
     /// </summary>
     public static List<ReconsTreeNode> CompareTreeEntityChildren(EntArchDiagram original, EntArchDiagram clone, Func<EntArchTreeEntity, IReadOnlyCollection<EntArchTreeEntity>, EntArchTreeEntity> origSibling, Func<EntArchTreeEntity, IReadOnlyCollection<EntArchTreeEntity>, EntArchTreeEntity> cloneSibling)
     {
-        var children = new List<ReconsTreeNode>();
-        return children;
+        return new List<ReconsTreeNode>();
     }
 
     #endregion
