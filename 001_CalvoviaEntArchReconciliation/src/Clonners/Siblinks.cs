@@ -109,20 +109,20 @@ public static class Siblinks {
 		// still searched.
 		if (Guid.TryParse(package.Version, out _))
 			siblinks.Add(new(Siblink.KindEntArchPackage, package.Version, package.Guid));
-		foreach (EntArchPackage orgSub in package.GetPackagesAsync(false).Result) {
-			siblinks.AddRange(PackageSiblinks(orgSub));
+		foreach (EntArchPackage subPackage in package.GetPackagesAsync(false).Result) {
+			siblinks.AddRange(PackageSiblinks(subPackage));
 		}
-		foreach (EntArchElement orgElm in package.GetElementsAsync(false).Result) {
+		foreach (EntArchElement element in package.GetElementsAsync(false).Result) {
 			// An element added to the copy has no «Cloned» link to an original, so it adds no
 			// siblinks and compares as an Insert item.
-			if (ClonedConnector(orgElm) is { } clnConnector)
+			if (ClonedConnector(element) is { } clnConnector)
 				siblinks.AddRange(ConnectorSiblinks(clnConnector));
 		}
-		foreach (EntArchDiagram orgDgr in package.GetDiagramsAsync(false).Result) {
+		foreach (EntArchDiagram diagram in package.GetDiagramsAsync(false).Result) {
 			// A diagram added to the copy has no original's Guid in Version, so, like an element,
 			// it adds no siblinks and compares as an Insert item.
-			if (Guid.TryParse(orgDgr.Version, out _))
-				siblinks.AddRange(DiagramSiblinks(orgDgr));
+			if (Guid.TryParse(diagram.Version, out _))
+				siblinks.AddRange(DiagramSiblinks(diagram));
 		}
 
 		return siblinks;
