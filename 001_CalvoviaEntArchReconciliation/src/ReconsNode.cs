@@ -154,33 +154,33 @@ namespace Calvovia.EntArch.Reconciliation
 
         // Icon indexes
         public int OriginalIcon =>
-            Status == ReconsNodeStatus.Both ? 1 :
-            Status == ReconsNodeStatus.Same ? 7 :
-            Status == ReconsNodeStatus.Diff ? 6 :
-            Status == ReconsNodeStatus.Orig ? 3 :
-            Status == ReconsNodeStatus.Clone ? 3 :
-            Status == ReconsNodeStatus.Extra ? 2 :
-            Status == ReconsNodeStatus.Insert ? 0 :
-            1;
+            Status == ReconsNodeStatus.Both ? (int)TreeNodeIcon.Unknown :
+            Status == ReconsNodeStatus.Same ? (int)TreeNodeIcon.Same :
+            Status == ReconsNodeStatus.Diff ? (int)TreeNodeIcon.Diff :
+            Status == ReconsNodeStatus.Orig ? (int)TreeNodeIcon.Remove :
+            Status == ReconsNodeStatus.Clone ? (int)TreeNodeIcon.Remove :
+            Status == ReconsNodeStatus.Extra ? (int)TreeNodeIcon.Add :
+            Status == ReconsNodeStatus.Insert ? (int)TreeNodeIcon.Selected :
+            (int)TreeNodeIcon.Unknown;
 
         public int CloneIcon =>
-            Status == ReconsNodeStatus.Both ? 1 :
-            Status == ReconsNodeStatus.Same ? 7 :
-            Status == ReconsNodeStatus.Diff ? 6 :
-            Status == ReconsNodeStatus.Orig ? 3 :
-            Status == ReconsNodeStatus.Clone ? 2 :
-            Status == ReconsNodeStatus.Extra ? 0 :
-            Status == ReconsNodeStatus.Insert ? 2 :
-            1;
+            Status == ReconsNodeStatus.Both ? (int)TreeNodeIcon.Unknown :
+            Status == ReconsNodeStatus.Same ? (int)TreeNodeIcon.Same :
+            Status == ReconsNodeStatus.Diff ? (int)TreeNodeIcon.Diff :
+            Status == ReconsNodeStatus.Orig ? (int)TreeNodeIcon.Remove :
+            Status == ReconsNodeStatus.Clone ? (int)TreeNodeIcon.Add :
+            Status == ReconsNodeStatus.Extra ? (int)TreeNodeIcon.Selected :
+            Status == ReconsNodeStatus.Insert ? (int)TreeNodeIcon.Add :
+            (int)TreeNodeIcon.Unknown;
 
         /// <summary>
         /// Any choice other than Original or Clone shows icon 1, the same icon as an undecided
         /// node.
         /// </summary>
         public int MergeIcon =>
-            Choice == ReconsNodeChoice.Original ? 4 :
-            Choice == ReconsNodeChoice.Clone ? 5 :
-            1;
+            Choice == ReconsNodeChoice.Original ? (int)TreeNodeIcon.Original :
+            Choice == ReconsNodeChoice.Clone ? (int)TreeNodeIcon.Clone :
+            (int)TreeNodeIcon.Unknown;
 
         public bool IsSame => (Status == ReconsNodeStatus.Same);
 
