@@ -59,7 +59,7 @@ public sealed class CanvasTests : IDisposable
         Regex.Matches(svg, $"stroke:{ColorTranslator.ToHtml(new Theme().ConnectorLines)};[^>]*>\\s*<path d=\"M").Count;
 
     [Fact]
-    public async Task C1_diagram_objects_and_links_render_to_svg()
+    public async Task Diagram_objects_and_links_render_to_svg()
     {
         EntArchElement[] elements =
         [
@@ -185,7 +185,7 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
-    public async Task C2_interaction_diagram_renders_lifelines_and_messages()
+    public async Task Interaction_diagram_renders_lifelines_and_messages()
     {
         EntArchElement[] elements = [E("Actor", "User"), E("Sequence", "Shop"), E("Sequence", "Bank")];
         var diagram = await StoreAsync("Sequence", elements, [(0, 1, "Sequence"), (1, 2, "Sequence")]);
@@ -245,7 +245,7 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
-    public async Task C3_bpmn_shapes_render_twice_alike()
+    public async Task Bpmn_shapes_render_twice_alike()
     {
         EntArchElement[] elements =
         [
@@ -312,7 +312,7 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
-    public async Task C4_gdi_drawer_draws_on_a_bitmap()
+    public async Task Gdi_drawer_draws_on_a_bitmap()
     {
         var diagram = await StoreAsync("Logical", [E("Class", "Order"), E("Class", "Line"), E("Note", "Remember"), E("Actor", "Clerk")],
             [(0, 1, "Association")]);
@@ -348,7 +348,7 @@ public sealed class CanvasTests : IDisposable
     }
 
     [Fact]
-    public void C5_mdg_shape_scripts_are_extracted()
+    public void Mdg_shape_scripts_are_extracted()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         using var zip = new MemoryStream();
