@@ -25,8 +25,8 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
         {
             // The icon is a 36x24 rectangle inset 8 units from the top-right corner of the
             // contour.
-            var c = new Rectangle(Contour.Right - 8 - 36, Contour.Top + 8, 36, 24);
-            RenderRectangle(c);
+            var icon = new Rectangle(Contour.Right - 8 - 36, Contour.Top + 8, 36, 24);
+            RenderRectangle(icon);
         }
 
         public override void Render()
@@ -136,17 +136,17 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
             RenderPrintLine("tags");
             FontStyle &= ~FontStyle.Italic;
 
-            foreach (var attr in tags)
+            foreach (var tag in tags)
             {
                 Row += 3;
 
                 HorizAlign = HorizontalAlign.Left;
                 VerticAlign = VerticalAlign.None;
 
-                var (attributes, fontAttr) = FormatTag(attr);
+                var (tagText, fontTag) = FormatTag(tag);
                 Margin = Rectangle.FromLTRB(5, 0, 0, 0);
-                if (fontAttr.HasFlag(FontStyle.Underline)) FontStyle |= FontStyle.Underline;
-                RenderPrintLine(attributes);
+                if (fontTag.HasFlag(FontStyle.Underline)) FontStyle |= FontStyle.Underline;
+                RenderPrintLine(tagText);
                 FontStyle &= ~FontStyle.Underline;
             }
         }
@@ -255,9 +255,9 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
 
                 if (DiagramCanvas.ShowsCompartments.ShowInheritedAttributes)
                 {
-                    foreach (var proparent in objBaseClasses)
+                    foreach (var baseClass in objBaseClasses)
                     {
-                        var objAttrOfParent = proparent.GetAttributesAsync().Result.Where(IsAttributeShow);
+                        var objAttrOfParent = baseClass.GetAttributesAsync().Result.Where(IsAttributeShow);
                         if (!objAttrOfParent.Any()) continue;
 
                         // Each base-class subsection gets 6 units of space and an italic "::Name"
@@ -269,7 +269,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
                         VerticAlign = VerticalAlign.None;
                         Margin = Rectangle.FromLTRB(5, 0, 0, 0);
                         FontStyle |= FontStyle.Italic;
-                        RenderPrintLine("::" + proparent.Name);
+                        RenderPrintLine("::" + baseClass.Name);
                         FontStyle &= ~FontStyle.Italic;
 
                         // The text colour is reset after the header so member lines don't inherit
@@ -400,9 +400,9 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
 
                 if (DiagramCanvas.ShowsCompartments.ShowInheritedOperations)
                 {
-                    foreach (var proparent in objBaseClasses)
+                    foreach (var baseClass in objBaseClasses)
                     {
-                        var objOperOfParent = proparent.GetOperationsAsync().Result.Where(IsOperationShow);
+                        var objOperOfParent = baseClass.GetOperationsAsync().Result.Where(IsOperationShow);
                         if (!objOperOfParent.Any()) continue;
                         Row += 6;
                         TextColor = Theme.ElementTextWithStereotype;
@@ -410,7 +410,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
                         VerticAlign = VerticalAlign.None;
                         Margin = Rectangle.FromLTRB(5, 0, 0, 0);
                         FontStyle |= FontStyle.Italic;
-                        RenderPrintLine("::" + proparent.Name);
+                        RenderPrintLine("::" + baseClass.Name);
                         FontStyle &= ~FontStyle.Italic;
 
                         TextColor = theme.ElementOperation;
@@ -498,8 +498,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Class
             // "0..1" give "root,leaf,0..1".
             if (!string.IsNullOrEmpty(elm.Multiplicity)) list.Add(elm.Multiplicity);
 
-            string result = string.Join(',', list);
-            return result;
+            return string.Join(',', list);
         }
     }
 }
