@@ -40,8 +40,8 @@ namespace Calvovia.EntArch.Canvas.Helpers
                                     .ToDictionary(x => x[0],
                                         y => string.Join(separatorEqual[0], y.Skip(1).ToArray()));
 
-                if (splittedOpt.TryGetValue("InfoView", out var q))
-                    if (int.TryParse(q, out var value))
+                if (splittedOpt.TryGetValue("InfoView", out var infoView))
+                    if (int.TryParse(infoView, out var value))
                     {
                         infoViewProperties = (InfoViewPropertiesEnum)value;
                         return true;

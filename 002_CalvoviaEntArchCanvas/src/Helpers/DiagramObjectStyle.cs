@@ -25,13 +25,13 @@ public class DiagramObjectStyle
     {
         // LBL holds "K=V" pairs split on ':'. A missing LBL, OX, OY, CX or CY key, or a
         // non-integer value, throws.
-        var LMB = styles["LBL"]
+        var label = styles["LBL"]
                   .Split(separatorColon, System.StringSplitOptions.RemoveEmptyEntries)
                   .Select(x => x.Split(separatorEqual))
                   .ToDictionary(x => x[0], x => x[1]);
 
-        var OX = new Size(int.Parse(LMB["OX"]), int.Parse(LMB["OY"]));
-        var CX = new Size(int.Parse(LMB["CX"]), int.Parse(LMB["CY"]));
+        var OX = new Size(int.Parse(label["OX"]), int.Parse(label["OY"]));
+        var CX = new Size(int.Parse(label["CX"]), int.Parse(label["CY"]));
 
         // The bool part of the tuple is always false here.
         return (OX, CX, false);
