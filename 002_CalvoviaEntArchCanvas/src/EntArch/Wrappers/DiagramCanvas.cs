@@ -183,9 +183,9 @@ public class DiagramCanvas
                     // skipped.
                     if(diagramObjectCanvas.DiagramObject.TryGetInfoViewProperty(out var info))
                     {
-                        CanvasObjectInfoView info1 = new(diagramObjectCanvas.DiagramObject, Drawer, Theme, this);
-                        info1.Original = diagramObjectCanvas;
-                        info1.Render();
+                        CanvasObjectInfoView infoView = new(diagramObjectCanvas.DiagramObject, Drawer, Theme, this);
+                        infoView.Original = diagramObjectCanvas;
+                        infoView.Render();
                     }
                     else diagramObjectCanvas.Render();
                 }

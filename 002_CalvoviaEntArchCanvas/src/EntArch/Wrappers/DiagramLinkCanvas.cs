@@ -99,10 +99,10 @@ public abstract class DiagramLinkCanvas
         // Clips each end to the border of its object's contour, where the segment toward the first
         // or last bend crosses it. The clipped points are then added so the path runs from border
         // to border.
-        var fir = GraphicsHelper.Intersect(startObject.Contour, start, PathStart);
+        var first = GraphicsHelper.Intersect(startObject.Contour, start, PathStart);
         var last = GraphicsHelper.Intersect(endObject.Contour, end, PathEnd);
         
-        path.Insert(0, fir.Item1);
+        path.Insert(0, first.Item1);
         path.Add(last.Item1);
         
         return path;
@@ -115,8 +115,7 @@ public abstract class DiagramLinkCanvas
     
     private static List<(Rectangle, string)> CalculateLabels()
     {
-        List<(Rectangle, string)> labels = new();
-        return labels;
+        return new();
     }
     
     public Rectangle Contour => CalculateContour();

@@ -39,8 +39,7 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
         /// </summary>
         protected virtual List<Point> CalculatePath()
         {
-            List<Point> res = [new Point(startObject.Middle.X, connector.StartPointY), new Point(endObject.Middle.X, connector.StartPointY)];
-            return res;
+            return [new Point(startObject.Middle.X, connector.StartPointY), new Point(endObject.Middle.X, connector.StartPointY)];
         }
 
         public override string ToString() => $"DOR:<{startObject}> -> <{endObject}>";
