@@ -28,14 +28,14 @@ public class CanvasObjectNode(
     public override void Render()
     {
         // Top face: a parallelogram 8 pixels high whose top edge is shifted right by 8.
-        List<Point> model =
+        List<Point> top =
         [
             new Point(Contour.Left, Contour.Top + 8),
             new Point(Contour.Right - 8, Contour.Top + 8),
             new Point(Contour.Right, Contour.Top),
             new Point(Contour.Left + 8, Contour.Top)
         ];
-        Drawer.Polygon(model.ToArray(), new StyleGroup
+        Drawer.Polygon(top.ToArray(), new StyleGroup
         {
             Fill = ColorTranslator.FromHtml("#F0FFFF"),
             Stroke = Theme.ElementLine,
@@ -122,10 +122,10 @@ public class CanvasObjectNode(
     /// pixels apart and indented by 22. It draws nothing and leaves the margin unchanged when there
     /// are no attributes.
     /// </summary>
-    private void RenderAttributes(EntArchElement obj, IDrawer drawer, Theme theme)
+    private void RenderAttributes(EntArchElement element, IDrawer drawer, Theme theme)
     {
         // Blocks on the async fetch, and the result is enumerated several times.
-        var attributes = obj.GetAttributesAsync().Result;
+        var attributes = element.GetAttributesAsync().Result;
         if (!attributes.Any()) return;
 
         drawer.Path(
@@ -140,11 +140,11 @@ public class CanvasObjectNode(
         });
         margin += new Size(0, 14);
 
-        List<(string, Rectangle)> model = [];
+        List<(string, Rectangle)> labels = [];
         int count = 0;
         foreach (var attr in attributes)
         {
-            model.Add((attr.ToLabel(),
+            labels.Add((attr.ToLabel(),
                 new Rectangle(
                     Contour.Location.X + 22,
                     Contour.Location.Y + margin.Height + count * 13,
@@ -153,7 +153,7 @@ public class CanvasObjectNode(
             count++;
         }
 
-        drawer.TextBlok(model,
+        drawer.TextBlok(labels,
             new StyleGroup { Fill = theme.ElementAttribute },
             new StyleFont { Fill = theme.ElementAttribute });
         // Advances past the rows: three attributes move the margin down 3*13-6 = 33, which ends
