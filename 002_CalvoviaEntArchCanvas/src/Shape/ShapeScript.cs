@@ -483,15 +483,15 @@ public class ShapeScript(
     {
         // Box width comes from the text-length helper. Height is 1.2 times the font size, so
         // FontSize 10 gives 12.
-        int l = msg.TextLength();
-        int h = (int)(FontSize * 1.2);
+        int width = msg.TextLength();
+        int height = (int)(FontSize * 1.2);
 
         // Text is anchored at Origin, not at the current pen position Actual.
-        Rectangle r = new((Point)Origin, new Size(l, h));
+        Rectangle rect = new((Point)Origin, new Size(width, height));
 
         // The element's font style flags become "italic", "bold" or an underline flag, and each
         // defaults to normal when its flag is absent.
-        Drawer.Text(r,
+        Drawer.Text(rect,
             msg,
             new StyleFont
             {
