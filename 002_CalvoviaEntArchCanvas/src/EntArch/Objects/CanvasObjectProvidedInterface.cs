@@ -43,10 +43,10 @@ public class CanvasObjectProvidedInterface(
         Point point = new((port.Left + port.Right) / 2, -(port.Top + port.Bottom) / 2);
         Rectangle rect = new(part.Left, -part.Top, part.Right - part.Left, -part.Bottom + part.Top);
 
-        int x1 = Math.Abs(point.X - rect.Left);
-        int x2 = Math.Abs(point.X - rect.Right);
-        int y1 = Math.Abs(point.Y - rect.Top);
-        int y2 = Math.Abs(point.Y - rect.Bottom);
+        int toLeft = Math.Abs(point.X - rect.Left);
+        int toRight = Math.Abs(point.X - rect.Right);
+        int toTop = Math.Abs(point.Y - rect.Top);
+        int toBottom = Math.Abs(point.Y - rect.Bottom);
 
         ContentAlignment result = ContentAlignment.MiddleCenter;
         int min = int.MaxValue;
@@ -54,28 +54,28 @@ public class CanvasObjectProvidedInterface(
         // Left, right, top and bottom are tested in that order with strict less-than, so ties go
         // to the earlier edge. For example, a port centre that is equally close to the left and
         // top edges gives MiddleLeft.
-        if (x1 < min)
+        if (toLeft < min)
         {
             result = ContentAlignment.MiddleLeft;
-            min = x1;
+            min = toLeft;
         }
 
-        if (x2 < min)
+        if (toRight < min)
         {
             result = ContentAlignment.MiddleRight;
-            min = x2;
+            min = toRight;
         }
 
-        if (y1 < min)
+        if (toTop < min)
         {
             result = ContentAlignment.TopCenter;
-            min = y1;
+            min = toTop;
         }
 
-        if (y2 < min)
+        if (toBottom < min)
         {
             result = ContentAlignment.BottomCenter;
-            min = y2;
+            min = toBottom;
         }
 
         return result;
