@@ -49,23 +49,23 @@ namespace Calvovia.EntArch.Canvas.EntArch.Objects.Object
         /// </summary>
         private void RenderActor()
         {
-            int leftX = AxisX.Start.X;
+            int centerX = AxisX.Start.X;
             int topY = Contour.Top;
             // Inside an Interaction parent the figure moves up by 5 and uses a fixed size of 35.
             if (DiagramObject.Parent.MetaType == "Interaction") topY -= 5;
             int r2 = Contour.Height * 3 / 4;
             if (DiagramObject.Parent.MetaType == "Interaction") r2 = 35;
 
-            Drawer.Ellipse(new Rectangle(leftX - r2 / 3 / 2, topY + r2 / 3 - r2 / 3 / 2, r2 / 3, r2 / 3), new Svg.StyleGroup() { Fill = Theme.ElementFill, FillOpacity = 100, Stroke = Theme.ElementLine, StrokeOpacity = 100, StrokeWidth = 1 });
+            Drawer.Ellipse(new Rectangle(centerX - r2 / 3 / 2, topY + r2 / 3 - r2 / 3 / 2, r2 / 3, r2 / 3), new Svg.StyleGroup() { Fill = Theme.ElementFill, FillOpacity = 100, Stroke = Theme.ElementLine, StrokeOpacity = 100, StrokeWidth = 1 });
             // 'M' starts a new stroke and 'L' continues it. The strokes are the body, the arms,
             // and the two legs meeting at the hip.
-            Drawer.Path(new (Point, char)[]{   (new Point(leftX, topY + r2 / 2),'M'),
-                                                    (new Point(leftX, topY+(int)((r2-10)*0.94f)),'L'),
-                                                    (new Point(leftX - (r2*2/3-10)/2, topY + r2 * 4 / 7),'M'),
-                                                    (new Point(leftX + (r2*2/3-10)/2, topY + r2 * 4 / 7),'L'),
-                                                    (new Point(leftX - r2 / 4 + 4, topY + r2 * 4 / 3 - 10),'M'),
-                                                    (new Point(leftX, topY+(int)((r2-10)*0.94f)),'L'),
-                                                    (new Point(leftX + r2 / 4 -4 , topY + r2 * 4 / 3 - 10),'L')},
+            Drawer.Path(new (Point, char)[]{   (new Point(centerX, topY + r2 / 2),'M'),
+                                                    (new Point(centerX, topY+(int)((r2-10)*0.94f)),'L'),
+                                                    (new Point(centerX - (r2*2/3-10)/2, topY + r2 * 4 / 7),'M'),
+                                                    (new Point(centerX + (r2*2/3-10)/2, topY + r2 * 4 / 7),'L'),
+                                                    (new Point(centerX - r2 / 4 + 4, topY + r2 * 4 / 3 - 10),'M'),
+                                                    (new Point(centerX, topY+(int)((r2-10)*0.94f)),'L'),
+                                                    (new Point(centerX + r2 / 4 -4 , topY + r2 * 4 / 3 - 10),'L')},
                         new Svg.StyleGroup() { Fill = Color.Black, FillOpacity = 0, Stroke = Theme.ElementLine, StrokeOpacity = 100, StrokeWidth = 1, StrokeLineCap = "round", StrokeLineJoin = "bevel" });
             int length = DiagramObject.Element.Name.TextLength();
             var height = 10;
