@@ -83,11 +83,11 @@ namespace Calvovia.EntArch.Canvas.Svg
             // The baseline is moved down by the font size, because SVG text is placed by its
             // baseline, not its top. FontSize must be an integer followed by "px" or nothing,
             // otherwise int.Parse throws.
-            var diff = new Point(rect.X, rect.Y + int.Parse(style.FontSize.TrimEnd('x').TrimEnd('p')));
+            var position = new Point(rect.X, rect.Y + int.Parse(style.FontSize.TrimEnd('x').TrimEnd('p')));
             Svg.AppendLine($@"	<g style=""stroke-width:1;stroke-linecap:round;stroke-linejoin:bevel; fill:#000000;fill-opacity:1.00; stroke:#000000; stroke-opacity:0.00"">");
             // The text is XML-escaped so that characters such as angle brackets and ampersands
             // cannot break the markup.
-            Svg.AppendLine($@"		<text {diff.ToXY_F2()} textLength=""{rect.Width}"" {style} xml:space=""preserve"" transform=""rotate(-0.00 79.00 59.00)"">{SecurityElement.Escape(text)}</text>");
+            Svg.AppendLine($@"		<text {position.ToXY_F2()} textLength=""{rect.Width}"" {style} xml:space=""preserve"" transform=""rotate(-0.00 79.00 59.00)"">{SecurityElement.Escape(text)}</text>");
             Svg.AppendLine("	</g>");
         }
 
@@ -100,8 +100,8 @@ namespace Calvovia.EntArch.Canvas.Svg
             Svg.AppendLine($"	<g {styleGroup}>");
             foreach (var (text, rect) in texts)
             {
-                var diff = rect.Location - shift;
-                Svg.AppendLine($@"		<text {diff.ToXY_F2()} textLength=""{rect.Width}"" {styleFont} xml:space=""preserve"" transform=""rotate(-0.00 40.00 81.00)"">{SecurityElement.Escape(text)}</text>");
+                var position = rect.Location - shift;
+                Svg.AppendLine($@"		<text {position.ToXY_F2()} textLength=""{rect.Width}"" {styleFont} xml:space=""preserve"" transform=""rotate(-0.00 40.00 81.00)"">{SecurityElement.Escape(text)}</text>");
             }
             Svg.AppendLine("	</g>");
         }
