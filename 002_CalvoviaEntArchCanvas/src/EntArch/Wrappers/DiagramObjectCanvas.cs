@@ -232,33 +232,33 @@ namespace Calvovia.EntArch.Canvas.EntArch.Wrappers
                 // height less the bottom margin and Row, so earlier lines shrink the room left.
                 var limit = new Size(Contour.Right - Contour.Left - Margin.Left - Margin.Right, Contour.Height - Margin.Bottom - Row);
                 var splitted = text.Split(' ');
-                var temp = "";
-                var tempH = 0;
+                var line = "";
+                var usedHeight = 0;
                 foreach (var item in splitted)
                 {
                     // When a word would overflow the line, the finished line is stored first. A
                     // single word longer than the limit still goes on its own line and is not
                     // split.
-                    if (temp != "" && (temp + item).TextLength() > limit.Width)
+                    if (line != "" && (line + item).TextLength() > limit.Width)
                     {
-                        temp = temp.TrimEnd(' ');
-                        texts.Add(temp);
-                        temp = "";
-                        tempH += lineHeight;
+                        line = line.TrimEnd(' ');
+                        texts.Add(line);
+                        line = "";
+                        usedHeight += lineHeight;
                         // Stops taking words once the stacked height passes the limit. Words after
                         // the break are dropped, but the partial line built so far is still added
                         // below.
-                        if (tempH > limit.Height)
+                        if (usedHeight > limit.Height)
                         {
                             break;
                         }
                     }
-                    temp += item + " ";
+                    line += item + " ";
                 }
-                if (temp != "")
+                if (line != "")
                 {
-                    temp = temp.TrimEnd(' ');
-                    texts.Add(temp);
+                    line = line.TrimEnd(' ');
+                    texts.Add(line);
                 }
             }
 
