@@ -270,27 +270,27 @@ public class DiagramCanvas
         var children = rels.Where(x => x.startObject == rel.endObject && x.connector.StartPointY > rel.connector.StartPointY)
             .OrderBy(x => x.connector.StartPointY).ToList();
         bool takeNext;
-        foreach (var ch in children)
+        foreach (var child in children)
         {
-            if (ch.connector.IsReturn)
+            if (child.connector.IsReturn)
             {
                 takeNext = false;
-                returnY = ch.connector.StartPointY;
+                returnY = child.connector.StartPointY;
                 // Scans rels only after rel itself, so an earlier return from the same object is
                 // not picked.
-                foreach (var re in rels)
+                foreach (var other in rels)
                 {
                     if (takeNext)
                     {
-                        if (re.startObject == rel.endObject && re.connector.IsReturn)
+                        if (other.startObject == rel.endObject && other.connector.IsReturn)
                         {
-                            returnY = re.connector.StartPointY;
+                            returnY = other.connector.StartPointY;
                             break;
                         }
                     }
                     else
                     {
-                        if (re == rel) takeNext = true;
+                        if (other == rel) takeNext = true;
                     }
                 }
                 // If no later return is found, the bar ends at the return child itself.
@@ -298,7 +298,7 @@ public class DiagramCanvas
             }
             else
             {
-                returnY = RenderActivation(drawer, theme, ch, rels);
+                returnY = RenderActivation(drawer, theme, child, rels);
             }
         }
         return returnY;
