@@ -348,9 +348,9 @@ public class MdgObject : ShapeScript
 		DefSize(canvasArea.Width, canvasArea.Height);
 
 		
-		foreach (CanvasDraw def in shapeCanvas.CanvasDraws)
+		foreach (CanvasDraw step in shapeCanvas.CanvasDraws)
 		{
-			switch (def)
+			switch (step)
 			{
 				// ReSharper disable once PatternIsRedundant
 				case CanvasDrawStartPath startPath:
