@@ -48,7 +48,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R1_reads_the_tree_by_id_guid_and_enumeration()
+    public async Task Reads_the_tree_by_id_guid_and_enumeration()
     {
         using var m = await ModelAsync();
         var repo = m.Fresh();
@@ -69,7 +69,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R2_creates_updates_and_deletes_packages_elements_and_diagrams()
+    public async Task Creates_updates_and_deletes_packages_elements_and_diagrams()
     {
         using var m = await ModelAsync();
         m.A.Name = "A2";
@@ -105,7 +105,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R3_attributes_and_operations_with_their_leaves()
+    public async Task Attributes_and_operations_with_their_leaves()
     {
         using var m = await ModelAsync();
         var x = await m.C1.InsertAttributeAsync("x", "int", defaultValue: "1");
@@ -161,7 +161,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R4_element_and_package_leaves()
+    public async Task Element_and_package_leaves()
     {
         using var m = await ModelAsync();
         var c = m.C1;
@@ -240,7 +240,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R5_connectors_with_leaves_and_queries()
+    public async Task Connectors_with_leaves_and_queries()
     {
         using var m = await ModelAsync();
         var c3 = await m.A.InsertElementAsync("C3", "Class");
@@ -288,7 +288,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R6_diagram_objects_and_links()
+    public async Task Diagram_objects_and_links()
     {
         using var m = await ModelAsync();
         await m.Diagram.AddObjectAsync(m.C1, 1, new Rectangle(10, 20, 100, 50), "BCol=1;");
@@ -332,7 +332,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R7_moves_and_copies_packages_and_elements()
+    public async Task Moves_and_copies_packages_and_elements()
     {
         using var m = await ModelAsync();
         await m.C2.InsertAttributeAsync("x");
@@ -371,7 +371,7 @@ public class EFRepositoryTests
     }
 
     [Fact]
-    public async Task R8_tree_tools_skeleton_and_sql()
+    public async Task Tree_tools_skeleton_and_sql()
     {
         using var m = await ModelAsync();
         await m.C1.InsertAttributeAsync("x");
