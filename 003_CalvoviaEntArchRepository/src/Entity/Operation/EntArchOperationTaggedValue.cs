@@ -55,18 +55,18 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
             // The copy keeps the data fields (name, FQName, notes, value) but none of the identity
             // or links of the source, so it can be inserted under another operation as a new
             // record.
-            var _z = (EntArchOperationTaggedValue)MemberwiseClone();
-            _z.Self = null;
-            _z.Repository = null;
+            var clone = (EntArchOperationTaggedValue)MemberwiseClone();
+            clone.Self = null;
+            clone.Repository = null;
             // The parent link is cleared by both key and reference, so neither one can tie the
             // copy back to the source operation.
-            _z.ParentId = 0;
-            _z.Parent = null;
+            clone.ParentId = 0;
+            clone.Parent = null;
             // With Id and Guid reset, inserting the copy cannot collide with the source record's
             // keys.
-            _z.Id = 0;
-            _z.Guid = null;
-            return _z;
+            clone.Id = 0;
+            clone.Guid = null;
+            return clone;
         }
 
         /// <inheritdoc />

@@ -122,15 +122,15 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
             // The copy keeps IsConst, TreePos and the text fields but drops the repository, self
             // object, parent link and GUID, so it can be attached to another operation as a new
             // parameter.
-            var _z = (EntArchParameter)MemberwiseClone();
-            _z.Self = null;
-            _z.Repository = null;
-            _z.ParentId = 0;
-            _z.Parent = null;
+            var clone = (EntArchParameter)MemberwiseClone();
+            clone.Self = null;
+            clone.Repository = null;
+            clone.ParentId = 0;
+            clone.Parent = null;
             // The GUID is cleared because tagged values inserted through InsertAsync take it as
             // ParGuid; a copy sharing it would share their owner key with the source.
-            _z.Guid = null;
-            return _z;
+            clone.Guid = null;
+            return clone;
         }
 
         /// <inheritdoc />

@@ -58,18 +58,18 @@ namespace Calvovia.EntArch.Repository.Entity.Operation
         {
             // The copy keeps FQName, Notes, Value and ParGuid. Identity and parent links are
             // cleared so it can be inserted as a new record.
-            var _z = (EntArchParameterTaggedValue)MemberwiseClone();
-            _z.Self = null;
-            _z.Repository = null;
+            var clone = (EntArchParameterTaggedValue)MemberwiseClone();
+            clone.Self = null;
+            clone.Repository = null;
             // ParentId and Parent point to the operation, not the parameter, because the
             // constructor passes parent.Parent; ParGuid is what still names the parameter.
-            _z.ParentId = 0;
-            _z.Parent = null;
+            clone.ParentId = 0;
+            clone.Parent = null;
             // Resetting Id and Guid makes the repository assign new keys on insert instead of
             // matching the source record.
-            _z.Id = 0;
-            _z.Guid = null;
-            return _z;
+            clone.Id = 0;
+            clone.Guid = null;
+            return clone;
         }
 
         /// <inheritdoc/>

@@ -836,10 +836,10 @@ public class EntArchRepoCache(IEntArchRepo entArchRepo)
         else
         {
             // aktualizuj existující hodnotu
-            var result2 = cache.TryUpdate(key, entity, oldEntity);
+            var updated = cache.TryUpdate(key, entity, oldEntity);
             // TryUpdate swaps only if the stored value still equals oldEntity. A concurrent
             // replacement or removal between the read and the swap makes it fail, and this throws.
-            if (!result2)
+            if (!updated)
                 throw new InvalidOperationException($"{entity} is already removed or was not found!");
             else return null;
         }
