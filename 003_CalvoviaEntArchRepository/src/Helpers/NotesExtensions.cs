@@ -11,9 +11,7 @@ namespace Calvovia.EntArch.Repository.Helpers
         /// </summary>
         public static string NotesAsText(this EntArchBranchEntity entity)
         {
-            var encoded = entity.Notes;
-            var decoded = HttpUtility.HtmlDecode(encoded);
-            return decoded;
+            return HttpUtility.HtmlDecode(entity.Notes);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Calvovia.EntArch.Repository.Structure
                 operation.FetchAllChildren();
             }
 
-            var efforts = await parent.GetEffortsAsync();
+            await parent.GetEffortsAsync();
         }
 
         // Diagram
@@ -77,7 +77,7 @@ namespace Calvovia.EntArch.Repository.Structure
             if (parent.Repository is null) throw new InvalidOperationException("This operation is useless without Repository!");
 
             // Diagram links are loaded; nothing beneath them is fetched.
-            var diagramLinks = await parent.GetDiagramLinksAsync();
+            await parent.GetDiagramLinksAsync();
         }
 
         // Attribute
