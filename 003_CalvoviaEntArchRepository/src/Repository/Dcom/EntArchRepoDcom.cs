@@ -197,7 +197,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         }
 
         // interface EntArchAttributeTaggedValue
-        public Task<string> CreateAsync([ParentNotNull]EntArchAttributeTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom((EntArchWhatever)entity.Parent), entity));
+        public Task<string> CreateAsync([ParentNotNull]EntArchAttributeTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom(entity.Parent), entity));
 
         public Task<string> UpdateAsync(EntArchAttributeTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
@@ -378,7 +378,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
 
         // interface EntArchConnectorTaggedValue
         public async Task<string> CreateAsync([ParentNotNull]EntArchConnectorTaggedValue entity) => 
-            await Task.FromResult(AddPushTaggedValue(ParentDcom((EntArchWhatever)await entity.GetParentConnectorAsync()), entity));
+            await Task.FromResult(AddPushTaggedValue(ParentDcom(await entity.GetParentConnectorAsync()), entity));
 
         public Task<string> UpdateAsync(EntArchConnectorTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
@@ -983,7 +983,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         public void RefreshOpenDiagrams() => Repository.RefreshOpenDiagrams(true);
 
         // interface EntArchElementTaggedValue
-        public Task<string> CreateAsync([ParentNotNull]EntArchElementTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom((EntArchWhatever)entity.Parent), entity));
+        public Task<string> CreateAsync([ParentNotNull]EntArchElementTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom(entity.Parent), entity));
 
         public Task<string> UpdateAsync(EntArchElementTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
@@ -1251,7 +1251,7 @@ namespace Calvovia.EntArch.Repository.Repository.Dcom
         }
 
         // interface EntArchOperationTaggedValue
-        public Task<string> CreateAsync([ParentNotNull]EntArchOperationTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom((EntArchWhatever)entity.Parent), entity));
+        public Task<string> CreateAsync([ParentNotNull]EntArchOperationTaggedValue entity) => Task.FromResult(AddPushTaggedValue(ParentDcom(entity.Parent), entity));
 
         public Task<string> UpdateAsync(EntArchOperationTaggedValue entity) => Task.FromResult(UpdatePushTaggedValue(entity));
 
